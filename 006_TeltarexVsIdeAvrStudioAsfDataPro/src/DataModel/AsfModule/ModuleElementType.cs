@@ -1,0 +1,13 @@
+namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfModule
+{
+    /// <summary>
+    /// Kinds of element a module entry can be: a plain module or a choice made by device or
+    /// configuration.
+    /// </summary>
+    public enum ModuleElementType
+    {
+        Module,
+        SelectByDevice,
+        SelectByConfig
+    }
+}

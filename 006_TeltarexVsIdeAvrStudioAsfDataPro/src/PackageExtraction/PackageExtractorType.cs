@@ -1,0 +1,8 @@
+namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.PackageExtraction
+{
+    public enum PackageExtractorType
+    {
+        Zip,
+        MockDummy
+    }
+}

@@ -1,0 +1,56 @@
+using Teltarex.VsIde.AvrStudio.Asf.ActionBase.Action;
+using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Project;
+using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
+using Teltarex.VsIde.AvrStudio.Project.ManageActions;
+using Teltarex.VsIde.AvrStudio.Project.Management;
+using EnvDTE;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration.ProjectTemplateExecutor
+{
+	[ExcludeFromCodeCoverage]
+	public class ExampleProjectTemplateExecutor: IProjectTemplateExecutor
+	{
+		private readonly ExampleProjectTemplateCreator _exampleProjectTemplateCreator;
+		private readonly string _projectId;
+
+		public ExampleProjectTemplateExecutor(ExampleProjectParams projectParams, string projectId)
+		{
+			_projectId = projectId;
+			_exampleProjectTemplateCreator = new ExampleProjectTemplateCreator(projectParams);
+		}
+
+		public void Execute(out string exceptionTrace)
+		{
+			// Runs after a failed creation as well, since CreateExampleProject swallows its
+			// exceptions; Project may then be null or the previously selected project.
+			_exampleProjectTemplateCreator.CreateExampleProject(_projectId, out exceptionTrace);
+
+			PostProjectCreationActions();
+		}
+
+		private void PostProjectCreationActions()
+		{
+			var project = _exampleProjectTemplateCreator.Project;
+
+			// The builder is null if creation failed before it was constructed.
+			if (_exampleProjectTemplateCreator.ExampleProjectActionBuilder != null)
+			{
+				ExampleProjectUtils.OpenMainProjectFile(project, _exampleProjectTemplateCreator.ExampleProjectActionBuilder.ProjectTemplateData.Name);
+			}
+
+			OnInvalidateItems(project);
+
+			AsfWizardEventListener.Instance.OnExampleProjectCreated(new AsfProject(project.Object as AvrProjectNode));
+		}
+
+		private static void OnInvalidateItems(EnvDTE.Project project)
+		{
+			if (project.Object != null && project.Object is AvrProjectNode)
+			{
+				(project.Object as AvrProjectNode)
+					.OnInvalidateItems(project.Object as AvrProjectNode);
+			}
+		}
+	}
+}

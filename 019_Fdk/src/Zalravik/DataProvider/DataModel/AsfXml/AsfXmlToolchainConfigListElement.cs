@@ -1,0 +1,15 @@
+namespace Zalravik.DataProvider.DataModel.AsfXml
+{
+    /// <summary>
+    /// ASF Xml Toolchain ConfigList Element class
+    /// </summary>
+    public class AsfXmlToolchainConfigListElement : AsfXmlToolchainElement
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public AsfXmlToolchainConfigListElement() : base("toolchain-config-list")
+        {
+        }
+    }
+}

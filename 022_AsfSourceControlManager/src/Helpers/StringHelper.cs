@@ -1,0 +1,18 @@
+namespace Asf.SourceControlManager.Helpers
+{
+    using System;
+    using Asf.SourceControlManager.BaseClasses;
+
+    public static class StringHelper
+    {
+        /// <summary>
+        /// Returns the text after the last slash. "refs/tags/v1.2" gives "v1.2", and input without
+        /// a slash is returned whole.
+        /// </summary>
+        public static string GetNameFromCanonicalName(this string input)
+        {
+            int lashIndex = input.LastIndexOf("/");
+            return input.Substring(lashIndex + 1);
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+
+namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
+{
+    /// <summary>
+    /// Bitmask of options for the result of a call to QueryStatus callback.
+    /// </summary>
+    [Flags]
+    public enum ASFQueryStatusResult
+    {
+        /// <summary>
+        /// the browser IAsfService supports the action (see IAsfContainerService.IsActionSupported)
+        /// </summary>
+        SUPPORTED,
+
+        /// <summary>
+        /// the browser IAsfService action is enabled
+        /// </summary>
+        ENABLED,
+
+        /// <summary>
+        ///  the browser IAsfService does not support the action
+        /// </summary>
+        NOTSUPPORTED
+    }
+}
