@@ -5,7 +5,6 @@ namespace Teltarex.VsIde.AvrStudio.Services.DeviceService
     using System.IO;
     using System.Linq;
 
-    using Teltarex.AVRStudio.Internal.Device;
     using Teltarex.Studio.Services.Device;
 
     internal class Device : IDevice
@@ -439,7 +438,7 @@ namespace Teltarex.VsIde.AvrStudio.Services.DeviceService
             if (DeviceFamily.Is32BitDeviceFamily(this.Family))
             {
                 // SAMB11 is the one 32-bit part excluded from custom program counter support.
-                if (!this.Name.Contains("SAMB11"))
+                if (!this.Name.ToUpper().Contains("SAMB11"))
                 {
                     this.supportedFeatures |= FeatureTypes.CustomProgramCounter;
                 }
@@ -455,7 +454,7 @@ namespace Teltarex.VsIde.AvrStudio.Services.DeviceService
                     this.supportedFeatures |= FeatureTypes.DebuggingNoInterrupts;
 
                     // SAM4L and SAMD20 support flash banking. No other known ARM 32-bit devices do.
-                    if (this.Name.Contains("SAM4L") || this.Name.Contains("SAMD20"))
+                    if (this.Name.ToUpper().Contains("SAM4L") || this.Name.ToUpper().Contains("SAMD20"))
                     {
                         this.supportedFeatures |= FeatureTypes.FlashBanking;
                     }

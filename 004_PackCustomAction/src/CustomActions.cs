@@ -153,9 +153,8 @@ namespace PackCustomAction
             Process process = null;
             try
             {
-                // UseShellExecute must be false to redirect output. Both streams are redirected
-                // but never read, so a child that fills a pipe buffer can block while WaitForExit
-                // waits.
+                // UseShellExecute must be false to redirect output. Both streams are drained
+                // while the child runs, so a child that fills a pipe buffer cannot block.
                 var processStartInfo = new ProcessStartInfo(executable, processParameters)
                 {
                     UseShellExecute = false,
@@ -168,6 +167,8 @@ namespace PackCustomAction
                 {
                     process.StartInfo = processStartInfo;
                     process.Start();
+                    process.BeginOutputReadLine();
+                    process.BeginErrorReadLine();
                     // Waits with no timeout, so a hung child process stalls the installer.
                     process.WaitForExit();
                     return process.ExitCode;

@@ -139,6 +139,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfWizardElements
                 DisplayWizardPage(_currentPageIndex);
                 _hostForm.Title = _wizard.Title;
                 ProgressEnded();
+                AsfWizardState.IsFirstTimeLaunch = false;
             }
             catch (Exception ex)
             {

@@ -3,8 +3,8 @@ namespace Teltarex.VsIde.AvrStudio.AsfWizardElements
     public class AsfWizardState : IAsfWizardState
     {
         /// <summary>
-        /// This is static, so it is shared by every wizard in the process and stays true until some
-        /// code sets it to false.
+        /// This is static, so it is shared by every wizard in the process and stays true until a
+        /// wizard has loaded its pages.
         /// </summary>
         private static bool _isFirstTimeLaunch = true;
 

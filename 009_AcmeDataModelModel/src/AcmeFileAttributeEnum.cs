@@ -11,5 +11,7 @@ namespace Acme.DataModel.Model
         Template = 2,
         Interface = 3,
         Linkerscript = 4,
+        Doc = 5,
+        Startup = 6,
     }
 }

@@ -16,5 +16,7 @@ namespace Acme.DataModel.Model
         Image = 7,
         LinkerScript = 8,
         Other = 9,
+        SourceAsm = 10,
+        DebuggerScript = 11,
     }
 }

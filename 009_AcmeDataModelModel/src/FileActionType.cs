@@ -9,5 +9,6 @@ namespace Acme.DataModel.Model
         File,
         Include,
         SymbolDefine,
+        Copy,
     }
 }

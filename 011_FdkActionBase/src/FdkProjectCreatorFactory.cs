@@ -15,7 +15,7 @@ namespace Fdk.ActionBase
             IFdkProjectCreator fdkProjectCreator = null;
             switch (fdkProjectModel.ProjectType)
             {
-                case ProjectTypes.AsfExampleContributorProject: 
+                case ProjectTypes.AsfExampleProject: 
                 {
                     fdkProjectCreator = new AsfExampleContributorProjectCreator(fdkProjectModel);
                     break;

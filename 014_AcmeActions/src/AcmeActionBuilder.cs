@@ -10,8 +10,6 @@ namespace Acme.Actions
     using ActionInfo.Backup;
     using Acme.Utils;
     using System.IO;
-    using Acme.Actions.Restore;
-    using DataModel.Constants;
     using System.Xml;
     using Acme.Actions.Toolchain;
     using System.Collections;
@@ -209,9 +207,9 @@ namespace Acme.Actions
                 // supply the linker script; the first linker file found in it is used.
                 var atStartcomponent = newcmsispackInfo.Components.FirstOrDefault(component => component.Cclass == "TeltarexStart");
 
-                if (atStartcomponent != null && atStartcomponent.Files.Any(f => f.Category == AcmeFileCategoryEnum.LinkerFile))
+                if (atStartcomponent != null && atStartcomponent.Files.Any(f => f.Category == AcmeFileCategoryEnum.LinkerScript))
                 {
-                    includeLinkerScript = new IncludeLinkerScriptPathInfo() { FilePath = ToolchainUtilities.GetLinkerScriptFileSetting(("../" + atStartcomponent.Files.Find(path => path.Category == AcmeFileCategoryEnum.LinkerFile).Name)), isReconfiguration = isReconfiguration }; // Create and add the action to add the linker script.
+                    includeLinkerScript = new IncludeLinkerScriptPathInfo() { FilePath = ToolchainUtilities.GetLinkerScriptFileSetting(("../" + atStartcomponent.Files.Find(path => path.Category == AcmeFileCategoryEnum.LinkerScript).Name)), isReconfiguration = isReconfiguration }; // Create and add the action to add the linker script.
                     componentActionInfos.Add(includeLinkerScript);
                 }
             }
@@ -299,7 +297,7 @@ namespace Acme.Actions
                     {
                         string securedLinkerScriptName = GetSecureLinkerscriptNameAndPath(oldCmsisPackInfo);
                         // Create a remove linker script action information and add it to the action collection.
-                        componentActionInfos.Add(new RemoveLinkerScriptPathActionInfo { FilePath = "-T../" + securedLinkerScriptName });
+                        componentActionInfos.Add(new RemoveLinkerScriptPathActionInfo { FilePath = ToolchainUtilities.GetLinkerScriptFileSetting("../" + securedLinkerScriptName) });
                     }
                     else if (oldCmsisPackInfo.NonsecurecmsisFilesPathInfo.Any())
                     {
@@ -317,11 +315,11 @@ namespace Acme.Actions
                 {
                     var atStartcomponent = oldCmsisPackInfo.Components.FirstOrDefault(component => component.Cclass == "TeltarexStart");
 
-                    if (atStartcomponent != null && atStartcomponent.Files.Any(f => f.Category == AcmeFileCategoryEnum.LinkerFile))
+                    if (atStartcomponent != null && atStartcomponent.Files.Any(f => f.Category == AcmeFileCategoryEnum.LinkerScript))
                     {
-                        var linkerFileName = atStartcomponent.Files.Find(path => path.Category == AcmeFileCategoryEnum.LinkerFile).Name;
+                        var linkerFileName = atStartcomponent.Files.Find(path => path.Category == AcmeFileCategoryEnum.LinkerScript).Name;
                         // Create a remove linker script action information and add it to the action collection.
-                        componentActionInfos.Add(new RemoveLinkerScriptPathActionInfo { FilePath = "-T../" + linkerFileName });
+                        componentActionInfos.Add(new RemoveLinkerScriptPathActionInfo { FilePath = ToolchainUtilities.GetLinkerScriptFileSetting("../" + linkerFileName) });
                     }
                 }
             }
@@ -369,7 +367,7 @@ namespace Acme.Actions
 
             // Only the first component is searched, and First throws if the pack has no
             // components; the name must contain "saml11_secure.ld".
-            List<AcmeFile> linkerFiles = oldCmsisPackInfo.Components.First().Files.FindAll(category => category.Category == AcmeFileCategoryEnum.LinkerFile).FindAll(f => Path.GetFileName(f.Name).Contains("saml11_secure.ld"));
+            List<AcmeFile> linkerFiles = oldCmsisPackInfo.Components.First().Files.FindAll(category => category.Category == AcmeFileCategoryEnum.LinkerScript).FindAll(f => Path.GetFileName(f.Name).Contains("saml11_secure.ld"));
             if (linkerFiles.Count() > 0)
             {
                 return linkerFiles.First().Name;
@@ -483,9 +481,7 @@ namespace Acme.Actions
                 string absoluteLibrarySearchPath = Path.GetDirectoryName(newcmsispackInfo.NonsecurecmsisFilesPathInfo.Find(path => path.fileTypeName == "LibraryFile").filePath);
                 string relativeLibrarySearchPath = AcmePathConvertor.GetRelativePath(newcmsispackInfo.CmsisPackUnZippedFilePath + "\\", absoluteLibrarySearchPath);
 
-                // Unlike the add path, this relative path is not passed through
-                // ReplaceWithAltDirectorySeparator.
-                removeLibrarySearchPathActionInfo = new RemoveLibrarySearchPathActionInfo { LibrarySearchFolderPath = relativeLibrarySearchPath };
+                removeLibrarySearchPathActionInfo = new RemoveLibrarySearchPathActionInfo { LibrarySearchFolderPath = relativeLibrarySearchPath.ReplaceWithAltDirectorySeparator() };
             }
             else
             {
@@ -568,7 +564,7 @@ namespace Acme.Actions
                 // for the removal to match.
                 string relativeFolderPath = AcmePathConvertor.GetRelativePath(oldCmsisPackInfo.CmsisPackUnZippedFilePath + "/", Path.GetDirectoryName(absoluteFilePath)) + "/"; ;
 
-                actionInfo = new RemoveLinkerScriptPathActionInfo { FilePath = "-T" + relativeFolderPath.ReplaceWithAltDirectorySeparator() + Path.GetFileName(absoluteFilePath) };
+                actionInfo = new RemoveLinkerScriptPathActionInfo { FilePath = ToolchainUtilities.GetLinkerScriptFileSetting(relativeFolderPath.ReplaceWithAltDirectorySeparator() + Path.GetFileName(absoluteFilePath)) };
             }
             else
             {

@@ -2,7 +2,7 @@ using Acme.DataModel.Model;
 using Acme.Actions.ActionInfo.Add;
 using Acme.Actions.ActionInfo.Remove;
 using Acme.Utils;
-using Teltarex.Studio.Services;
+using AcmeDebugStatus = Acme.Utils.AcmeDebugStatus;
 using System.Collections.Generic;
 using System.IO;
 
@@ -81,16 +81,16 @@ namespace Acme.Actions
 
                 switch (file.Category)
                 {
-                    case AcmeFileCategoryEnum.header:
-                    case AcmeFileCategoryEnum.c_code:
+                    case AcmeFileCategoryEnum.Header:
+                    case AcmeFileCategoryEnum.Source:
                         // Doc-attributed headers and sources produce no action at all, not even an
                         // import.
-                        if (file.Attribute == AcmeFileAttributeEnum.doc)
+                        if (file.Attribute == AcmeFileAttributeEnum.Doc)
                         {
                             continue;
                         }
 
-                        else if (file.Attribute == AcmeFileAttributeEnum.config)
+                        else if (file.Attribute == AcmeFileAttributeEnum.Config)
                         {
                             // A config file adds the project's config folder to the include paths,
                             // once per config file, so several config files give duplicate include
@@ -111,21 +111,21 @@ namespace Acme.Actions
 
                         break;
 
-                    case AcmeFileCategoryEnum.include:
+                    case AcmeFileCategoryEnum.Include:
                         string fileName = file.Name;
                         string resolvedIncludePath1 = fileName.ResolveIncludePath();
                         _actions.Add(new IncludeActionInfo() { IncludeFolderPath = resolvedIncludePath1 });
                         break;
 
-                    case AcmeFileCategoryEnum.library:
+                    case AcmeFileCategoryEnum.Library:
                         // A library expands to several actions: import, library name, search path
                         // and its header folders.
                         _actions.AddRange(ComputeLibraryActions(file));
                         break;
 
-                    case AcmeFileCategoryEnum.linker_script:
-                    case AcmeFileCategoryEnum.asm:
-                    case AcmeFileCategoryEnum.debugger_script:
+                    case AcmeFileCategoryEnum.LinkerScript:
+                    case AcmeFileCategoryEnum.SourceAsm:
+                    case AcmeFileCategoryEnum.DebuggerScript:
                         _actions.Add(new ImportActionInfo() { File = file });
                         break;
                 }
@@ -155,14 +155,14 @@ namespace Acme.Actions
 
                 switch (file.Category)
                 {
-                    case AcmeFileCategoryEnum.header:
-                    case AcmeFileCategoryEnum.c_code:
-                        if (file.Attribute == AcmeFileAttributeEnum.doc)
+                    case AcmeFileCategoryEnum.Header:
+                    case AcmeFileCategoryEnum.Source:
+                        if (file.Attribute == AcmeFileAttributeEnum.Doc)
                         {
                             continue;
                         }
 
-                        else if (file.Attribute == AcmeFileAttributeEnum.config)
+                        else if (file.Attribute == AcmeFileAttributeEnum.Config)
                         {
                             string folderName = DteProjectUtils.ProjectConfigFolderName;
                             string resolvedIncludePath = folderName.ResolveIncludePath();
@@ -175,20 +175,20 @@ namespace Acme.Actions
 
                         break;
 
-                    case AcmeFileCategoryEnum.include:
+                    case AcmeFileCategoryEnum.Include:
                         string fileName = file.Name;
                         string resolvedIncludePath1 = fileName.ResolveIncludePath();
                         _removeActions.Add(new RemoveIncludeActionInfo() { IncludeFolderPath = resolvedIncludePath1 });
                         break;
 
-                    case AcmeFileCategoryEnum.library:
+                    case AcmeFileCategoryEnum.Library:
                         _removeActions.AddRange(ComputeLibraryRemoveActions(file));
                         break;
 
 
-                    case AcmeFileCategoryEnum.asm:
-                    case AcmeFileCategoryEnum.linker_script:
-                    case AcmeFileCategoryEnum.debugger_script:
+                    case AcmeFileCategoryEnum.SourceAsm:
+                    case AcmeFileCategoryEnum.LinkerScript:
+                    case AcmeFileCategoryEnum.DebuggerScript:
                         _removeActions.Add(new RemoveFileActionInfo() { AcmeFile = file });
                         break;
                 }
@@ -224,14 +224,15 @@ namespace Acme.Actions
             if(!string.IsNullOrWhiteSpace(acmeComponentFile.Src))
             {
                 // Src holds header folders separated by ';'; an empty segment, such as from a
-                // trailing ';', combines to PackBasePath itself.
+                // trailing ';', gives the project folder "../".
                 var headersPath = acmeComponentFile.Src.Split(';');
 
                 foreach(var headerPath in headersPath)
                 {
-                    // Header folders are rooted at the pack base path on add.
-                    libSearchPath = Path.Combine(acmeComponentFile.PackBasePath, headerPath);
-                    actions.Add(new IncludeActionInfo() { IncludeFolderPath = libSearchPath.ReplaceWithAltDirectorySeparator() });
+                    // Header folders are imported with the library, so they are included relative
+                    // to the project like the library search path.
+                    libSearchPath = headerPath.ResolveIncludePath();
+                    actions.Add(new IncludeActionInfo() { IncludeFolderPath = libSearchPath });
                 }
             }
 
@@ -261,11 +262,8 @@ namespace Acme.Actions
 
                 foreach (var headerPath in headersPath)
                 {
-                    // On removal the header folder is taken as written in Src, without
-                    // PackBasePath, so it matches an added include only when the two strings
-                    // compare equal after separator replacement.
-                    libSearchPath = headerPath;
-                    actions.Add(new RemoveIncludeActionInfo() { IncludeFolderPath = libSearchPath.ReplaceWithAltDirectorySeparator() });
+                    libSearchPath = headerPath.ResolveIncludePath();
+                    actions.Add(new RemoveIncludeActionInfo() { IncludeFolderPath = libSearchPath });
                 }
             }
 

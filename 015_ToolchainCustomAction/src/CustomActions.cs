@@ -60,8 +60,8 @@ namespace ToolchainCustomAction {
 
                 // The archive is opened only after the library path is set, since the extractor
                 // loads the native 7z library when it is created.
-                var sz = new SevenZipExtractor(archiveFilePath);
-                sz.ExtractArchive(contentDir);
+                using (var sz = new SevenZipExtractor(archiveFilePath))
+                    sz.ExtractArchive(contentDir);
                 session.Log($"{DateTime.Now.ToString("HH:mm:ss.fff")}: Completed Extracting 7z file");
                 return 0;
             } catch (Exception ex) {

@@ -5,10 +5,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor
     using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution;
     using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Utilities;
     using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
-    using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.ModelRepository;
 
     using Project = EnvDTE.Project;
-    using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.EnvDTE;
 
     /// <summary>
     /// Decides whether framework files are linked rather than copied, and maps relative include

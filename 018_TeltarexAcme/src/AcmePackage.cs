@@ -379,7 +379,7 @@ namespace Teltarex.Acme
             {
                 // Only the first selected item is used; selection indexes start at 1.
                 var selElement = dte.SelectedItems.Item(1);
-                sourceFile = selElement.ProjectItem.FileNames[0];
+                sourceFile = selElement.ProjectItem.FileNames[1];
                 var atzipFilePath = acmeProject.GetAtzipFilePath();
                 // Names are read before the path is checked, so GetFileNames must tolerate an
                 // empty or missing path.
@@ -389,10 +389,10 @@ namespace Teltarex.Acme
                     // Archive entries are keyed by path relative to the project folder. The
                     // trailing backslash makes MakeRelativeUri treat the folder as a directory;
                     // for project C:\p\a.cproj and file C:\p\src\main.c this gives "src/main.c",
-                    // with forward slashes and URI escaping.
-                    relativePath =
+                    // with forward slashes.
+                    relativePath = Uri.UnescapeDataString(
                         new Uri(Path.GetDirectoryName(acmeProject.Project.FullName) + "\\")
-                            .MakeRelativeUri(new Uri(sourceFile)).ToString();
+                            .MakeRelativeUri(new Uri(sourceFile)).ToString());
                     if (archiveFileNames.Contains(relativePath))
                     {
                         if (extract)

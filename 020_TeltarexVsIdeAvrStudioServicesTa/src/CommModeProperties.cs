@@ -36,8 +36,8 @@ namespace Teltarex.VsIde.AvrStudio.Services.TargetService {
 
 
 		public Uri GetProdUri() {
-			
-			return new Uri(Tool?.GetToolInfo()?.WebPage);
+			var webPage = Tool?.GetToolInfo()?.WebPage;
+			return webPage == null ? null : new Uri(webPage);
 		}
 
 

@@ -917,9 +917,7 @@ static class SourceLinkUtilities
                     return (T)value;
                 }
 
-                // IsSubclassOf is always false for an interface, so this branch is never taken.
-                // Conversions go through the type converters below.
-                if ((value is IConvertible) && typeof(T).IsSubclassOf(typeof(IConvertible)))
+                if ((value is IConvertible) && typeof(IConvertible).IsAssignableFrom(typeof(T)))
                 {
                     return (T)Convert.ChangeType(value, typeof(T));
                 }

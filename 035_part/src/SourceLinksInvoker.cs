@@ -76,6 +76,10 @@ class AstInvoker : TelvoVanSoftware.VisualAssist.Interop.IMethodInvoker
                 SetLinkProperty(p_volatileArgs);
                 break;
 
+            case "LogLinkProperties":
+                LogLinkProperties(p_volatileArgs);
+                break;
+
             case "UpdatePrefs":
             {
                 // Reapplies the current options inside a factory scope so that listeners rebuild
@@ -1005,8 +1009,13 @@ class AstInvoker : TelvoVanSoftware.VisualAssist.Interop.IMethodInvoker
             return;
         }
 
-        // Expects at least two arguments. The range is half-open, so start 10 and end 12 log links
-        // on lines 10 and 11 only.
+        if ((null == pVolatileArgs) || (2 > pVolatileArgs.Length))
+        {
+            Logger.ErrorNagWholeLineCustomAssert("Invalid args count for SourceLinksAST:LogLinks;[StartLine];[EndLine]", true);
+            return;
+        }
+
+        // The range is half-open, so start 10 and end 12 log links on lines 10 and 11 only.
         int startLine = Convert.ToInt32(pVolatileArgs[0]);
         int endLine = Convert.ToInt32(pVolatileArgs[1]);
 

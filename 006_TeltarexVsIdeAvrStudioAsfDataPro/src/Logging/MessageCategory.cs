@@ -9,6 +9,10 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.Logging
 
         Warning,
 
-        Info
+        Info,
+
+        Debug,
+
+        ErrorWindowOnly
     }
 }

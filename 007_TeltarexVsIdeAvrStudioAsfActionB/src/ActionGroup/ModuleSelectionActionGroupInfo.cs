@@ -574,7 +574,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionGroup
                         var action = new DeleteActionInfo
                                             {
                                                 Distribution = Distribution,
-                                                Path = Path.Combine(Distribution.SrcDir, asfXmlLocation, "asf.xml")
+                                                Path = Path.Combine(Distribution.SrcDir, Distribution.FollowFolderStructure ? Path.Combine(asfXmlLocation, "asf.xml") : "asf.xml")
                                             };
                         Actions.Add(action);
                     }

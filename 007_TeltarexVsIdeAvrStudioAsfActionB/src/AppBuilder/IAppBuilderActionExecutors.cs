@@ -1,6 +1,5 @@
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionInfo;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfModule.Config;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfModule;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionExecutors;
 using Add = Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionInfo.Add;

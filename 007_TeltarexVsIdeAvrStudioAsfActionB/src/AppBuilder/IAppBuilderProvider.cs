@@ -1,4 +1,3 @@
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfModule.Config;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionInfo;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionFilters;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionExecutors;

@@ -3,18 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Teltarex.Studio.Services.Generation.ProjectGenerator;
 using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement;
 using Teltarex.VsIde.AvrStudio.Asf.Common;
-using Teltarex.VsIde.AvrStudio.Asf.Common.Defines;
-using Teltarex.VsIde.AvrStudio.Asf.Common.ASFFileOperations;
-using Asf.Service.Interface.Interface;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
-using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Service;
-using Asf.Service.Service;
-using Teltarex.Studio.Services.Wizards;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
 {

@@ -117,7 +117,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
 				var dicVal = configurationSettings[dicKey];
 				// Scalar values only; nested lists and dictionaries in the configuration settings
 				// are skipped here, and toolchain lists are taken from the second dictionary.
-				if (!(dicVal is List) && !(dicVal is PythonDictionary))
+				if (!(dicVal is PythonList) && !(dicVal is PythonDictionary))
 				{
 					var settingValue = configurationSettings[dicKey].ToString();
 					// When removing, each property is set to an empty string rather than dropped,
@@ -138,7 +138,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
 				foreach (var dicKey in toolchainConfigList.Keys)
 				{
 					var settingValue = toolchainConfigList[dicKey];
-					var pythonList = settingValue as List;
+					var pythonList = settingValue as PythonList;
 					// Non-list toolchain entries are ignored; removal sets an empty list.
 					if (pythonList != null)
 					{

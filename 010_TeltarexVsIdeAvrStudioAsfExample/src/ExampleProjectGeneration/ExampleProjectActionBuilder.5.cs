@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionInfo;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionInfo.Add;
-using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionInfo.Modify;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionInfo.Remove;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution;
 using Microsoft.VisualStudio.Project;

@@ -12,6 +12,8 @@ using System.Linq;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
 {
+    using Project = EnvDTE.Project;
+
     /// <summary>
     /// Strips generated items from a new example project: component removal for ARM GCC examples,
     /// otherwise deletion of every top-level item that is not a design file.

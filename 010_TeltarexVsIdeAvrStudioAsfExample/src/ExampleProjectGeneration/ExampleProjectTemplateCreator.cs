@@ -1,12 +1,8 @@
 using Asf.Service.Interface;
 using Teltarex.Studio.Services;
 using Teltarex.Studio.Utilities.Shell;
-using Teltarex.VsIde.AvrStudio.Asf.ActionBase.Action;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionInfo;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Configuration;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Project;
-using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.Reporter;
 using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
 using Teltarex.VsIde.AvrStudio.Project.ManageActions;
 using Teltarex.VsIde.AvrStudio.Project.Management;

@@ -52,9 +52,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
         /// The recursive flag decides whether prerequisites of prerequisites are walked, and
         /// includeProject adds the project itself to the list.
         /// </summary>
-        List GetPrerequisites(bool recursive, bool includeProject);
+        PythonList GetPrerequisites(bool recursive, bool includeProject);
 
-        List GetApiModulesFiles(object pymodules);
+        PythonList GetApiModulesFiles(object pymodules);
 
         string GenerateAsfHeaderContent(string asfHeaderTemplate);
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.XPath;
 using IronPython.Runtime;
-using Teltarex.Services.Interfaces;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
 {
@@ -49,7 +48,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
         /// The list returned by the script is changed in place when includeProject is true, so the
         /// project itself ends up last, after its prerequisites.
         /// </summary>
-        public List GetPrerequisites(bool val, bool includeProject)
+        public PythonList GetPrerequisites(bool val, bool includeProject)
         {
             dynamic prerequisites = _project.project.get_prerequisites(val);
             if (includeProject)
@@ -64,7 +63,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
         /// Returns the script dictionary's items as a list of key/value pairs, not the dictionary
         /// itself.
         /// </summary>
-        public List GetApiModulesFiles(dynamic pymodules)
+        public PythonList GetApiModulesFiles(dynamic pymodules)
         {            
             return _project._get_api_modules_files(pymodules).items();
         }
@@ -119,13 +118,13 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
         public string GetBuildEvent(string configuration, string buildEvent)
         {
             var buildEvents = (PythonDictionary)_project.project_build_events;
-            if (!buildEvents.has_key(configuration))
+            if (!buildEvents.ContainsKey(configuration))
             {
                 return string.Empty;
             }
 
             var dict = buildEvents[configuration] as PythonDictionary;
-            if (dict == null || !dict.has_key(buildEvent))
+            if (dict == null || !dict.ContainsKey(buildEvent))
             {
                 return string.Empty;
             }

@@ -68,7 +68,7 @@ namespace Fdk.ActionBase.ActionExecutors
             {
                 for (int i = 0; i < pathParts.Length - 1; i++)
                 {
-                    pis = pathParts[i].CreateFolder(pis, ref folderCreated).ProjectItems;
+                    pis = pathParts[i].CreateFolder(pis, out folderCreated).ProjectItems;
                 }
             }
 
@@ -110,10 +110,9 @@ namespace Fdk.ActionBase.ActionExecutors
 
              FdkTokenProcessor.PerformReplacementsInProjectFile(GetAsfXmlDictionary(), ref content);
 
-            // The StreamWriter disposes its MemoryStream, but ToArray-style data stays; resetting
-            // Position on a disposed MemoryStream throws.
+            // The writer leaves its MemoryStream open, so the stream can be rewound and read.
             var streamRes = new MemoryStream();
-            using (var sw = new StreamWriter(streamRes))
+            using (var sw = new StreamWriter(streamRes, new System.Text.UTF8Encoding(false), 1024, true))
             {
                 sw.Write(content);
                 sw.Flush();

@@ -50,7 +50,7 @@ namespace Fdk.ActionBase.ActionExecutors
             {
                 for (int i = 0; i < pathParts.Length - 1; i++)
                 {
-                    pis = pathParts[i].CreateFolder(pis, ref folderCreated).ProjectItems;
+                    pis = pathParts[i].CreateFolder(pis, out folderCreated).ProjectItems;
                 }
             }
 

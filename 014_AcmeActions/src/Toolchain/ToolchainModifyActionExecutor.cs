@@ -15,8 +15,8 @@ namespace Acme.Actions.Toolchain
 
         XmlNodeList envConfigurationList;
 
-        private const string COMPILERCONFIGOPTIONS = "/environment/configurations/configuration/compiler-config/option";
-        private const string LINKERCONFIGOPTIONS = "/environment/configurations/configuration/linker-config/option";
+        private const string COMPILERCONFIGOPTIONS = "compiler-config/option";
+        private const string LINKERCONFIGOPTIONS = "linker-config/option";
 
         #endregion
         #region Protected Methods
@@ -68,8 +68,7 @@ namespace Acme.Actions.Toolchain
 
             foreach (XmlNode envConfiguration in envConfigurationList)
             {
-                // CanApplyToIDEConfiguration always returns true, so every environment
-                // configuration is applied to every build configuration.
+                // Only the environment configuration named like this build configuration applies.
                 if (CanApplyToIDEConfiguration(envConfiguration, configProperties.Name))
                 {
                     dynamic compilerConfigModifier = GetCompilerConfigModifier(configPropertiesList);
@@ -90,7 +89,8 @@ namespace Acme.Actions.Toolchain
             // Throws NullReferenceException if the environment or name attribute is missing.
             var environment = envConfiguration.Attributes["environment"].Value;
             var configurationName = envConfiguration.Attributes["name"].Value;
-            return true;
+            // An environment configuration applies to the build configuration of the same name.
+            return string.Equals(configurationName, (string)configPropertiesName, StringComparison.OrdinalIgnoreCase);
         }
 
         #endregion

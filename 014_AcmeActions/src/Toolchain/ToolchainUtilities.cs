@@ -9,7 +9,7 @@ namespace Acme.Actions.Toolchain
     {
 
         #region Public Methods
-        public static String GetStudioToolchainPropertyId(XmlNode startToolchainProperty)
+        public static String GetStudioToolchainPropertyId(this XmlNode startToolchainProperty)
         {
             // Maps an id such as "avrgcc_linker_misc" to "avrgcc.linker.misc".
             return startToolchainProperty.Attributes["id"].Value.Replace("_", ".");
@@ -51,8 +51,8 @@ namespace Acme.Actions.Toolchain
             XmlNode returnNode = null;
             foreach (XmlNode node in xmlNodeList)
             {
-                // Every node matches, so the result comes from the last node in the list, or is
-                // null if the list is empty.
+                // The last node named like the IDE configuration gives the result, or null when
+                // none matches.
                 if (ToolchainModifyActionExecutor.CanApplyToIDEConfiguration(node, configurationName))
                     returnNode = node.SelectSingleNode(xPath);
             }

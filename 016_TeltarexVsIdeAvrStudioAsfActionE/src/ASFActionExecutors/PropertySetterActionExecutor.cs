@@ -10,6 +10,8 @@ using EnvDTE;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors
 {
+    using Project = EnvDTE.Project;
+
     /// <summary>
     /// Applies the settable properties of one action to the build configurations chosen by its
     /// ProjectConfiguration value: Debug, Release, or all of them for Both and any other value.
@@ -74,7 +76,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors
                             }
                         }
                         break;
-                    case ProjectConfiguration.Both:
+                    case ProjectConfiguration.All:
                     default:
                         foreach (AvrProjectConfig projectConfig in project.ConfigurationManager.ProjectConfigurations)
                         {

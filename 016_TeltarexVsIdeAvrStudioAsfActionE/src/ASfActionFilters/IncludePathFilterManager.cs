@@ -4,6 +4,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASfActionFilters
     using Teltarex.Studio.Extensibility.Toolchain;
     using Teltarex.VsIde.AvrStudio.Project.Management;
     using Teltarex.VsIde.AvrStudio.Utils;
+    using Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.Properties;
+    using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
     using System;
     using System.Collections.Generic;
     using System.Windows;
@@ -12,6 +14,24 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASfActionFilters
 
     internal static class IncludePathFilterManager
     {
+        /// <summary>
+        /// Whether the include path is set in every configuration of the project (All) or in at
+        /// least one (Any). The reason tells that the path is already present, or that it is not.
+        /// </summary>
+        public static bool IsFolderPathInIncludePathSettings(string includeFolderPath, EnvDTE.Project project, IncludePathFilterType filterType, out string reason)
+        {
+            var projectNode = (AvrProjectNode)project.Object;
+            bool is32BitToolchain = ProjectUtilities.GetToolchain(projectNode.GetProjectProperty("ToolchainName")) == "Avr32Gcc";
+            var results = new List<bool>();
+            foreach (var config in projectNode.ConfigurationManager.ProjectConfigurations)
+            {
+                results.Add(DoesConfigurationContainIncludeFolderPath((AvrProjectConfigProperties)config.ConfigurationProperties, includeFolderPath, is32BitToolchain));
+            }
+            bool isInSettings = results.Count > 0 && (filterType == IncludePathFilterType.All ? results.TrueForAll(r => r) : results.Contains(true));
+            reason = string.Format(isInSettings ? Resources.IncludeFolderPathAlreadyPresentCannotAdd : Resources.IncludePathNotPresentCannotRemove, includeFolderPath, "compiler.directories.IncludePaths");
+            return isInSettings;
+        }
+
         /// <summary>
         /// Reads project settings on the WPF dispatcher thread and blocks until the check finishes.
         /// With no dispatcher it reports false.

@@ -41,12 +41,12 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.Providers
 		/// </summary>
 		public string ProviderType
 		{
-			get { return AppBuilderProviderType.Avr.ToString(); }
+			get { return AppBuilderProviderType.AvrStudio5.ToString(); }
 		}
 
 		public string Name
 		{
-			get { return AppBuilderProviderType.Avr.ToString(); }
+			get { return AppBuilderProviderType.AvrStudio5.ToString(); }
 		}
 	}
 }

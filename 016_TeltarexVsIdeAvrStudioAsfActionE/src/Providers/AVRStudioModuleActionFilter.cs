@@ -1,4 +1,3 @@
-using Asf.Lib;
 using Teltarex.Studio.Services;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionFilters;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionInfo.Add;

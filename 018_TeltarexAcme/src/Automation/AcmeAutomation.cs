@@ -1,5 +1,4 @@
 using Acme.DataModel.Model;
-using Teltarex.Acme.Diagnostics.model;
 using Teltarex.Acme.Wizard.Pages.ViewModel;
 using EnvDTE;
 using EnvDTE80;

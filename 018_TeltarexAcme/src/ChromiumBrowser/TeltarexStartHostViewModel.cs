@@ -1,13 +1,9 @@
 using Acme.DataModel.Model;
-using Acme.DataModel.Model.Compiler;
 using Acme.Utils;
 using Acme.Utils.AcmeDebugStatus;
-using Acme.Utils.Category;
-using Teltarex.Acme.Diagnostics.model;
 using Teltarex.Acme.ProjectConfig;
 using Teltarex.Acme.Server;
 using Teltarex.Acme.Utils;
-using Teltarex.Acme.Utils.Operation;
 using Teltarex.Acme.Wizard.Pages.ViewModel;
 using EnvDTE;
 using EnvDTE80;
@@ -20,7 +16,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Web.UI;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Media;
@@ -57,8 +52,7 @@ namespace Teltarex.Acme.ChromiumBrowser
         private string _errorText = string.Empty;
 
         /// <summary>
-        /// Cef.Initialize runs in every constructor call, so this type is expected to be built only
-        /// once per process.
+        /// The browser engine is started once per process; later hosts reuse it.
         /// </summary>
         public TeltarexStartHostViewModel(IHttpRequestHandler httpRequestHandler)
         {
@@ -69,7 +63,8 @@ namespace Teltarex.Acme.ChromiumBrowser
             settings.BrowserSubprocessPath = new List<string>() { System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "CefSharp.BrowserSubprocess.exe" }.Aggregate(Path.Combine);
             settings.CefCommandLineArgs.Add("disable-surfaces", "1"); 
             settings.CefCommandLineArgs.Add("disable-gpu", "1");  
-            Cef.Initialize(settings);
+            if (!Cef.IsInitialized)
+                Cef.Initialize(settings);
         }
 
         /// <summary>

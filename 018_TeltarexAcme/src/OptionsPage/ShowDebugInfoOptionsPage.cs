@@ -1,4 +1,5 @@
 using Teltarex.Acme.OptionsPage;
+using Acme.Utils;
 using Acme.Utils.AcmeDebugStatus;
 using Microsoft.VisualStudio.Shell;
 using System.ComponentModel;

@@ -3,6 +3,7 @@ using Acme.DataModel.Model;
 using Acme.PackManager;
 using Acme.PackManager.PackDistribution;
 using Acme.Utils;
+using StatusLogger = Acme.Utils.StatusLogger;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -354,7 +355,7 @@ namespace Teltarex.Acme.ProjectConfig
                         // Linker scripts go under Device_Startup with a backslash.
                         // GetLinkerScriptPath uses a forward slash.
                         acmeFile.Name = @"Device_Startup\" + acmeFile.Name;
-                        acmeFile.Attribute = AcmeFileAttributeEnum.LinkerScript;
+                        acmeFile.Attribute = AcmeFileAttributeEnum.Linkerscript;
                     }
                     nonSecureAcmeFiles.Add(acmeFile);
                 }

@@ -4,13 +4,14 @@ using System.IO;
 using System.Linq;
 using Acme.PackManager;
 using Acme.Utils;
+using AcmeDebugStatus = Acme.Utils.AcmeDebugStatus;
 using TeltarexStudioServices = Teltarex.Studio.Services;
 
 namespace Teltarex.Acme.ProjectConfig
 {
   public class ProjectVersionController
   {
-    public static string FileNamePattern = "Teltarex_Start_{0}.atzip";
+    public static string FileNamePattern = "Teltarex_Start_{0}.zip";
     public static string BackupFolderName = ".teltarex-start-backup";
     public static string FileExtension = ".zip";
 
@@ -45,14 +46,12 @@ namespace Teltarex.Acme.ProjectConfig
       if (string.IsNullOrEmpty(projectFolder))
         return string.Format(FileNamePattern, 1);
 
-      // This overwrites the shared static pattern, so a later snapshot saved without a name uses
-      // "<project>_{n}.zip" instead of the default ".atzip" pattern.
-      FileNamePattern = acmeProject.Name + "_{0}.zip";
+      var fileNamePattern = acmeProject.Name + "_{0}" + FileExtension;
       var rootFolder = Path.GetDirectoryName(projectFolder);
       var backupFolder = Path.Combine(rootFolder, BackupFolderName);
       // This call can delete old snapshots when the folder holds too many, even though it only
       // suggests a name.
-      return string.Format(FileNamePattern, GetNextPossibleNumber(backupFolder)).Replace(FileExtension, "");
+      return string.Format(fileNamePattern, GetNextPossibleNumber(backupFolder, fileNamePattern)).Replace(FileExtension, "");
     }
 
     public static void TakeSnapshotOfCurrentState(IAcmeProject acmeProject, string fileName = "")
@@ -99,8 +98,9 @@ namespace Teltarex.Acme.ProjectConfig
 
           // Only the first component receives the merged file list, so the pdsc model ends up
           // holding every collected file, including ones found on disk.
-          var pdscComponent = pdsc.components?.Component?.ToList()[0].files;
-          pdscComponent.files = filesToAdd.Values.ToArray();
+          var pdscComponent = pdsc.components?.Component?.FirstOrDefault()?.files;
+          if (pdscComponent != null)
+            pdscComponent.files = filesToAdd.Values.ToArray();
 
           //Add .gpdsc and gpdsc_teltarex extensions to zip along with *_atstart.json
           var gpdscFileFullPath = acmeProject.GetGpdscFilePath();
@@ -122,10 +122,9 @@ namespace Teltarex.Acme.ProjectConfig
           if (!Directory.Exists(backupFolder))
             Directory.CreateDirectory(backupFolder);
 
-          var nextPossibleNumber = GetNextPossibleNumber(backupFolder);
-          // A given name has "atzip" removed and ".zip" appended, so "v2.atzip" becomes "v2..zip".
-          var atZipFile = string.IsNullOrEmpty(fileName) ? string.Format(FileNamePattern, nextPossibleNumber) : 
-                                                          $"{fileName.Replace("atzip", "")}{FileExtension}";
+          // A given name has ".atzip" removed and ".zip" appended, so "v2.atzip" becomes "v2.zip".
+          var atZipFile = string.IsNullOrEmpty(fileName) ? string.Format(FileNamePattern, GetNextPossibleNumber(backupFolder, FileNamePattern)) :
+                                                          $"{fileName.Replace(".atzip", "")}{FileExtension}";
           zip.Save(Path.Combine(backupFolder, atZipFile));
         }
       }
@@ -166,12 +165,12 @@ namespace Teltarex.Acme.ProjectConfig
           continue;
         }
 
-        if (!File.Exists(x.FileNames[0]))
+        if (!File.Exists(x.FileNames[1]))
           continue;
 
         // Adding the trailing separator makes the project folder the base directory, so the result
-        // is relative (e.g. "src/main.c"). Uri escaping is kept, so spaces show up as %20.
-        var file = new Uri($"{projectFolder}\\").MakeRelativeUri(new Uri(x.FileNames[0])).ToString();
+        // is relative (e.g. "src/main.c"). Uri escaping is undone, so spaces stay spaces.
+        var file = Uri.UnescapeDataString(new Uri($"{projectFolder}\\").MakeRelativeUri(new Uri(x.FileNames[1])).ToString());
         if (!filesToAdd.ContainsKey(file))
           filesToAdd.Add(file, new PdscFile()
           {
@@ -182,7 +181,7 @@ namespace Teltarex.Acme.ProjectConfig
       }
     }
 
-    static int GetNextPossibleNumber(string backupFolder)
+    static int GetNextPossibleNumber(string backupFolder, string fileNamePattern)
     {
       try
       {
@@ -213,10 +212,11 @@ namespace Teltarex.Acme.ProjectConfig
           currentCount--;
           sortedFiles.Remove(file);
         }
-        // The number is the count of kept files plus one, not the highest number in use. With a
-        // limit of 5 and files _1.._5 present, _1 is deleted and 5 is returned again, which
-        // overwrites the existing _5.
-        return sortedFiles.Any() ? sortedFiles.Count() + 1 : 1;
+        // The count of kept files plus one, moved past any snapshot that already has that number.
+        var number = sortedFiles.Count() + 1;
+        while (File.Exists(Path.Combine(backupFolder, string.Format(fileNamePattern, number))))
+          number++;
+        return number;
       }
       catch (Exception e)
       {

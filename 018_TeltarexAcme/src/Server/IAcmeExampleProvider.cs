@@ -1,4 +1,3 @@
-using Acme.DataModel.Model.Compiler;
 using System.Collections.Generic;
 
 namespace Teltarex.Acme.Server

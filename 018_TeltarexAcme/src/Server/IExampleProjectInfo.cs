@@ -1,5 +1,3 @@
-using Acme.DataModel.Model.Compiler;
-using Acme.Utils.Category;
 using System.Collections.Generic;
 
 namespace Teltarex.Acme.Server

@@ -6,6 +6,7 @@ using Teltarex.Studio.Services;
 using Teltarex.Studio.Services.Pack;
 using Acme.PackManager.PackDistribution;
 using Acme.PackManager;
+using QueryConditionType = Acme.PackManager.QueryConditionType;
 
 namespace Teltarex.Acme.StartupComponentHandler
 {

@@ -81,16 +81,15 @@ namespace Asf.SourceControlManager.BaseClasses
 
         private void ProcessCallerFailed(object sender, ThreadExceptionEventArgs e)
         {
-            // Both the Failed status and the completion signal are raised only when a
-            // reference-name subscriber exists.
+            // The failure is logged as a reference-name line when a subscriber exists.
             if (this.EventUpdateReferenceNameHandler != null)
             {
                 this.EventUpdateReferenceNameHandler(e.Exception.Message, false);
-                SignalCompletion(false);
-                if (this.EventFetchStatus != null)
-                { 
-                    EventFetchStatus(EFetchState.Failed, null);
-                }
+            }
+            SignalCompletion(false);
+            if (this.EventFetchStatus != null)
+            { 
+                EventFetchStatus(EFetchState.Failed, e.Exception.Message);
             }
         }
 

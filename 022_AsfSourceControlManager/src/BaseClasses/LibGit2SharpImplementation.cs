@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Runtime.ExceptionServices;
 using LibGit2Sharp;
+using Version = System.Version;
 
 namespace Asf.SourceControlManager.BaseClasses
 {
@@ -81,9 +82,9 @@ namespace Asf.SourceControlManager.BaseClasses
         {
             using (Repository repo = new Repository(RepositoryPath))
             {
-                // Assumes the tag exists and is annotated and points at a commit; a lightweight
-                // tag or a missing name makes a cast or lookup throw.
-                Tree tree = ((Commit)((Tag)repo.Tags[asfTag.Name]).Target).Tree;
+                // Assumes the tag exists and points, directly or through its annotation, at a
+                // commit; a missing name makes the lookup throw.
+                Tree tree = ((Commit)repo.Tags[asfTag.Name].PeeledTarget).Tree;
                 TreeEntry treeEntry = null;
                 // Only the top level of the tree is scanned, so a path containing a folder
                 // separator never matches here.
@@ -104,7 +105,7 @@ namespace Asf.SourceControlManager.BaseClasses
                 {
                     // The stream is taken from a repository disposed on return, so read it before
                     // relying on it further.
-                    return repo.Lookup<Blob>(treeEntry.Target.Id.Sha).ContentStream;
+                    return repo.Lookup<Blob>(treeEntry.Target.Id.Sha).GetContentStream();
                 }
             }
         }
@@ -114,7 +115,7 @@ namespace Asf.SourceControlManager.BaseClasses
 
             // Passing the Commit type means a SHA naming any other kind of object gives null here,
             // and so a null result.
-            GitObject obj = repo.Lookup(new ObjectId(sha), GitObjectType.Commit);
+            GitObject obj = repo.Lookup(new ObjectId(sha), ObjectType.Commit);
             if(obj != null)
             {
                 if(obj is Commit)
@@ -127,7 +128,7 @@ namespace Asf.SourceControlManager.BaseClasses
                     {
                         if (treeEntry.Target is Blob)
                         {
-                            return (treeEntry.Target as Blob).ContentStream;
+                            return (treeEntry.Target as Blob).GetContentStream();
                         }
                     }
                 }
@@ -139,9 +140,8 @@ namespace Asf.SourceControlManager.BaseClasses
         {
             if(IsBareRepository==true)
             {
-                // For a bare repository, Repository.Init opens the existing one; the property is
-                // read twice, and each read opens the repository.
-                using (Repository repo = Repository.Init(RepositoryPath, IsBareRepository))
+                // The property is read once more here, and each read opens the repository.
+                using (Repository repo = new Repository(RepositoryPath))
                 {
                     return GetFileStream(repo, sha, relativePathOfFile);
                 }
@@ -182,11 +182,13 @@ namespace Asf.SourceControlManager.BaseClasses
             {
                 // Tags are fetched with TagFetchMode.All so that Tags reflects the server after a
                 // successful fetch.
-                repo.Fetch("origin", TagFetchMode.All, null, null, MyUpdateTipsHandler, MyTransferProgressHandler, null);
-                Commit commit = repo.Branches["master"].Tip;
-                // The soft reset moves HEAD to the master tip without touching the index or
-                // working files; it needs the fetch to have updated refs first.
-                repo.Reset(ResetOptions.Soft, commit); //Fetch must be done first
+                var refSpecs = repo.Network.Remotes["origin"].FetchRefSpecs.Select(x => x.Specification);
+                LibGit2Sharp.Commands.Fetch(repo, "origin", refSpecs, new FetchOptions { TagFetchMode = TagFetchMode.All, OnUpdateTips = MyUpdateTipsHandler, OnTransferProgress = MyTransferProgressHandler }, null);
+                Commit commit = repo.Branches["origin/HEAD"].Tip;
+                // The soft reset moves HEAD to the fetched origin/HEAD, as the command-line
+                // backend does, without touching the index or working files; it needs the fetch
+                // to have updated refs first.
+                repo.Reset(ResetMode.Soft, commit); //Fetch must be done first
                 if (EventFetchStatus != null)
                 {
                     EventFetchStatus(EFetchState.Succeeded);
@@ -294,7 +296,7 @@ namespace Asf.SourceControlManager.BaseClasses
                         LibGit2Sharp.Remote remote = repo.Network.Remotes.First();
                         // Keeps only tag refs and skips the peeled "^{}" entries so each annotated
                         // tag appears once.
-                        remoteTags = repo.Network.ListReferences(remote).Where(x => x.CanonicalName.Contains("refs/tags") && !x.CanonicalName.Contains("^{}"));
+                        remoteTags = repo.Network.ListReferences(remote).Where(x => x.CanonicalName.Contains("refs/tags") && !x.CanonicalName.Contains("^{}")).Select(x => x.ResolveToDirectReference());
                     }
                 }
                 catch (LibGit2SharpException)
@@ -330,7 +332,7 @@ namespace Asf.SourceControlManager.BaseClasses
             List<AsfTag> asfTags = new List<AsfTag>();
             foreach (var localTag in localTags)
             {
-                AsfTag aTag = new AsfTag() { CanonicalName = localTag.CanonicalName, Name = localTag.Name };
+                AsfTag aTag = new AsfTag() { CanonicalName = localTag.CanonicalName, Name = localTag.FriendlyName };
                 ConstrustAsfTag(localTag.Target, ref aTag);
                 asfTags.Add(aTag);
             }
@@ -350,9 +352,10 @@ namespace Asf.SourceControlManager.BaseClasses
 
             asfTag.Sha = gitObject.Sha;
             // An annotated tag takes name, author and date from the tag object, overriding the
-            // reference name.
+            // reference name, and the sha of the commit it points at, which file reads look up.
             if (gitObject is LibGit2Sharp.TagAnnotation)
             {
+                asfTag.Sha = ((LibGit2Sharp.TagAnnotation)gitObject).Target.Sha;
                 asfTag.Name = ((LibGit2Sharp.TagAnnotation)gitObject).Name;
                 asfTag.Author = ((LibGit2Sharp.TagAnnotation)gitObject).Tagger.Name;
                 asfTag.Message = ((LibGit2Sharp.TagAnnotation)gitObject).Message;
@@ -368,7 +371,7 @@ namespace Asf.SourceControlManager.BaseClasses
             }
         }
 
-        private int MyTransferProgressHandler(LibGit2Sharp.TransferProgress progress)
+        private bool MyTransferProgressHandler(LibGit2Sharp.TransferProgress progress)
         {
             if (EventTransferProgressHandler != null)
             {
@@ -379,17 +382,17 @@ namespace Asf.SourceControlManager.BaseClasses
                 };
                 EventTransferProgressHandler(progress1); 
             }
-            // Returning zero lets the transfer continue.
-            return 0;
+            // Returning true lets the transfer continue.
+            return true;
         }
 
-        int MyUpdateTipsHandler(string referenceName, ObjectId oldId, ObjectId newId)
+        bool MyUpdateTipsHandler(string referenceName, ObjectId oldId, ObjectId newId)
         {
             if(EventUpdateReferenceNameHandler != null)
             {
                 EventUpdateReferenceNameHandler(referenceName);
             }
-            return 0;
+            return true;
         }
 
         /// <summary>

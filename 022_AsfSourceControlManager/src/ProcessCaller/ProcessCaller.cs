@@ -155,6 +155,12 @@ namespace Asf.SourceControlManager.ProcessCaller
                         return;
                     }
                 }
+                // A non-zero exit code, such as a fetch that cannot reach the remote, fails the
+                // operation.
+                if (this._process.ExitCode != 0)
+                {
+                    FailOperation(new Exception(string.Format("{0} {1} exited with code {2}", _executableName, _arguments, this._process.ExitCode)));
+                }
             }
             catch (Exception e)
             {

@@ -69,8 +69,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Common.AppBuilder
 							// Assembly projects, matched case-insensitively, get no warning.
 							if (language == null || !language.ToLower().Equals("assembly"))
 							{
-								Logger.LogMessage(MessageCategory.Warn,
-										string.Format(Properties.Resources.DeviceInProjectNotSupported,
+								Logger.LogMessage(MessageCategory.Warning,
+										string.Format(Resources.DeviceInProjectNotSupported,
 									deviceName,
 									projectNode.ProjectName));
 							}
@@ -86,7 +86,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Common.AppBuilder
 				}
 				else
 				{
-					Logger.LogMessage(MessageCategory.Warn,
+					Logger.LogMessage(MessageCategory.Warning,
 					string.Format(Resources.DeviceInProjectNotSupported, deviceName, e.Message), e.InnerException);
 				}
 			}

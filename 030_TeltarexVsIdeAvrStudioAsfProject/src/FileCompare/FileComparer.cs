@@ -293,7 +293,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.FileCompare
             {
                 // The process is started without waiting for it, so this method returns while the
                 // diff tool is still open. Temporary extracted files are not removed here.
-                Process.Start(new ProcessStartInfo(fileCompareApplicationPath.Trim(), commandLineArgs.Trim()));
+                System.Diagnostics.Process.Start(new ProcessStartInfo(fileCompareApplicationPath.Trim(), commandLineArgs.Trim()));
             }
             catch (Exception exp)
             {
@@ -370,7 +370,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.FileCompare
             // selected file is supported and an imported file, is compared.
             if (fileNode != null)
             {
-                string relativePath = fileNode.GetRelativePathOfSelectedItem();
+                string relativePath = ProjectUtilities.GetRelativePathOfSelectedItem(fileNode);
                 // Normalised to the separator form used as keys in ImportedFiles, so the lookup in
                 // CompareFileWithBase can match.
                 relativePath = relativePath.ReplaceWithAltDirectorySeparator();

@@ -80,9 +80,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.FileCompare
                 string fileHash = FileHash.ComputeFileHashAsString(file2Path);
                 bool result = false;
 
-                // The comparison ignores case, but Base64 is case-sensitive, so two digests whose
-                // encodings differ only in letter case would be reported as equal.
-                if (string.Compare(originalHash, fileHash, true) == 0)
+                if (string.CompareOrdinal(originalHash, fileHash) == 0)
                 {
                     result = true;
                 }

@@ -10,7 +10,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.FrameworkConfig {
 		public static ProjectFrameworkConfig Read(EnvDTE.Project project) {
 			try {
 				string frameworkConfigProjectPropertiesXml = null;
-				var asfProject = project.GetAsfProject();
+				var asfProject = ProjectUtilities.GetAsfProject(project);
 				if (asfProject != null) {
 					frameworkConfigProjectPropertiesXml = asfProject.GetAppBuilderFrameworkConfigXml();
 				}

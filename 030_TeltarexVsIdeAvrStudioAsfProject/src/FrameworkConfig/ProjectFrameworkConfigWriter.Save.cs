@@ -84,7 +84,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.FrameworkConfig {
                     "project", 
                     new XAttribute("id", projectInfo.Id), 
                     new XAttribute("value", projectInfo.ActionType), 
-                    new XAttribute("config", projectInfo.ConfigValue),
+                    projectInfo.ConfigValue == null ? null : new XAttribute("config", projectInfo.ConfigValue),
 					new XAttribute("content-id", projectInfo.ContentId));
 
 			frameworkDataElement.Add(projectElement);
@@ -96,7 +96,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.FrameworkConfig {
                     "board", 
                     new XAttribute("id", projectInfo.Id), 
                     new XAttribute("value", projectInfo.ActionType), 
-                    new XAttribute("config", projectInfo.ConfigValue),
+                    projectInfo.ConfigValue == null ? null : new XAttribute("config", projectInfo.ConfigValue),
 					new XAttribute("content-id", projectInfo.ContentId));
 
 			frameworkDataElement.Add(projectElement);
@@ -114,7 +114,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.FrameworkConfig {
 		private static void AddSelectedOption(ModuleActionItem selectedOptionInfo, XContainer optionsElement) {
 			// A non-action config value is written into config with value "Add"; the reader keeps
 			// the config attribute for that case, so it round-trips.
-			var e = new XElement("option", new XAttribute("id", selectedOptionInfo.ModuleId), new XAttribute("value", selectedOptionInfo.ActionType), new XAttribute("config", selectedOptionInfo.ConfigValue), new XAttribute("content-id", selectedOptionInfo.ContentId));
+			var e = new XElement("option", new XAttribute("id", selectedOptionInfo.ModuleId), new XAttribute("value", selectedOptionInfo.ActionType), selectedOptionInfo.ConfigValue == null ? null : new XAttribute("config", selectedOptionInfo.ConfigValue), new XAttribute("content-id", selectedOptionInfo.ContentId));
 			optionsElement.Add(e);
 		}
 

@@ -11,16 +11,21 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
         /// <summary>
         /// the browser IAsfService supports the action (see IAsfContainerService.IsActionSupported)
         /// </summary>
-        SUPPORTED,
+        SUPPORTED = 1,
 
         /// <summary>
         /// the browser IAsfService action is enabled
         /// </summary>
-        ENABLED,
+        ENABLED = 2,
 
         /// <summary>
         ///  the browser IAsfService does not support the action
         /// </summary>
-        NOTSUPPORTED
+        NOTSUPPORTED = 4,
+
+        /// <summary>
+        /// the command is not shown
+        /// </summary>
+        HIDDEN = 8
     }
 }

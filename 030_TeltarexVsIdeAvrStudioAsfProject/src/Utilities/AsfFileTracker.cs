@@ -33,9 +33,6 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
 
         protected AsfFileTracker()
         {
-            // The document tracker is set up in the constructor, so document events are handled
-            // even before either Initialize overload runs.
-            DocumentTracker.Instance.Initialize();
             DocumentTracker.Instance.DocumentStatusChanged += Instance_DocumentStatusChanged;
         }
 

@@ -1,7 +1,6 @@
 using EnvDTE;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Command;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfModule;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.ProjectData;
@@ -54,9 +53,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
 			// the version is silently not recorded.
 			if (projectFrameworkConfig != null && projectFrameworkConfig.ExtensionsUsed != null)
 			{
-				if (projectFrameworkConfig.ExtensionsUsed.ContainsKey(Globals.GlobalNames.AsfContentId))
+				if (projectFrameworkConfig.ExtensionsUsed.ContainsKey(DataProvider.Globals.GlobalNames.AsfContentId))
 				{
-					projectFrameworkConfig.ExtensionsUsed[Globals.GlobalNames.AsfContentId].Version = version;
+					projectFrameworkConfig.ExtensionsUsed[DataProvider.Globals.GlobalNames.AsfContentId].Version = version;
 					ProjectFrameworkConfigWriter.Write(projectFrameworkConfig, GetEnvDteProject());
 				}
 				else
@@ -65,13 +64,13 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
 					// id, and Eid is its lowercase form.
 					ProjectFrameworkConfigExtensionInfo projectFrameworkConfigExtensionInfo = new ProjectFrameworkConfigExtensionInfo
 							{
-								Uuidref = Globals.GlobalNames.AsfContentId,
+								Uuidref = DataProvider.Globals.GlobalNames.AsfContentId,
 								Version = version,
-								Eid = Globals.GlobalNames.AsfContentId.ToLower(),
+								Eid = DataProvider.Globals.GlobalNames.AsfContentId.ToLower(),
 								Description = string.Empty
 							};
 
-					projectFrameworkConfig.ExtensionsUsed.Add(Globals.GlobalNames.AsfContentId, projectFrameworkConfigExtensionInfo);
+					projectFrameworkConfig.ExtensionsUsed.Add(DataProvider.Globals.GlobalNames.AsfContentId, projectFrameworkConfigExtensionInfo);
 					ProjectFrameworkConfigWriter.Write(projectFrameworkConfig, GetEnvDteProject());
 				}
 			}
@@ -87,9 +86,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
 
 			if (projFrameworkConfig != null && projFrameworkConfig.ExtensionsUsed != null)
 			{
-				if (projFrameworkConfig.ExtensionsUsed.ContainsKey(Globals.GlobalNames.AsfContentId))
+				if (projFrameworkConfig.ExtensionsUsed.ContainsKey(DataProvider.Globals.GlobalNames.AsfContentId))
 				{
-					return projFrameworkConfig.ExtensionsUsed[Globals.GlobalNames.AsfContentId].Version;
+					return projFrameworkConfig.ExtensionsUsed[DataProvider.Globals.GlobalNames.AsfContentId].Version;
 				}
 			}
 
@@ -373,7 +372,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
 					// decides whether this branch applies.
 					distro = GetDistribution(extInfo.Uuidref, extInfo.Version);
 				}
-				else if (contentId == Globals.GlobalNames.AsfContentId)
+				else if (contentId == DataProvider.Globals.GlobalNames.AsfContentId)
 				{
 					string asfVersionText = GetAsfVersionText();
 					distro = GetDistribution(contentId, asfVersionText);
@@ -438,7 +437,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
 		{
 			bool isUserBoard = false;
 			string projectId = this.GetProjectFrameworkConfig().ProjectInfo.Id;
-			AsfDistribution asfDistribution = AsfDistributionManager.Instance.GetVersion(Globals.GlobalNames.AsfContentId, this.GetAsfVersionText());
+			AsfDistribution asfDistribution = AsfDistributionManager.Instance.GetVersion(DataProvider.Globals.GlobalNames.AsfContentId, this.GetAsfVersionText());
 			// GetBoardProject is called twice on the same id. Both calls must return the same data
 			// for the check to hold.
 			if (asfDistribution != null && asfDistribution.GetBoardProject(projectId) != null && asfDistribution.GetBoardProject(projectId).IsUserBoard)
@@ -453,7 +452,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
 		{
 			bool ifUserBoardHasDevice = true;
 			string projectId = this.GetProjectFrameworkConfig().ProjectInfo.Id;
-			AsfDistribution asfDistribution = AsfDistributionManager.Instance.GetVersion(Globals.GlobalNames.AsfContentId, this.GetAsfVersionText());
+			AsfDistribution asfDistribution = AsfDistributionManager.Instance.GetVersion(DataProvider.Globals.GlobalNames.AsfContentId, this.GetAsfVersionText());
 			// The result is true unless a matching board project exists with a blank Device, so it
 			// is also true when no distribution or board project is found.
 			if (asfDistribution != null && asfDistribution.GetBoardProject(projectId) != null && string.IsNullOrWhiteSpace(asfDistribution.GetBoardProject(projectId).Device))

@@ -8,13 +8,9 @@ using System.Text.RegularExpressions;
 using Teltarex.Studio.Services;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.ExtensionModel;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Globals;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Logging;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Models;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Models.ReferenceBoards;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Utilities;
-using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Models;
 using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Properties;
 using Teltarex.VsIde.AvrStudio.Project.Management;
 using EnvDTE;
@@ -1020,7 +1016,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
             {
                 // The failure is logged only when the language had not been read yet.
                 if (String.IsNullOrEmpty(language))
-                    Logger.LogMessage(MessageCategory.Normal, String.Format(Resources.CouldNotGetLanguageFromTheProject), exception);
+                    Logger.LogMessage(MessageCategory.Info, String.Format(Resources.CouldNotGetLanguageFromTheProject), exception);
             }
             return false;
         }

@@ -18,7 +18,7 @@ namespace Teltarex.VsIde.AvrStudio.Services.KitCommunication.KitCommunicationSer
 
         protected void OnKitConnectionModified(IKitInfo kitInfo, bool connected)
         {
-            KitConnectionModified(this, new KitConnectionStatusEventArgs<IKitInfo>(kitInfo, connected));
+            KitConnectionModified?.Invoke(this, new KitConnectionStatusEventArgs<IKitInfo>(kitInfo, connected));
         }
 
         public void Dispose()

@@ -30,6 +30,10 @@ namespace Toolchain.XC8ToolchainProvider.XC8Common.PackageLocator
             using (localKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, registryView))
             using (xc8RegistryKey = localKey.OpenSubKey(GetWindowsRegistrationHive()))
             {
+                if (xc8RegistryKey == null)
+                {
+                    return xc8Subkeys;
+                }
                 xc8Subkeys =
                     xc8RegistryKey.GetSubKeyNames().
                     Where(x => x.StartsWith("MPLAB XC8 C Compiler")).ToList();
@@ -56,20 +60,18 @@ namespace Toolchain.XC8ToolchainProvider.XC8Common.PackageLocator
                 {
                     if (xc8RegistryKey != null)
                     {
-                        // Keeps only digits and dots, so "v2.36" becomes "2.36"; a missing
-                        // DisplayVersion value throws.
-                        string xc8Version = Regex.Replace(xc8RegistryKey.GetValue("DisplayVersion").ToString(), "[^0-9.]", "");
-                        if (!string.IsNullOrEmpty(xc8Version))
+                        // Keeps only digits and dots, so "v2.36" becomes "2.36"; entries without a
+                        // valid version or an install location are skipped.
+                        string xc8Version = Regex.Replace(Convert.ToString(xc8RegistryKey.GetValue("DisplayVersion")), "[^0-9.]", "");
+                        string installLocation = Convert.ToString(xc8RegistryKey.GetValue("InstallLocation"));
+                        Version thisXC8Version;
+                        if (Version.TryParse(xc8Version, out thisXC8Version) && !string.IsNullOrEmpty(installLocation))
                         {
-                            // Throws on a result such as "2" or "2..3" that is not a valid
-                            // Version.
-                            Version thisXC8Version = new Version(xc8Version);
                             if (thisXC8Version >= minimumSupportedVersion)
                             {
-                                string thisxc8Location = normalizeSlashes(Path.Combine(xc8RegistryKey.GetValue("InstallLocation").ToString(), "bin"));
-                                // Two entries with the same version make Add throw, which stops
-                                // discovery.
-                                installedXC8Toolchains.Add(thisXC8Version, new XC8CompilerInfo(thisXC8Version, thisxc8Location));
+                                string thisxc8Location = normalizeSlashes(Path.Combine(installLocation, "bin"));
+                                // Of two entries with the same version, the later one is kept.
+                                installedXC8Toolchains[thisXC8Version] = new XC8CompilerInfo(thisXC8Version, thisxc8Location);
                             }
                         }
                     }

@@ -1,5 +1,4 @@
 using System.Xml.Schema;
-using Teltarex.Studio.Toolchain;
 using Teltarex.Studio.Services;
 using Teltarex.Studio.Services.Device;
 using Toolchain.XC8ToolchainProvider.XC8Common;

@@ -30,8 +30,7 @@ namespace Toolchain.XC8ToolchainProvider.XC8Common.XC8LicenseInfo
         }
 
         /// <summary>
-        /// Entries build up across calls and are never cleared, so a second run hits duplicate keys
-        /// in the unguarded Add calls.
+        /// Entries of the last run; each upload starts them afresh.
         /// </summary>
         public XCStatisticEntries xcStat = new XCStatisticEntries();
 
@@ -103,6 +102,7 @@ namespace Toolchain.XC8ToolchainProvider.XC8Common.XC8LicenseInfo
 
         private void updateLicenseModeAndType(string[] statusInfo)
         {
+            xcStat.Clear();
             foreach (string licenseLine in statusInfo)
             {
                 // Both matches ignore case; only lines naming both "Product:" and xc8 are parsed.
@@ -133,7 +133,6 @@ namespace Toolchain.XC8ToolchainProvider.XC8Common.XC8LicenseInfo
                 Version stat = _versionProvider.getXC8ToolchainVersion();
                 if (stat != null)
                 {
-                    // A plain Add, so it throws if "DefaultXC8Version" is already present.
                     xcStat.Add("DefaultXC8Version", stat.ToString());
                 }
             }
@@ -189,6 +188,11 @@ namespace Toolchain.XC8ToolchainProvider.XC8Common.XC8LicenseInfo
 
         private void addXCStatAndValue(List<string> infoList,string keyTemp,int i)
         {
+            // A key that ends the line has no value and is dropped.
+            if (i + 1 >= infoList.Count)
+            {
+                return;
+            }
             if (isModeInfo(infoList[i]))
             {
                 // For a "mode" key, the next token becomes a key whose value is "true".
@@ -199,7 +203,6 @@ namespace Toolchain.XC8ToolchainProvider.XC8Common.XC8LicenseInfo
                 // Only the first version token is kept, under xclmVersion.
                 if (!xcStat.ContainsKey(xclmVersionKeyName))
                 {
-                    // infoList[i + 1] throws when a colon token is the last word on the line.
                     xcStat.Add(xclmVersionKeyName, infoList[i + 1]);
                 }
             }

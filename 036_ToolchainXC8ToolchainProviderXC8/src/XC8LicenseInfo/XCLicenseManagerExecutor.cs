@@ -68,10 +68,9 @@ namespace Toolchain.XC8ToolchainProvider.XC8Common.XC8LicenseInfo
             string filePath = Path.Combine(_binPath, "xclm.exe");
             if (File.Exists(filePath))
             {
-                // Only the file name is returned; with UseShellExecute off it is found through the
-                // working directory. When xclm.exe is missing it is empty and Start throws, which
-                // the caller catches.
-                xclmFile = Path.GetFileName(filePath);
+                // The full path: with UseShellExecute off the working directory is not searched.
+                // When xclm.exe is missing it is empty and Start throws, which the caller catches.
+                xclmFile = filePath;
             }
             return xclmFile;
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Catalog;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting;
 using Asf.Service.Interface;
 using Microsoft.Scripting;

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using IronPython.Runtime;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AscXmlModule;
-using Asf.SourceControlManager.FileManagement;
-using Asf.XmlExtension;
 using Asf.SourceControlManager;
 using IronPython.Runtime.Operations;
 using Teltarex.Studio.Services;
 using Microsoft.VisualStudio.Shell;
-using Microsoft.Practices.Unity;
 using Microsoft.VisualStudio.Shell.Interop;
 using Asf.Service.Interface;
 

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataComponents;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Interfaces;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfCommon;
 using IronPython.Runtime;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfModule

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Asf.Service.Interface;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.IService.Package;
-using Core.Utilities;
 using IronPython.Modules;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfModule

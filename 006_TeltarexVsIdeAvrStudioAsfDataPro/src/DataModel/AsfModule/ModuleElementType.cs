@@ -6,8 +6,11 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfModule
     /// </summary>
     public enum ModuleElementType
     {
+        None,
         Module,
         SelectByDevice,
-        SelectByConfig
+        SelectByConfig,
+        BsActivity,
+        BoardPart
     }
 }

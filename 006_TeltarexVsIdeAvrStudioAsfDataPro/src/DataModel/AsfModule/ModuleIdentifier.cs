@@ -1,5 +1,4 @@
 using System;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Solution;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfModule
 {

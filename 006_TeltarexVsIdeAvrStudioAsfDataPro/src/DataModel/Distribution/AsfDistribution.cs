@@ -1,7 +1,6 @@
 namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution
 {
     using Teltarex.Studio.Services;
-    using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Utility;
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -11,8 +10,6 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution
     using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Board;
     using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting;
     using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.ProjectData;
-    using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.ExternalContent;
-    using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.SourceGeneration;    
 
     public abstract class AsfDistribution
     {

@@ -91,6 +91,12 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution
 		{
 			// Set before releasing so that waiters released by the monitor see the final status.
 			_initialized = bInitializationStatus;
+			// The fast path of Instance returns the field unchecked, so a start that found no
+			// distribution still leaves an (empty) manager.
+			if (_initialized && manager == null)
+			{
+				manager = new AsfDistributionManager();
+			}
 			// Must run on the thread that called BeingInitialization, or Monitor.Exit throws
 			// SynchronizationLockException.
 			ReleaseInstance();

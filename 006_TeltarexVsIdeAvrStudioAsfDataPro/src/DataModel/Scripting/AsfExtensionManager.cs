@@ -6,7 +6,6 @@ using IronPython.Compiler;
 using IronPython.Hosting;
 using IronPython.Runtime;
 using IronPython.Runtime.Exceptions;
-using Microsoft.Practices.Unity;
 using Microsoft.Scripting.Hosting;
 using Teltarex.Studio.Services;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Device;
@@ -66,7 +65,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
         /// <summary>
         /// Gets the extension manager scope
         /// </summary>
-        public object Scope
+        public dynamic Scope
         {
             get
             {
@@ -190,7 +189,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
 
             // This list goes to the Python facade and keeps one entry per file, duplicates
             // included. _listFdkXmlPaths holds each directory only once.
-            List fdkXmlPathList = new List();
+            PythonList fdkXmlPathList = new PythonList();
 
             foreach (string fdkXmlFile in listFdkXmlFiles)
             {
@@ -251,7 +250,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
                 _pyObject.load_and_register_extension(customdir, null, true);
                 // Only the first extension not yet tracked is added, and the loop then stops.
                 // Matching is by object identity with the Python extension objects.
-                foreach (dynamic extensionObject in (List)_pyObject.get_extensions())
+                foreach (dynamic extensionObject in (PythonList)_pyObject.get_extensions())
                 {
                     var alreadyFound = false;
 
@@ -319,7 +318,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
         public List<string> DoSanityCheckToExtension(string fdkXmlPath)
         {
             var extension = _pyObject.ext_manager.load_extension(fdkXmlPath, null, true);
-            var errorList = (List)extension.get_database().sanity_check(true);
+            var errorList = (PythonList)extension.get_database().sanity_check(true);
             // When the check returns None, this gives an empty list, so callers never get null.
             if (errorList == null)
             {
@@ -400,7 +399,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
         /// </summary>
         private void LoadMcuList()
         {
-            foreach (dynamic mcu in (List)_pyObject.get_all_mcus())
+            foreach (dynamic mcu in (PythonList)_pyObject.get_all_mcus())
             {
                 _mcus.Add(mcu);
             }
@@ -433,7 +432,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
             // The name is passed through unchanged here, while GetMcu lowercases it first.
             var mcuInfo = _pyObject.get_mcu(mcuName);
 
-            return ((List)mcuInfo.get_group_map()).Cast<string>().ToList();
+            return ((PythonList)mcuInfo.get_group_map()).Cast<string>().ToList();
         }
 
         public object GetMcu(string mcuName)
@@ -536,7 +535,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
         /// </summary>
         private void LoadExtensionList()
         {
-            foreach (dynamic extensionObject in (List)_pyObject.get_extensions())
+            foreach (dynamic extensionObject in (PythonList)_pyObject.get_extensions())
             {
                 _extensions.Add(new Extension(extensionObject, _scope));
             }

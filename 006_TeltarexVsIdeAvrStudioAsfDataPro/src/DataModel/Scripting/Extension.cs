@@ -1,12 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfConfig;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfModule;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfVersion;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Mcu;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Driver;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Util;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
 {
@@ -40,7 +35,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
 		/// <summary>
 		/// Provides access to the extension object passed in the constructor.
 		/// </summary>
-		public object ExtensionObject
+		public dynamic ExtensionObject
 		{
 			get { return _extensionObject; }
 		}
@@ -48,7 +43,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
 		/// <summary>
 		/// Provides access to the scope object.
 		/// </summary>
-		public object Scope
+		public dynamic Scope
 		{
 			get { return _scope; }
 		}
@@ -140,7 +135,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
 		{
 			// The script expects a Python list, so the set's members are copied into an IronPython
 			// list before the call; order follows the set's enumeration order.
-			var moduleNamesList = new IronPython.Runtime.List();
+			var moduleNamesList = new IronPython.Runtime.PythonList();
 			foreach (var module in moduleList)
 			{
 				moduleNamesList.append(module);
@@ -156,12 +151,12 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
 		/// <param name="mcuName">Name of the MCU to ensure support for.</param>
 		/// <param name="toolChain">The tool chain that should be supported.</param>
 		/// <returns>A list of supported modules.</returns>
-		public IronPython.Runtime.List LoadTopLevelModulesForMcu(string mcuName, string toolChain, bool isFdkProject)
+		public IronPython.Runtime.PythonList LoadTopLevelModulesForMcu(string mcuName, string toolChain, bool isFdkProject)
 		{
 			// The device is looked up once and reused by both the first call and the fallback
 			// call.
 			var deviceObject = _extensionObject.get_mcu(mcuName);
-			IronPython.Runtime.List rtList;
+			IronPython.Runtime.PythonList rtList;
 			try
 			{
 				if (isFdkProject)
@@ -200,7 +195,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
 		/// <param name="mcuName">Name of the MCU to ensure support for.</param>
 		/// <param name="toolchain">The tool chain that should be supported.</param>
 		/// <returns>A list of supported modules.</returns>
-		public IronPython.Runtime.List LoadAllModulesForMcu(string mcuName, string toolchain, bool isFdkProject)
+		public IronPython.Runtime.PythonList LoadAllModulesForMcu(string mcuName, string toolchain, bool isFdkProject)
 		{
 			try
 			{
@@ -242,7 +237,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
 		{
 			// The cast fails at runtime if the script object's id is not a string.
 			var id = (string)mod.id;
-			var result = new Module(id, this, mcuName, toolChain, mod, _scope);
+			var result = new Module(this, id, mcuName, toolChain, mod, _scope);
 			// A module that cannot resolve yields null, so callers must check for null; a resolved
 			// module starts with its default configuration.
 			if (result.CanResolve())

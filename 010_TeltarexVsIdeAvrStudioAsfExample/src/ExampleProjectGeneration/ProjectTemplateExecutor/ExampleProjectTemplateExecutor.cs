@@ -1,7 +1,4 @@
-using Teltarex.VsIde.AvrStudio.Asf.ActionBase.Action;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Project;
 using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
-using Teltarex.VsIde.AvrStudio.Project.ManageActions;
 using Teltarex.VsIde.AvrStudio.Project.Management;
 using EnvDTE;
 using System.Diagnostics.CodeAnalysis;

@@ -1,4 +1,3 @@
-using Teltarex.Studio.Services.Framework.TemplateWizard;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration.ProjectTemplateExecutor
 {

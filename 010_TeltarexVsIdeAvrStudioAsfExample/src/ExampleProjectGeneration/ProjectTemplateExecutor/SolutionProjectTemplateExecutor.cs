@@ -8,7 +8,6 @@ using Teltarex.Studio.Utilities.Shell;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.ProjectData;
 using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
-using Teltarex.VsIde.AvrStudio.Project.ManageActions;
 using Teltarex.VsIde.AvrStudio.Project.Management;
 using EnvDTE;
 using EnvDTE80;

@@ -38,13 +38,13 @@ namespace Acme.Actions.ActionExecutor.Add
 
                 // Config files always go to the project config folder under their source file
                 // name.
-                if (_ImportActionInfo.File.Attribute == AcmeFileAttributeEnum.Config_File)
+                if (_ImportActionInfo.File.Attribute == AcmeFileAttributeEnum.Config)
                 {
                     destinationPath = Path.Combine(DteProjectUtils.ProjectConfigFolderName, new FileInfo(_ImportActionInfo.SourcePath).Name).ReplaceWithAltDirectorySeparator();
                 }
                 // Startup files always go to the device startup folder, so they keep one fixed
                 // location.
-                if (_ImportActionInfo.File.Attribute == AcmeFileAttributeEnum.Startup_File)
+                if (_ImportActionInfo.File.Attribute == AcmeFileAttributeEnum.Startup)
                 {
                     destinationPath = Path.Combine(DteProjectUtils.ProjectDeviceStartupFolderName, new FileInfo(_ImportActionInfo.SourcePath).Name).ReplaceWithAltDirectorySeparator();
                 }

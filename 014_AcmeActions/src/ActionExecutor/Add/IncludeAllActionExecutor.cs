@@ -1,7 +1,5 @@
 using Acme.Actions.ActionInfo;
 using Acme.Actions.ActionInfo.Add;
-using Acme.Actions.Interfaces;
-using Acme.DataModel.Interfaces;
 using Acme.Utils;
 using EnvDTE;
 using System;

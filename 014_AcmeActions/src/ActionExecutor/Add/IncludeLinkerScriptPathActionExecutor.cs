@@ -25,7 +25,7 @@ namespace Acme.Actions.ActionExecutor.Add
                 dynamic project = ((Project)projectObject).Object;
                 // The callback runs once per configuration, so each configuration gets the same
                 // path.
-                project.ConfigurationManager.ModifyAllConfigurations(UpdateLinkerScriptProperties);
+                project.ConfigurationManager.ModifyAllConfigurations(new Action<object>(UpdateLinkerScriptProperties));
             }
             catch (Exception e)
             {

@@ -22,7 +22,7 @@ namespace Acme.Actions.ActionExecutor.Add
             try
             {
                 dynamic project = ((Project)projectObject).Object;
-                project.ConfigurationManager.ModifyAllConfigurations(SetUseNewlibNano);
+                project.ConfigurationManager.ModifyAllConfigurations(new Action<object>(SetUseNewlibNano));
             }
             catch (Exception e)
             {

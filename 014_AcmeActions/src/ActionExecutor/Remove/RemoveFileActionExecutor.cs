@@ -60,7 +60,7 @@ namespace Acme.Actions.ActionExecutor.Remove
                         bool found;
                         var folderName = installedPaths[i];
 
-                        installedProjectItem = DteProjectUtils.GetProjectItem(folderName, containerProjectItems, EnvDTEConstants.guidProjectItemKindPhysicalFolder, out found);
+                        installedProjectItem = DteProjectUtils.GetProjectItem(folderName, containerProjectItems, EnvDTE.Constants.vsProjectItemKindPhysicalFolder, out found);
 
                         if (!found)
                         {
@@ -83,7 +83,7 @@ namespace Acme.Actions.ActionExecutor.Remove
                 // collection.
                 if (containerProjectItems != null)
                 {
-                    const string fileProjItemKind = EnvDTEConstants.guidProjectItemKindPhysicalFile;
+                    const string fileProjItemKind = EnvDTE.Constants.vsProjectItemKindPhysicalFile;
 
                     var installedFileItem = DteProjectUtils.GetProjectItem(fileName, containerProjectItems, fileProjItemKind, out var found);
 
@@ -149,7 +149,7 @@ namespace Acme.Actions.ActionExecutor.Remove
             {
                 // Only a folder whose name matches the next expected name in order, compared
                 // case-sensitively, is descended into.
-                if ((string.Compare(projItem.Kind, EnvDTEConstants.guidProjectItemKindPhysicalFolder, true) == 0) && childFolderNames.Count() > 0 && childFolderNames.First() == projItem.Name)
+                if ((string.Compare(projItem.Kind, EnvDTE.Constants.vsProjectItemKindPhysicalFolder, true) == 0) && childFolderNames.Count() > 0 && childFolderNames.First() == projItem.Name)
                     DeleteEmptyFolders(project, projItem, RemoveFirstItem(childFolderNames));
             }
 

@@ -72,9 +72,7 @@ namespace Acme.Actions.Toolchain.DefaultToolchainValueGenerator
         private void AddToCompilerDictionary(Dictionary<string, string> compilerDictionary, CCompilerOptions compilerOptions)
         {
             compilerDictionary.Add("DebugLevel", compilerOptions.DebugLevel);
-            // IncludePaths is filled from SymbolDefines, so the reader's IncludePaths lookup
-            // returns the defines.
-            compilerDictionary.Add("IncludePaths", string.Join(" ", compilerOptions.SymbolDefines.ToArray()));
+            compilerDictionary.Add("IncludePaths", string.Join(" ", compilerOptions.IncludePaths.ToArray()));
             compilerDictionary.Add("MiscellaneousSettings", compilerOptions.MiscellaneousSettings);
             compilerDictionary.Add("OptimizationLevel", compilerOptions.OptimizationLevel);
             compilerDictionary.Add("SymbolDefines", string.Join(" ", compilerOptions.SymbolDefines.ToArray()));

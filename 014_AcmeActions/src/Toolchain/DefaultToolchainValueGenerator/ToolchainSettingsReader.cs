@@ -94,9 +94,7 @@ namespace Acme.Actions.Toolchain.DefaultToolchainValueGenerator
                 case "armgcc.compiler.preprocessor.UndefSymbols":
                 case "avr32gcc.compiler.preprocessor.UndefSymbols":
                 case "avrgcc.compiler.preprocessor.UndefSymbols":
-                    // The check tests SymbolDefines but reads SymbolUndefines, so the read throws
-                    // KeyNotFoundException if only SymbolDefines is present.
-                    if (dictionary.ContainsKey("SymbolDefines"))
+                    if (dictionary.ContainsKey("SymbolUndefines"))
                         propertyValue = dictionary["SymbolUndefines"];
                     break;
                 case "armgcc.compiler.directories.IncludePaths":

@@ -21,7 +21,7 @@ namespace Acme.Actions.Toolchain.EnvConfig
             var document = ToolchainUtilities.LoadDocument(_envConfPath);
             var configurations = document.SelectSingleNode("/environment/configurations");
             var node = CreateNode(document, "configuration");
-            var attribute1 = CreateAttribute(document, "environment", "Microchip Studio");
+            var attribute1 = CreateAttribute(document, "environment", Utils.Global.IdeName);
             // The name is read from a dynamic object, so a configuration without a Name property
             // fails only at run time.
             XmlAttribute attribute2 = CreateAttribute(document, "name", configuration.Name);

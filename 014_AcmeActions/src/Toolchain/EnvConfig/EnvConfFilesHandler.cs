@@ -4,6 +4,7 @@ using System.Linq;
 using Acme.Actions.Toolchain.DefaultToolchainValueGenerator;
 using Acme.DataModel.Model;
 using Acme.Utils;
+using StatusLogger = Acme.Utils.StatusLogger;
 
 namespace Acme.Actions.Toolchain.EnvConfig
 {
@@ -104,7 +105,7 @@ namespace Acme.Actions.Toolchain.EnvConfig
                 if (newEnvConfConfigurationNodes.Count == 0 || oldEnvConfConfigurationNodes.Count == 0)
                 {
                     addConfigurationNode = new AddConfigurationNode((newEnvConfConfigurationNodes.Count == 0) ? newEnvConfPath : oldEnvConfPath);
-                    _project.Project.Object.ConfigurationManager.ModifyAllConfigurations(new Action<object>(addConfigurationNode.AddConfiguration));
+                    ((dynamic)_project.Project.Object).ConfigurationManager.ModifyAllConfigurations(new Action<object>(addConfigurationNode.AddConfiguration));
                 }
 
                 var studioEnvConf = Path.Combine(Path.GetFullPath(new DirectoryInfo(_newCmsisPackInfo.CmsisPackUnZippedFilePath).ToString()), "TeltarexStart_Studio.env_conf");

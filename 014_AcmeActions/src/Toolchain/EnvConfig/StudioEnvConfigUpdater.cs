@@ -28,7 +28,7 @@ namespace Acme.Actions.Toolchain.EnvConfig
         {
             dynamic projectObj = _project.Project.Object;
             // The IDE calls Update once per build configuration of the project.
-            projectObj.ModifyAllConfigurations(projectObj.ConfigurationManager, new Action<object>(Update));
+            projectObj.ConfigurationManager.ModifyAllConfigurations(new Action<object>(Update));
         }
 
         private void Update(object configuration)

@@ -71,7 +71,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Add
 
                 if (_StatusReportService != null)
                 {
-                    var status = new Status(14000, StatusSeverity.Info, StatusDescription);
+                    var status = new Status(14000, StatusSeverity.Information, StatusDescription);
                     _StatusReportService.ReportStatus(status);
                 }
 
@@ -80,7 +80,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Add
                 // overwrites this entry.
                 _AddDefineSymbolActionInfo.Log = new ModuleActionLogInfo()
                 {
-                    Status = LogStatus.Error,
+                    Status = LogStatus.ERROR,
                     StatusDescription = StatusDescription
                 };
             }
@@ -101,13 +101,13 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Add
 
                     if (_StatusReportService != null)
                     {
-                        var status = new Status(14000, StatusSeverity.Info, StatusDescription);
+                        var status = new Status(14000, StatusSeverity.Information, StatusDescription);
                         _StatusReportService.ReportStatus(status);
                     }
 
                     _AddDefineSymbolActionInfo.Log = new ModuleActionLogInfo()
                     {
-                        Status = LogStatus.Error,
+                        Status = LogStatus.ERROR,
                         StatusDescription = StatusDescription
                     };
                 }

@@ -97,7 +97,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Add
 
                 _AddIncludeActionInfo.Log = new ModuleActionLogInfo()
                 {
-                    Status = LogStatus.Error,
+                    Status = LogStatus.ERROR,
                     StatusDescription = includeFolderPathAlreadyPresent
                 };
             }
@@ -120,7 +120,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Add
 
                     _AddIncludeActionInfo.Log = new ModuleActionLogInfo()
                     {
-                        Status = LogStatus.Error,
+                        Status = LogStatus.ERROR,
                         StatusDescription = includeFolderPathAlreadyPresent
                     };
                 }
@@ -139,7 +139,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Add
 
                     _AddIncludeActionInfo.Log = new ModuleActionLogInfo()
                     {
-                        Status = LogStatus.Error,
+                        Status = LogStatus.ERROR,
                         StatusDescription = includeFolderPathAlreadyPresent
                     };
                 }
@@ -158,7 +158,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Add
 
                     _AddIncludeActionInfo.Log = new ModuleActionLogInfo()
                     {
-                        Status = LogStatus.Error,
+                        Status = LogStatus.ERROR,
                         StatusDescription = includeFolderPathAlreadyPresent
                     };
                 }

@@ -80,7 +80,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Add
 
                 if (_StatusReportService != null)
                 {
-                    var status = new Status(14000, StatusSeverity.Info, LibraryAlreadyPresent);
+                    var status = new Status(14000, StatusSeverity.Information, LibraryAlreadyPresent);
                     _StatusReportService.ReportStatus(status);
                 }
 
@@ -88,7 +88,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Add
                 // service only as information.
                 _AddLibraryActionInfo.Log = new ModuleActionLogInfo()
                 {
-                    Status = LogStatus.Error,
+                    Status = LogStatus.ERROR,
                     StatusDescription = LibraryAlreadyPresent
                 };
             }

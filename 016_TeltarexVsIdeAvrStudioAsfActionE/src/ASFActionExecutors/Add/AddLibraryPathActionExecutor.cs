@@ -92,7 +92,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Add
 
                 if (_StatusReportService != null)
                 {
-                    var libraryFolderPathAlreadyPresent = new Status(14000, StatusSeverity.Info, status);
+                    var libraryFolderPathAlreadyPresent = new Status(14000, StatusSeverity.Information, status);
                     _StatusReportService.ReportStatus(libraryFolderPathAlreadyPresent);
                 }
 
@@ -100,7 +100,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Add
                 // action log, using the resolved path in the message.
                 _AddLibraryPathActionInfo.Log = new ModuleActionLogInfo()
                 {
-                    Status = LogStatus.Error,
+                    Status = LogStatus.ERROR,
                     StatusDescription = status
                 };
             }

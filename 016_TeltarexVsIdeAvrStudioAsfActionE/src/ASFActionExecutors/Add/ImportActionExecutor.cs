@@ -8,11 +8,12 @@ using Teltarex.VsIde.AvrStudio.Utils;
 using EnvDTE;
 using Microsoft.VisualStudio.Project;
 using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
-using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionExecutors.Evaluators.UpdateActionEvaluators;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Add
 {
+    using Project = EnvDTE.Project;
+
     /// <summary>
     /// Imports one file from an installed distribution into a project, either as a link to the
     /// distribution copy or as a copied file, and records the import.
@@ -62,7 +63,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Add
                     bool created = false;
                     for (int pathSectionsCount = 0; pathSectionsCount < relativePathSections.Length - 1; pathSectionsCount++)
                     {
-                        prevProjectFolder = ProjectUtilities.CreateFolder(relativePathSections[pathSectionsCount], parentProjectItems, ref created);
+                        prevProjectFolder = ProjectUtilities.CreateFolder(relativePathSections[pathSectionsCount], parentProjectItems, out created);
                         parentProjectItems = prevProjectFolder.ProjectItems;
                     }
                 }

@@ -15,6 +15,8 @@ using Microsoft.VisualStudio.Shell;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
 {
+    using Project = EnvDTE.Project;
+
     /// <summary>
     /// Takes a file or folder out of the project by its relative path, then removes project folders
     /// left empty on disk.
@@ -231,7 +233,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
                 }
                 _DeleteActionInfo.Log = new ModuleActionLogInfo()
                 {
-                    Status = LogStatus.Fail,
+                    Status = LogStatus.ERROR,
                     StatusDescription = errorToReport + exception.InnerException
                 };
             }

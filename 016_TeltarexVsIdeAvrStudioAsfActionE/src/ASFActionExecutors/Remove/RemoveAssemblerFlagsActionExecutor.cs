@@ -6,6 +6,8 @@ using EnvDTE;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
 {
+    using Project = EnvDTE.Project;
+
     /// <summary>
     /// Removes a "-D" symbol flag from the assembler settings of every build configuration.
     /// </summary>

@@ -13,6 +13,8 @@ using Microsoft.VisualStudio.Shell;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
 {
+    using Project = EnvDTE.Project;
+
     /// <summary>
     /// Removes a symbol define from the C compiler settings of every build configuration.
     /// </summary>
@@ -75,7 +77,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
 
                 _RemoveDefineSymbolActionInfo.Log = new ModuleActionLogInfo
                 {
-                    Status = LogStatus.Skip,
+                    Status = LogStatus.INFO,
                     StatusDescription = statusReportError
                 };
             }

@@ -10,6 +10,8 @@ using Teltarex.Studio.Extensibility.Toolchain;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
 {
+    using Project = EnvDTE.Project;
+
     /// <summary>
     /// Removes one include folder from the C compiler, assembler and preprocessing assembler
     /// include paths in every configuration.
@@ -79,7 +81,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
                 // is kept in it.
                 _RemoveIncludeActionInfo.Log = new ModuleActionLogInfo()
                 {
-                    Status = LogStatus.Skip,
+                    Status = LogStatus.INFO,
                     StatusDescription = statusReportError
                 };
             }
@@ -98,7 +100,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
                     var statusReportError = string.Format(Resources.IncludePathNotPresentCannotRemove, includeFolderPathToRemove, "assembler.general.IncludePaths");
                     _RemoveIncludeActionInfo.Log = new ModuleActionLogInfo()
                     {
-                        Status = LogStatus.Skip,
+                        Status = LogStatus.INFO,
                         StatusDescription = statusReportError
                     };
                 }
@@ -116,7 +118,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
                     var statusReportError = string.Format(Resources.IncludePathNotPresentCannotRemove, includeFolderPathToRemove, "preprocessingassembler.general.IncludePaths");
                     _RemoveIncludeActionInfo.Log = new ModuleActionLogInfo()
                     {
-                        Status = LogStatus.Skip,
+                        Status = LogStatus.INFO,
                         StatusDescription = statusReportError
                     };
                 }

@@ -11,6 +11,8 @@ using Microsoft.VisualStudio.Shell;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
 {
+    using Project = EnvDTE.Project;
+
     /// <summary>
     /// Removes a library from the linker libraries of every build configuration.
     /// </summary>

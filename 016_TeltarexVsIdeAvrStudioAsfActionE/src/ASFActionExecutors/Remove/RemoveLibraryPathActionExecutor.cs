@@ -94,7 +94,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
 
                 if (_StatusReportService != null)
                 {
-                    var status = new Status(14000, StatusSeverity.Info, string.Format(Resources.LibrarySearchPathNotPresentCannotRemove, libraryFolderPath));
+                    var status = new Status(14000, StatusSeverity.Information, string.Format(Resources.LibrarySearchPathNotPresentCannotRemove, libraryFolderPath));
                     _StatusReportService.ReportStatus(status);
                 }
             }

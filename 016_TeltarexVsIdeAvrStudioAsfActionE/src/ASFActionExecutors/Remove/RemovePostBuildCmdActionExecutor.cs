@@ -7,6 +7,8 @@ using EnvDTE;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
 {
+    using Project = EnvDTE.Project;
+
     /// <summary>
     /// Clears the post-build command for the whole project by setting PostBuildEvent to an empty
     /// string.
@@ -35,7 +37,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
                 var project = ((Project)projectObject).Object as AvrProjectNode;
                 // The action info is not read here; the command is always set to empty whatever it
                 // held before.
-                project.SetProjectObject("PostBuildEvent", string.Empty);
+                project.SetProjectProperty("PostBuildEvent", string.Empty);
             }
             catch (Exception exception)
             {

@@ -5,7 +5,6 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASfActionFilters.Add
     using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionFilters;
     using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionInfo;
     using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionInfo.Add;
-    using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.ProjectConfigData;
     using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
     using Teltarex.VsIde.AvrStudio.Project.Management;
     using Teltarex.VsIde.AvrStudio.Utils;
@@ -17,7 +16,6 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASfActionFilters.Add
     using System.Collections.Generic;
     using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.FrameworkConfig;
     using System.Collections;
-    using Microsoft.Build.Evaluation;
     using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution;
 
 
@@ -49,7 +47,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASfActionFilters.Add
         {
             if ((project != null) && (distribution.IsCustomDistribution()))
             {
-                AvrProjectNode projectNode = project.GetProject();
+                AsfProject projectNode = project.GetProject();
 
                 // Linking is allowed only for custom distributions whose project opts in. A null
                 // distribution throws here.

@@ -16,6 +16,7 @@ namespace Asf.SourceControlManager.UI.Model
     using Service.Interface;
     using ViewModel;
     using ViewModelUtils;
+    using DialogButton = Teltarex.Studio.Services.DialogButton;
 
     /// <summary>
     /// Provides data required by UI

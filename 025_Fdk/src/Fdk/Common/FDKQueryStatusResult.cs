@@ -6,10 +6,11 @@ namespace Fdk.Common
     public enum FDKQueryStatusResult
     {
         /// <summary>
-        /// Zero means no flags are set, so HasFlag(SUPPORTED) is always true.
+        /// Distinct non-zero bits, so HasFlag and masks test each one. Supported but disabled is
+        /// SUPPORTED alone; supported and enabled is SUPPORTED | ENABLED.
         /// </summary>
-        SUPPORTED = 0,
-        ENABLED = 1,
-        NOTSUPPORTED = 2
+        SUPPORTED = 1,
+        ENABLED = 2,
+        NOTSUPPORTED = 4
     }
 }

@@ -33,7 +33,7 @@ namespace Fdk.Common
         /// a. Retrieves project.
         /// b. Returns project based on project name.
         /// </summary>
-        public static Project GetProject(string projectName)
+        public static Project GetProject(this string projectName)
         {
             // Searches only the top-level projects of the solution, and the first project whose
             // name matches exactly and case-sensitively wins. Projects nested in solution folders
@@ -218,7 +218,7 @@ namespace Fdk.Common
         /// <param name="folderName">Name of the folder.</param> 
         /// <param name="projectItems">The project items.</param> 
         /// <returns>Project item of the constructed folder.</returns> 
-        public static ProjectItem CreateFolder(string folderName, ProjectItems projectItems, out bool alreadyExists)
+        public static ProjectItem CreateFolder(this string folderName, ProjectItems projectItems, out bool alreadyExists)
         {
             // Both arguments are required. Only the direct children of projectItems are searched,
             // and the name comparison ignores case.

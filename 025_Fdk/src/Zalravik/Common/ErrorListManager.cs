@@ -6,7 +6,7 @@ using Microsoft.VisualStudio.TextManager.Interop;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.OLE.Interop;
 
-namespace Zalravik.Common
+namespace Fdk.Common
 {
     // This class provides help for the management of the error list 
     public class ErrorListManager
@@ -76,7 +76,7 @@ namespace Zalravik.Common
         /// </summary>
         private static void TaskNavigate(object sender, System.EventArgs e)
         {
-            Task task = sender as Task;
+            TaskListItem task = sender as TaskListItem;
             if (task == null)
             {
                 return;

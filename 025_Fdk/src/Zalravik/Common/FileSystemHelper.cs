@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-namespace Zalravik.Common
+namespace Fdk.Common
 {
     /// <summary>
     /// Helper class for file system access.

@@ -61,7 +61,7 @@ namespace Acme.Utils
             if (project == null || project.Object == null)
                 return string.Empty;
 
-            return project.Object.GetProjectProperty("avrdevice");
+            return project.Object.GetProjectProperty(propertyName);
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Acme.Utils
             // Does nothing for a null project or a project without an underlying object.
             if (project != null && project.Object != null)
             {
-                project.Object.SetProjectProperty(propertyName, propertyValue);
+                ((dynamic)project.Object).SetProjectProperty(propertyName, propertyValue);
             }
         }
 
@@ -94,7 +94,7 @@ namespace Acme.Utils
             // Returns "" rather than null when the project or its underlying object is missing.
             if (project != null && project.Object != null)
             {
-                return project.Object.GetProjectProperty(propertyName);
+                return ((dynamic)project.Object).GetProjectProperty(propertyName);
             }
 
             return string.Empty;

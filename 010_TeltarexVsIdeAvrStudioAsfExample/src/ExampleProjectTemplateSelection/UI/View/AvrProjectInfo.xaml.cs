@@ -20,7 +20,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
     {
         public const string defaultProjectName = "ASFProject";
         public const string defaultDeviceName = "No Device";
-        public Window Owner { get; set; }
+        public System.Windows.Window Owner { get; set; }
 
         public AvrProjectInfo()
         {

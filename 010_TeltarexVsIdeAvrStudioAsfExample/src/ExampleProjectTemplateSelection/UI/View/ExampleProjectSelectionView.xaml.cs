@@ -26,7 +26,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
     [ExcludeFromCoverage]
     public partial class ExampleProjectSelectionView : DialogWindow, IHostForm
     {
-        private readonly ProgressControl _loadProjectsProgressControl = new ProgressControl();
+        private readonly AsfWizardElements.ProgressControl _loadProjectsProgressControl = new AsfWizardElements.ProgressControl();
         private ExampleProjectSelectionViewModel _exampleProjectSelectionViewModel;
 
         /// <summary>

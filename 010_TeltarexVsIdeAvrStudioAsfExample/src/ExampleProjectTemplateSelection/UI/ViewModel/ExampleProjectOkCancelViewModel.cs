@@ -168,9 +168,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
 
         private void CancelClickHandler()
         {
-            // The guard tests the create event, not the cancel event, so cancel raises nothing
-            // when no create handler is attached.
-            if (CreateExampleProject != null)
+            if (CancelExampleProject != null)
             {
                 CancelExampleProject(this, new EventArgs());
             }

@@ -13,9 +13,6 @@ using Microsoft.VisualStudio.Shell;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSelection.UI.ViewModel
 {
-    public delegate void SelectedExampleProjectItemChangedHandler(
-        ExampleProjectInfo newexampleProjectInfo);
-
     public class ExampleProjectSelectionViewModel :
         ViewModelBase<ExampleProjectSelectionViewModel>, IExampleProjectTemplateSelectionView<SearchData, ICollection<List<object>>>
     {

@@ -7,6 +7,7 @@ namespace Acme.Actions.ActionExecutor.Add.Toolchain
     using Acme.Utils;
     using Acme.Utils.StatusLogger;
     using Acme.Actions.Toolchain;
+    using StatusLogger = Acme.Utils.StatusLogger;
 
     /// <summary>
     /// Writes requested C compiler settings onto the CCompiler object of the toolchain options
@@ -18,7 +19,7 @@ namespace Acme.Actions.ActionExecutor.Add.Toolchain
         private dynamic _toolchainOptions = null;
 
         public AddCompilerConfiguration(dynamic toolchainOptions)
-            : base(toolchainOptions)
+            : base((object)toolchainOptions)
         {
             this._toolchainOptions = toolchainOptions;
             _compiler = this._toolchainOptions.CCompiler;

@@ -17,7 +17,7 @@ namespace Acme.Actions.ActionExecutor.Add.Toolchain
 
         #region Public Constructors
 
-        public AddLinkerConfiguration(dynamic toolchainOption) : base(toolchainOption)
+        public AddLinkerConfiguration(dynamic toolchainOption) : base((object)toolchainOption)
         {
             this._toolchainOption = toolchainOption;
             // The 'as' cast yields null when Linker is not LinkerOptions, and later member access
@@ -41,7 +41,7 @@ namespace Acme.Actions.ActionExecutor.Add.Toolchain
                   CheckAndUpdateToolchainCommonProperty(otherPropertiesId, otherProperties
                       , this._toolchainOption.CommonOptions)))
             {
-                Logger.LogMessage(MessageCategory.Information,
+                Logger.LogMessage(MessageCategory.Info,
                     $"Invalid PropertyName.Cannot add {otherPropertiesId} property");
             }
         }
@@ -115,7 +115,7 @@ namespace Acme.Actions.ActionExecutor.Add.Toolchain
                     list.Insert(0, v);
                 else
                     Logger
-                        .LogMessage(MessageCategory.Information, $"Value already present cannot add {v}");
+                        .LogMessage(MessageCategory.Info, $"Value already present cannot add {v}");
             });
         }
 
@@ -132,7 +132,7 @@ namespace Acme.Actions.ActionExecutor.Add.Toolchain
                     list.Add(v);
                 else
                     Logger
-                        .LogMessage(MessageCategory.Information,
+                        .LogMessage(MessageCategory.Info,
                             $"Value already present cannot add  {v}");
             });
         }

@@ -33,7 +33,7 @@ namespace Acme.Actions.ActionExecutor.Remove.Toolchain
         /// </summary>
         /// <param name="toolchainOptions">Toolchain Options value</param>
         public RemoveCompilerConfiguration(object toolchainOptions)
-            : base(toolchainOptions)
+            : base((object)toolchainOptions)
         {
             _toolchainOptions = toolchainOptions;
             // If CCompiler is not a CCompilerOptions, the cast yields null and every later use of

@@ -7,6 +7,7 @@ using System.Linq.Expressions;
 using System.Xml.Serialization;
 using Acme.DataModel;
 using Acme.Actions.Toolchain;
+using StatusLogger = Acme.Utils.StatusLogger;
 
 namespace Acme.Actions.ActionExecutor.Remove.Toolchain
 {
@@ -39,7 +40,7 @@ namespace Acme.Actions.ActionExecutor.Remove.Toolchain
         /// </summary>
         /// <param name="toolchainOptions"></param>
         public RemoveLinkerConfiguration(dynamic toolchainOptions)
-            : base(toolchainOptions)
+            : base((object)toolchainOptions)
         {
             _toolchainOption = toolchainOptions;
             // The "as" cast yields null when the Linker object is not a LinkerOptions, and every

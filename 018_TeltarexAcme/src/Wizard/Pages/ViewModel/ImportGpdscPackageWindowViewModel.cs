@@ -2,10 +2,8 @@ using Teltarex.Acme.ProjectConfig;
 using Teltarex.Acme.StartupComponentHandler;
 using Teltarex.Acme.Wizard.Pages.View;
 using Teltarex.Acme.Wizard.Pages.ViewModel.ImportActionExecutor;
-using Teltarex.Acme.WizardPages;
 using Acme.DataModel.Model;
 using Acme.Utils;
-using Acme.Utils.IndicatorControl;
 using Teltarex.Acme.Utils;
 using Teltarex.Acme.Utils.ProgressControl;
 using Teltarex.Acme.Utils.ViewModelUtils;
@@ -83,7 +81,7 @@ namespace Teltarex.Acme.Wizard.Pages.ViewModel
 
 
         /// <summary>
-        /// Set by tests after construction. When true, OK does nothing and the import actions run
+        /// Set by the automation object after construction. When true, the import actions run
         /// synchronously on the dispatcher.
         /// </summary>
         public bool IsFromIntegrationTest = false;
@@ -267,9 +265,6 @@ namespace Teltarex.Acme.Wizard.Pages.ViewModel
 
         private void ButtonOkClick(EventArgs eventArgs)
         {
-            if (IsFromIntegrationTest)
-                return;
-
             if (ProjectInfoViewModel.ValidateSettings())
             {
                 var nonSecureCmsisFilePathInfoList = cmsisImporterPageViewModel.nonSecureProjectPathinfoViewModel.GetNonsecureToolchainFiles();
@@ -689,7 +684,7 @@ namespace Teltarex.Acme.Wizard.Pages.ViewModel
         {
             if ((null != NewCmsisPackInfo) && (null != _projectInfoViewModel))
             {
-                var deviceNotValidError = string.Format(Acme.WizardPages.Resources.DeviceInValidErrorMessaage, NewCmsisPackInfo.DeviceName, _projectInfoViewModel.DeviceName);
+                var deviceNotValidError = string.Format(Resources.DeviceInValidErrorMessaage, NewCmsisPackInfo.DeviceName, _projectInfoViewModel.DeviceName);
                 return errorMessage.Equals(deviceNotValidError);
             }
 

@@ -224,7 +224,7 @@ namespace Teltarex.Acme.Wizard.Pages.ViewModel
             };
 
             // Cancelling returns an empty string, which the handlers treat as no change.
-            return dialog.ShowModal() == DialogResult.OK
+            return dialog.ShowDialog() == DialogResult.OK
                 ? dialog.FileName
                 : string.Empty;
 

@@ -53,7 +53,7 @@ namespace Fdk.DataProvider.DataModel
 
         #region Contrete implementation of IFdkProject
 
-        public override Common.Globals.ProjectTypes ProjectType { get { return Globals.ProjectTypes.Asf; } }
+        public override Common.Globals.ProjectTypes ProjectType { get { return Common.Globals.ProjectTypes.AsfExampleProject; } }
 
         public override string UniqueId
         {

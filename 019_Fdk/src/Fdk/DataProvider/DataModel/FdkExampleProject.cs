@@ -18,7 +18,7 @@ namespace Fdk.DataProvider.DataModel
         /// <summary>
         /// This is get-only, so each subclass fixes its project type.
         /// </summary>
-        public abstract Globals.ProjectTypes ProjectType { get; }
+        public abstract Common.Globals.ProjectTypes ProjectType { get; }
         public abstract string ProjectName { get; set; }
         public abstract string ProjectPath { get; set; }
         public abstract bool IsProjectDirectoryCreated { get; set; }

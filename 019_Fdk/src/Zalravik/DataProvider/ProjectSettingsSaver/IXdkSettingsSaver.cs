@@ -1,4 +1,4 @@
-namespace Zalravik.DataProvider.ProjectSettingsSaver
+namespace Fdk.DataProvider.ProjectSettingsSaver
 {
     /// <summary>
     /// XDK settings saver interface

@@ -15,8 +15,8 @@ namespace Fdk.Common.FdkManifest
         public delegate bool ValidateXmlText(string input, out string errorText);
 
         /// <summary>
-        /// The names in these attributes are meant as keys into Validators. "Description" and
-        /// "AuthorValidation" have no entry there; the matching entry is keyed "Author".
+        /// The names in these attributes are keys into Validators; "Description" has no entry
+        /// there, so it is skipped.
         /// </summary>
         [FdkManifestInfoValidator("GuidValidation")]
         public string Id
@@ -162,7 +162,7 @@ namespace Fdk.Common.FdkManifest
         public Dictionary<string, ValidateXmlText> Validators = new Dictionary<string, ValidateXmlText>
         {
             { "StringNotEmpty", ValidationHelper.EmptyStringValidation },
-            { "Author", ValidationHelper.AuthorValidation },
+            { "AuthorValidation", ValidationHelper.AuthorValidation },
             { "VersionValidation", ValidationHelper.VersionValidation },
             { "GuidValidation", ValidationHelper.GuidValidation },
             { "InvalidUriValidation", ValidationHelper.InvalidUriValidation }

@@ -30,6 +30,7 @@ namespace Teltarex.Acme.Wizard.Pages.ViewModel.ImportActionExecutor
 
     public override void ExecutePostImportActions()
     {
+      this.CopyAtzipToProjectDir();
       this.AddToMRUList();
       // The dialog closes only after the MRU entry is added, so it stays up through the last step.
       this.ImportActionExecutorData.ProgressControlManager.CloseModalProgressDialog();

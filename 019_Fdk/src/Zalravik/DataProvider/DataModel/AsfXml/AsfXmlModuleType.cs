@@ -1,10 +1,15 @@
-namespace Zalravik.DataProvider.DataModel.AsfXml
+namespace Fdk.DataProvider.DataModel.AsfXml
 {
     /// <summary>
     /// Module types
     /// </summary>
     public enum AsfXmlModuleType
     {
+        /// <summary>
+        /// no type
+        /// </summary>
+        [Text("")]
+        None,
         /// <summary>
         /// type driver
         /// </summary>

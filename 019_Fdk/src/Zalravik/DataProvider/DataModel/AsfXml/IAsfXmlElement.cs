@@ -1,4 +1,4 @@
-namespace Zalravik.DataProvider.DataModel.AsfXml
+namespace Fdk.DataProvider.DataModel.AsfXml
 {
     /// <summary>
     /// ASF XMl element interface

@@ -1,6 +1,6 @@
 using System;
 
-namespace Zalravik.DataProvider.DataModel.AsfXml
+namespace Fdk.DataProvider.DataModel.AsfXml
 {
     /// <summary>
     /// Enumeration Text Attribute class

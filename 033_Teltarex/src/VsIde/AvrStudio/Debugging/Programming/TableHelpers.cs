@@ -108,7 +108,7 @@ namespace Teltarex.VsIde.AvrStudio.Debugging.Programming
 					text = t.PadLeft((width + t.Length) / 2).PadRight(width);
 					break;
 			}
-			++columnIndex;
+			columnIndex += cell.ColumnSpan;
 			return text;
 		}
 	}

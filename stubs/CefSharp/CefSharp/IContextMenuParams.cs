@@ -1,0 +1,7 @@
+// Stand-in for the IDE (Teltarex Studio host): the embedded Chromium browser library (CefSharp): a browser object handed to handlers.
+namespace CefSharp
+{
+    public interface IContextMenuParams
+    {
+    }
+}

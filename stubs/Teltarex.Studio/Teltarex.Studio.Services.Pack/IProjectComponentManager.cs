@@ -1,0 +1,16 @@
+// Stand-in for the IDE (Teltarex Studio host): the pack components of one project.
+using System.Collections.Generic;
+
+namespace Teltarex.Studio.Services.Pack
+{
+    public interface IProjectComponentManager
+    {
+        IEnumerable<IProjectComponent> ProjectComponents { get; }
+
+        IEnumerable<IProjectComponent> DeviceComponentsPresentInProject { get; }
+
+        IEnumerable<IComponentContext> GetVersions(IProjectComponent component);
+
+        void UpdateComponentToSpecificVersion(IProjectComponent component, IComponentContext version, ComponentActionSetting setting);
+    }
+}

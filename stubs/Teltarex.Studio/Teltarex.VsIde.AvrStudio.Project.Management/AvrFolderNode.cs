@@ -1,0 +1,20 @@
+// Stand-in for the IDE (Teltarex Studio host): a folder node of an AVR project.
+using Microsoft.VisualStudio.Project;
+
+namespace Teltarex.VsIde.AvrStudio.Project.Management
+{
+    public class AvrFolderNode : FolderNode
+    {
+        public AvrFolderNode(string path) : base(path)
+        {
+        }
+
+        /// <summary>Number of icon refreshes asked for (the stand-in has no tree to redraw).</summary>
+        public int IconRefreshCount { get; private set; }
+
+        public void RefreshIcon()
+        {
+            IconRefreshCount++;
+        }
+    }
+}

@@ -1,0 +1,4 @@
+#ifndef EVK_B_H
+#define EVK_B_H
+#define LED0 59
+#endif

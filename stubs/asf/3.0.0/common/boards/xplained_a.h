@@ -1,0 +1,4 @@
+#ifndef XPLAINED_A_H
+#define XPLAINED_A_H
+#define LED0 5
+#endif

@@ -1,0 +1,3 @@
+	.global gpio_toggle
+gpio_toggle:
+	retal r12

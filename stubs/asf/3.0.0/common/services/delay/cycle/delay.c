@@ -1,0 +1,7 @@
+#include "delay.h"
+
+void delay_cycles(uint32_t n)
+{
+	while (n--) {
+	}
+}

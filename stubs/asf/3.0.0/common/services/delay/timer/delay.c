@@ -1,0 +1,6 @@
+#include "delay.h"
+
+void delay_cycles(uint32_t n)
+{
+	delay_timer_wait(n);
+}

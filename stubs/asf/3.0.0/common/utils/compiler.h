@@ -1,0 +1,4 @@
+#ifndef COMPILER_H
+#define COMPILER_H
+#include <stdint.h>
+#endif

@@ -1,0 +1,4 @@
+MEMORY
+{
+	FLASH (rx) : ORIGIN = 0x80000000, LENGTH = 512K
+}
