@@ -8,6 +8,7 @@ using Teltarex.VsIde.AvrStudio.Asf.Common.AppBuilder;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
 {
+    using Project = EnvDTE.Project;
     public class AsfExplorerCommandManager
     {
         private static readonly IStatusReportService StatusReporter = Package.GetGlobalService(typeof(SStatusReportService)) as IStatusReportService;
@@ -19,7 +20,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
         public void OnMenuItemBeforeQueryStatus(object sender, EventArgs e)
         {
             OleMenuCommand menuCommand = sender as OleMenuCommand;
-            ASFQueryStatusResult result = ASFQueryStatusResult.Hidden;
+            ASFQueryStatusResult result = ASFQueryStatusResult.HIDDEN;
             if (menuCommand != null && menuCommand.CommandID.Guid == GuidList.guidAsfExplorerCmdSet)
             {
                 switch (menuCommand.CommandID.ID)
@@ -87,7 +88,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
             {
                 // Hidden is tested as a flag, so any result carrying the Hidden bit disables the
                 // item and leaves Supported untouched.
-                if ((asfQueryStatusResult & ASFQueryStatusResult.Hidden) == ASFQueryStatusResult.Hidden)
+                if ((asfQueryStatusResult & ASFQueryStatusResult.HIDDEN) == ASFQueryStatusResult.HIDDEN)
                 {
                     menuCommand.Enabled = false;
                     return;
@@ -95,14 +96,14 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
                 menuCommand.Supported = true;
                 // Supported is set before Enabled so a non-hidden result always shows as
                 // supported, enabled only when the Enabled flag is set.
-                menuCommand.Enabled = asfQueryStatusResult.HasFlag(ASFQueryStatusResult.Enabled);
+                menuCommand.Enabled = asfQueryStatusResult.HasFlag(ASFQueryStatusResult.ENABLED);
             }
         }
 
         internal void GetQueryStatusResultForInvokeAddBoard(ref ASFQueryStatusResult result)
         {
             // Starts as Hidden so any exception below leaves the item hidden.
-            result = ASFQueryStatusResult.Hidden;
+            result = ASFQueryStatusResult.HIDDEN;
             try
             {
                 var firstProject = ProjectUtilities.GetFirstSelectedProject();
@@ -121,11 +122,11 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
                     && (firstProject.GetProject().IsBoardTemplateProject(out boardName)
                     || (String.IsNullOrEmpty(boardName) && !firstProject.GetProject().HasApplicationModule())))
                 {
-                    result = ASFQueryStatusResult.Enabled;
+                    result = ASFQueryStatusResult.ENABLED;
                 }
                 else
                 {
-                    result = ASFQueryStatusResult.Hidden;
+                    result = ASFQueryStatusResult.HIDDEN;
                 }
             }
             catch (Exception ex)
@@ -140,7 +141,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
         internal void GetQueryStatusResultForInvokeAppBuilder(ref ASFQueryStatusResult result)
         {
             // Starts as Hidden so any exception below leaves the item hidden.
-            result = ASFQueryStatusResult.Hidden;
+            result = ASFQueryStatusResult.HIDDEN;
             try
             {
                 
@@ -150,11 +151,11 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
                     && !ProjectUtilities.IsBuildInProgress()
                     && this.IsDeviceSupportedByAsf())
                 {
-                    result = ASFQueryStatusResult.Enabled;
+                    result = ASFQueryStatusResult.ENABLED;
                 }
                 else
                 {
-                    result = ASFQueryStatusResult.Hidden;
+                    result = ASFQueryStatusResult.HIDDEN;
                 }
             }
             catch(Exception ex)
@@ -191,16 +192,16 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
         private void HandleASFMenuDebugMode(ref ASFQueryStatusResult result)
         {
             // Overwritten on both branches below, so NotSupported is never returned.
-            result = ASFQueryStatusResult.NotSupported;
+            result = ASFQueryStatusResult.NOTSUPPORTED;
 
             if (!ProjectUtilities.IsDebuggingMode())
             {
-                result = ASFQueryStatusResult.Enabled;
+                result = ASFQueryStatusResult.ENABLED;
             }
             else
             {
                 //Debug mode option is not allowed when running in debug mode.
-                result = ASFQueryStatusResult.Hidden;
+                result = ASFQueryStatusResult.HIDDEN;
             }
         }
     }

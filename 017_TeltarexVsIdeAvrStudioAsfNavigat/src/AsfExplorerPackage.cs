@@ -20,6 +20,7 @@ using Teltarex.VsIde.AvrStudio.Asf.Common.AppBuilder;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
 {
+    using Project = EnvDTE.Project;
 	/// <summary>
 	/// This is the class that implements the package exposed by this assembly.
 	///
@@ -243,6 +244,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
 							}
 							break;
 						case (int) AsfExplorerCommandId.OpenAddBoardWindowfromMainMenuAsfWizard:
+						case (int) AsfExplorerCommandId.ChangeMinVersionForAsf:
 							AddBoard();
 							return;
 						

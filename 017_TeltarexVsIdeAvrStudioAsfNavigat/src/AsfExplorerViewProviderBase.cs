@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Common;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfModule;
 using Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Model;
-using Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Navigation;
 using Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Providers;
 using Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.Wizard;
 using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
@@ -12,15 +10,11 @@ using EnvDTE;
 using Microsoft.VisualStudio.Shell;
 using Teltarex.VsIde.AvrStudio.Asf.Common.AppBuilder;
 using System.IO.Compression;
-using Asf.ManageProject;
-using Teltarex.VsIde.AvrStudio.Asf.Studio.Services;
-using Asf.ExampleProject.Common;
-using Teltarex.VsIde.AvrStudio.AsfWizardElements.Interface;
-using Teltarex.VsIde.AvrStudio.AsfWizardElements.Service;
 using Teltarex.Studio.Services;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
 {
+    using Project = EnvDTE.Project;
     public class AsfExplorerViewProviderBase : IAsfExplorerProvider
     {
         /// <summary>

@@ -120,6 +120,15 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Could not extract the file {0} for comparison: {1}.
+        /// </summary>
+        internal static string ErrorExtractingFileForCompare {
+            get {
+                return ResourceManager.GetString("ErrorExtractingFileForCompare", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Teltarex Software Framework.
         /// </summary>
         internal static string TeltarexSofwareFramework {

@@ -18,6 +18,9 @@ using Microsoft.VisualStudio.Shell;
 
 namespace Fdk.MetaGenerator
 {
+    using ProjectUtilities = Fdk.Common.ProjectUtilities;
+    using ProjectItemsInfo = Fdk.Common.ProjectItemsInfo;
+
     /// <summary>
     /// Class which encapsulates access to an EnvDte project given a using instance of projects.
     /// </summary>
@@ -394,7 +397,7 @@ namespace Fdk.MetaGenerator
             var packService = ATServiceProvider.PackService;
             if (packService != null)
             {
-                var projectNode = _project.Object as AvrProjectNode;
+                var projectNode = _project.Object as IProjectHandle;
                 var projectComponentManager = packService.GetProjectComponentManager(projectNode);
                 var componentList = projectComponentManager.DeviceComponentsPresentInProject;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Teltarex.Studio.Extensibility.Toolchain;
+using Teltarex.Studio.Services.Device;
 using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.FrameworkConfig;
 using Fdk.Common;
 using Fdk.Common.FdkManifest;

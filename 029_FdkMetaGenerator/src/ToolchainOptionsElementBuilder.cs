@@ -99,7 +99,7 @@ namespace Fdk.MetaGenerator
 				{
 					value = item.Substring(3);
 				}
-				AddAsfBuildElement(CreateAsfXmlBuildElement(AsfXmlBuildType.Include, AsfXmlBuildSubType.None, "", value, ""));
+				AddAsfBuildElement(CreateAsfXmlBuildElement(AsfXmlBuildType.IncludePath, AsfXmlBuildSubType.None, "", value, ""));
 			}
 			
 		}

@@ -8,13 +8,20 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Text;
 using System.Threading;
+using Acme.Actions.ActionInfo.Add;
+using Acme.Actions.ActionInfo.Remove;
 using Acme.DataModel.Model;
 using Acme.PackManager;
+using Acme.PackManager.Exceptions;
 using Acme.PackManager.PackDistribution;
 using Acme.Utils;
 using Acme.Utils.AcmeDebugStatus;
+using Teltarex.Acme;
 using Teltarex.Acme.ProjectConfig;
 using Teltarex.Acme.Server;
+using Teltarex.Acme.StartupComponentHandler;
+using Teltarex.Studio.Services;
+using Teltarex.Studio.Services.Pack;
 using Xunit;
 
 namespace Teltarex.Tests
@@ -31,8 +38,9 @@ namespace Teltarex.Tests
     <generator id=""TeltarexStart""><description>START</description><select Dname=""ATSAME54P20A"" Dvendor=""Teltarex"" /></generator>
   </generators>
   <conditions>
-    <condition id=""HasStartup""><require Cclass=""Device"" Cgroup=""Startup"" /></condition>
+    <condition id=""HasStartup""><require Cclass=""Device"" Cgroup=""Startup"" Cversion=""1.2.0"" /></condition>
     <condition id=""HasRtos""><require Cclass=""RTOS"" Cgroup=""Kernel"" /></condition>
+    <condition id=""Core""><require Cclass=""CMSIS"" Cgroup=""CORE"" Cversion=""5.0.0"" /></condition>
     <condition id=""Either""><accept condition=""HasRtos"" /><accept condition=""HasStartup"" /></condition>
   </conditions>
   <components>
@@ -90,7 +98,7 @@ namespace Teltarex.Tests
             Assert.Equal(Path.Combine(_root, ".teltarex_start", "include/conf.h"), header.OriginalFilePath);
             // Conditions are joined to their filters: main.c's holds through its accept of
             // HasStartup, the header's requires a component that is not there.
-            Assert.Equal(3, info.Conditions.Count);
+            Assert.Equal(4, info.Conditions.Count);
             Assert.True(component.Files[0].ResolveFile());
             Assert.False(header.ResolveFile());
             // The project's folder is a distribution only while the project is read.
@@ -132,6 +140,52 @@ namespace Teltarex.Tests
             File.Delete(Path.Combine(_root, "Config/conf.h"));
             Assert.Equal(new[] { "src/main.c", "include/conf.h" },
                 ProjectSettingsManager.GetUserEditedAcmeFilesList(_project, new CmsisPackInfo(), info).ModifiedFileList.Select(f => f.Name));
+        }
+
+        [Fact]
+        public void ReconfigureLeavesTheFilesTheUserKeeps()
+        {
+            var old = Pack("old", "src/main.c", "src/old.c");
+            var current = Pack("new", "src/main.c");
+            var keepMain = new ModifiedFileListModel(new List<ModifiedFileItem> { new ModifiedFileItem("src/main.c", false) });
+
+            var actions = new AcmePresenter(current, old, true, _project, keepMain).GetFilteredComponentActionInfos();
+
+            Assert.Empty(actions.OfType<ImportActionInfo>());
+            Assert.Equal(new[] { "src/old.c" }, actions.OfType<RemoveFileActionInfo>().Select(a => a.AcmeFile.Name));
+            Assert.IsType<IncludeAllActionInfo>(actions.Last());
+            // A new import keeps nothing back.
+            actions = new AcmePresenter(current, null, false, _project, keepMain).GetFilteredComponentActionInfos();
+            Assert.Equal(new[] { "src/main.c" }, actions.OfType<ImportActionInfo>().Select(a => a.File.Name));
+        }
+
+        [Fact]
+        public void StartupComponentsAreCheckedAgainstTheInstalledPacks()
+        {
+            string Version(object query) => ((ComponentQuery)query).Conditions.FirstOrDefault(c => c.ConditionType == Teltarex.Studio.Services.Pack.QueryConditionType.VERSION)?.Value;
+            var installed = new List<string> { "Device", "CMSIS" };
+            var finder = Fake.Of<IComponentInfoFinder>(new Dictionary<string, Func<object[], object>>
+            {
+                ["IsComponentAvailableInLatestPack"] = a => Version(a[0]) == "1.2.0",
+                ["IsComponentAvailable"] = a => Version(a[0]) == null && installed.Contains(((ComponentQuery)a[0]).Conditions.First(c => c.ConditionType == Teltarex.Studio.Services.Pack.QueryConditionType.CLASS).Value),
+                ["GetComponentInfoListFromLatestPacks"] = a => new[] { Fake.Of<IComponentInfo>(new Dictionary<string, Func<object[], object>> { ["get_CVersion"] = b => "5.1.0" }) },
+            });
+            ATServiceProvider.AddService(typeof(SPackService), Fake.Of<IPackService>(new Dictionary<string, Func<object[], object>> { ["get_ComponentInfoFinder"] = a => finder }));
+            PackDistributionManager.Instance.AddDistribution(Path.Combine(_root, ".teltarex_start"));
+            try
+            {
+                var infos = new StartupComponentValidator("ATSAME54P20A", Global.TeltarexStartGeneratorId).ValidateStartupComponentsVersion();
+
+                Assert.Equal(new[] { "Device Startup 1.2.0 ComponentVersionLatest ", "CMSIS CORE 5.0.0 ComponentVersionNotAvailable 5.1.0" },
+                    infos.Select(i => $"{i.Cclass} {i.Cgroup} {i.Cversion} {i.State} {i.LatestInstalledComponentVersion}"));
+                installed.Remove("CMSIS");
+                Assert.Throws<AtzipVersionNotInstalledException>(() => new StartupComponentValidator("ATSAME54P20A", Global.TeltarexStartGeneratorId).ValidateStartupComponentsVersion());
+            }
+            finally
+            {
+                PackDistributionManager.Instance.RemoveDistribution(Path.Combine(_root, ".teltarex_start"));
+                ATServiceProvider.AddService(typeof(SPackService), null);
+            }
         }
 
         [Fact]
@@ -240,6 +294,19 @@ namespace Teltarex.Tests
             }
         }
 
+        private CmsisPackInfo Pack(string folder, params string[] files)
+        {
+            var component = new AcmeComponent { Cclass = "Device", Cgroup = "Startup", PackBasePath = Path.Combine(_root, folder) };
+            foreach (var file in files)
+            {
+                Write(Path.Combine(folder, file), file);
+                component.Files.Add(new AcmeFile { Name = file, Category = AcmeFileCategoryEnum.Source, PackBasePath = component.PackBasePath });
+            }
+            var pack = new CmsisPackInfo { DeviceName = "ATSAME54P20A" };
+            pack.Components.Add(component);
+            return pack;
+        }
+
         private void Write(string relativePath, string text)
         {
             var path = Path.Combine(_root, relativePath);
@@ -272,6 +339,7 @@ namespace Teltarex.Tests
         private sealed class Server : IDisposable
         {
             private readonly HttpListener _listener = new HttpListener();
+            private readonly Thread _thread;
             private readonly string _backend = AcmeDebugStatusSettings.TeltarexStartBackendURL;
 
             public Server(Func<HttpListenerRequest, string> answer)
@@ -283,7 +351,7 @@ namespace Teltarex.Tests
                 AcmeDebugStatusSettings.TeltarexStartBackendURL = $"http://127.0.0.1:{port}";
                 _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
                 _listener.Start();
-                new Thread(() =>
+                _thread = new Thread(() =>
                 {
                     while (_listener.IsListening)
                     {
@@ -301,12 +369,14 @@ namespace Teltarex.Tests
                         {
                         }
                     }
-                }) { IsBackground = true }.Start();
+                });
+                _thread.Start();
             }
 
             public void Dispose()
             {
                 _listener.Close();
+                _thread.Join();
                 AcmeDebugStatusSettings.TeltarexStartBackendURL = _backend;
             }
         }

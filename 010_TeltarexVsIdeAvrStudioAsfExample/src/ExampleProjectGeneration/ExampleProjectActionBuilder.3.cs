@@ -41,7 +41,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
 			{
 				var toolchains = _projectGenerator.GetPrerequisites(true, false);
 				var result = false;
-				foreach (var item in toolchains)
+				foreach (dynamic item in toolchains)
 				{
 					Extension extension = AsfExtensionManager.Instance.GetExtension(item.extension.uuid,
 					 item.extension.version);

@@ -373,8 +373,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
             }
             else
             {
-                actionList.Add(this.CreateEmptyActionInfoForBuildEvents("Release"));
-                actionList.Add(this.CreateEmptyActionInfoForBuildEvents("Debug"));
+                actionList.Add(CreateEmptyActionInfoForBuildEvents("Release"));
+                actionList.Add(CreateEmptyActionInfoForBuildEvents("Debug"));
             }
 
             // The folder actions come last, after all file and setting actions.

@@ -123,7 +123,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
         /// </summary>
         private void CleanAllItemsIntheProject()
         {
-            foreach (ProjectItem item in _project.ProjectItems)
+            // The items are copied first: deleting from the collection while enumerating it
+            // would skip items.
+            foreach (ProjectItem item in _project.ProjectItems.Cast<ProjectItem>().ToList())
             {
                 // Folder kind is checked first, so a kept folder is never also considered as a
                 // file.
@@ -190,7 +192,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
                 var statusDescription = e.Message + e.InnerException;
                 deleteActionInfo.Log = new ModuleActionLogInfo
                     {
-                        Status = LogStatus.Error,
+                        Status = LogStatus.ERROR,
                         StatusDescription = statusDescription
                     };
                 Logger.LogMessage(MessageCategory.Error, statusDescription);

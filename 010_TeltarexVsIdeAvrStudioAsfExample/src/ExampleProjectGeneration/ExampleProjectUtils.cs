@@ -130,7 +130,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
       {
         string logMsg = ex.Message + ex.InnerException;
         // Update the log
-        deleteAction.Log = new ModuleActionLogInfo() { Status = LogStatus.Error, StatusDescription = logMsg };
+        deleteAction.Log = new ModuleActionLogInfo() { Status = LogStatus.ERROR, StatusDescription = logMsg };
 
         // Log the message
         Logger.LogMessage(MessageCategory.Error, logMsg);
@@ -225,7 +225,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
     public static void OpenMainProjectFile(EnvDTE.Project project, string exampleProjectName)
     {
       bool folderFound = false;
-      EnvDTE.ProjectItem asfFolder = ProjectUtilities.GetProjectItem(ProjectUtilities.GetRootAsfFolder(), project.ProjectItems, ProjectCommonFileProperties.PhysicalFolderKind, ref folderFound);
+      EnvDTE.ProjectItem asfFolder = ProjectUtilities.GetProjectItem(ProjectUtilities.GetRootAsfFolder(), project.ProjectItems, ProjectCommonFileProperties.PhysicalFolderKind, out folderFound);
       // The main file is looked up only directly inside the root framework folder, named
       // "<exampleProjectName>" plus the C file extension. If it is missing, nothing is opened and
       // no error is raised.
@@ -233,7 +233,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
       {
         // Look for the main file with the example project name
         bool fileFound = false;
-        EnvDTE.ProjectItem mainFile = ProjectUtilities.GetProjectItem(exampleProjectName + ProjectCommonFileProperties.CfileExtension, asfFolder.ProjectItems, ProjectCommonFileProperties.PhysicalFileKind, ref fileFound);
+        EnvDTE.ProjectItem mainFile = ProjectUtilities.GetProjectItem(exampleProjectName + ProjectCommonFileProperties.CfileExtension, asfFolder.ProjectItems, ProjectCommonFileProperties.PhysicalFileKind, out fileFound);
         if (fileFound && mainFile != default(EnvDTE.ProjectItem))
         {
           // Open the file in Inner window
@@ -327,7 +327,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
     {
       try
       {
-        if (Microsoft.VisualStudio.Shell.Package.GetGlobalService(typeof(SStartPageMRUList)) is IStartPageMRUList startPage)
+        if (Microsoft.VisualStudio.Shell.Package.GetGlobalService(typeof(SStartPageMRUListService)) is IStartPageMRUListService startPage)
         {
           startPage.Add(solutionFilePath);
         }
@@ -379,7 +379,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
         Extension extension = AsfExtensionManager.Instance.GetExtension(distributionID, asfVersion);
         // Each entry is expected to be a Python tuple of (id, version). A duplicate id makes
         // Dictionary.Add throw, and the catch below then returns false without reporting anything.
-        IronPython.Runtime.List missingDependencies = extension.ExtensionObject.get_missing_dependencies();
+        PythonList missingDependencies = extension.ExtensionObject.get_missing_dependencies();
         IDictionary<string, string> missingDependencyDictionary = new Dictionary<string, string>();
         foreach (PythonTuple missingDependency in missingDependencies)
         {
@@ -515,7 +515,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
         {
           string logMsg = ex.Message + ex.InnerException;
           // Update the log
-          action.Log = new ModuleActionLogInfo() { Status = LogStatus.Error, StatusDescription = logMsg };
+          action.Log = new ModuleActionLogInfo() { Status = LogStatus.ERROR, StatusDescription = logMsg };
 
           // Log the message
           Logger.LogMessage(MessageCategory.Error, logMsg);

@@ -29,15 +29,15 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
         /// </summary>
         public static sd GetHelpButtonVisisbilityStatus(Projecthelp projecthelp)
         {
-            // Defaults to not supported; it becomes Supported only for a loaded selected project
+            // Defaults to shown but disabled; it is enabled only for a loaded selected project
             // that has a help location of the requested kind.
-            sd status = sd.ApplicableButNotSupported;
+            sd status = sd.SUPPORTED;
             EnvDTE.Project project = env.ProjectUtilities.GetFirstSelectedProject();
             if (project != null && !(project.IsProjectUnloaded()))
             {
                 if (!string.IsNullOrEmpty(ExampleProjectFinder.GetHelpLocationFromFrameworkConfig(project, projecthelp)))
                 {
-                    status = sd.Supported;
+                    status = sd.SUPPORTED | sd.ENABLED;
                 }
             }
             return status;

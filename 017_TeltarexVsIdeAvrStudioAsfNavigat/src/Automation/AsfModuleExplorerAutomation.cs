@@ -25,6 +25,7 @@ using Window = EnvDTE.Window;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.Automation
 {
+    using Project = EnvDTE.Project;
     /// <summary>
     /// COM-visible with an auto-dual interface so that test scripts outside the process can call
     /// these members by name. All results come back as plain strings, bools or arrays, and lists

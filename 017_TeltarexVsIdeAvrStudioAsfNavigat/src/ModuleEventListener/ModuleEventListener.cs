@@ -5,6 +5,7 @@ using Teltarex.VsIde.AvrStudio.Project.Management;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleEventListener
 {
+    using Project = EnvDTE.Project;
     public partial class ModuleEventListener
     {
         private BuildEvents _buildEvents = null;
@@ -37,19 +38,19 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleEventListener
             ProjectName = e.Project != null ? e.Project.ProjectName : ""};
             switch (e.AsfWizardEventContext)
             {
-                case AsfWizardEventContext.ExampleProjectCreate:
+                case AsfWizardEventContext.ExampleProjectEvent:
                     moduleArgs.EventType = ModuleEventType.ExampleProjectCreated;
                     break;
-                case AsfWizardEventContext.ModulesChangeViaUI:
+                case AsfWizardEventContext.ModuleAddedOrRemovedEvent:
                     moduleArgs.EventType = ModuleEventType.ModulesAddedOrRemoved;
                     break;
-                case AsfWizardEventContext.ModulesChangeViaService:
+                case AsfWizardEventContext.ModuleAddedOrRemovedViaService:
                     moduleArgs.EventType = ModuleEventType.ModulesAddedOrRemovedViaService;
                     break;
-                case AsfWizardEventContext.BoardChangeViaService:
+                case AsfWizardEventContext.BoardModulesAddedEvent:
                     moduleArgs.EventType = ModuleEventType.BoardModulesAdded;
                     break;
-                case AsfWizardEventContext.CustomOptionChanged:
+                case AsfWizardEventContext.CustomOptionModifiedEvent:
                     moduleArgs.EventType = ModuleEventType.CustomOptionChanged;
                     break;
                 // Contexts without a case keep the default EventType, which the model handles by

@@ -9,6 +9,7 @@ using EnvDTE;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.PostProjectAction
 {
+    using Project = EnvDTE.Project;
     public abstract class PostProjectActions
     {
         protected readonly EnvDTE.Project Project;

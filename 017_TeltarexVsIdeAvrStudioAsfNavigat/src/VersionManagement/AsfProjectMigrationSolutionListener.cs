@@ -1,13 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
-using Asf.Service.Interface.Services;
 using Teltarex.Studio.Services;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Globals;
 using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
 using Teltarex.VsIde.AvrStudio.Project.Management;
-using Teltarex.VsIde.AvrStudio.Project.Management.BuildSystem;
 using EnvDTE;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Project;

@@ -1,5 +1,6 @@
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
 {
+    using Project = EnvDTE.Project;
 	using System;
 	using System.Collections.Generic;
 	using System.IO;
@@ -197,7 +198,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
 			this.BackupAndLoadProject();
 
 			// Start version upgrade in an independent thread
-			Thread runner = new Thread(() =>
+			System.Threading.Thread runner = new System.Threading.Thread(() =>
 			{
 				try
 				{

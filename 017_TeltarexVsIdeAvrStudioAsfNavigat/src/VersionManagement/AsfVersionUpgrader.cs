@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Asf.Service.Interface.Services;
 using Teltarex.Studio.Services;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionGroup;
@@ -21,6 +20,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
 {
+    using Project = EnvDTE.Project;
 	/// <summary>
 	/// Moves a project's selected framework modules and board from their current framework version
 	/// to a target one, logging each step and raising progress events.
@@ -229,7 +229,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
 			RaiseCheckingForMissingModules();
 
 			AsfDistribution newVersionDistribution = AsfDistributionManager.Instance.GetVersion(contentId, newVersion.VersionText);
-			AppBuilderContext appBuilderContext = AppBuilderContext.CurrentProvider;
+			var appBuilderContext = AppBuilderContext.CurrentProvider;
 			EnvDTE.Project project = projectNode.GetEnvDteProject();
 
 			IEnumerable<Module> modulesInNewVersion = newVersionDistribution.GetModules(project.GetDeviceName(), project.GetToolchain(), project);

@@ -1,5 +1,6 @@
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
 {
+    using Project = EnvDTE.Project;
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -16,11 +17,11 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
     using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting;
     using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Logging;
     using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Globals;
-    using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Utils;
     using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.FrameworkConfig;
     using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
     using EnvDTE;
     using Teltarex.Studio.Framework;
+    using Teltarex.VsIde.AvrStudio.Utils;
 
     /// <summary>
     /// BoardManager class
@@ -300,7 +301,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
                     string logStatus = ex.Message + ex.InnerException;
                     action.Log = new ModuleActionLogInfo
                     {
-                        Status = LogStatus.Error,
+                        Status = LogStatus.ERROR,
                         StatusDescription = logStatus
                     };
                     Logger.LogMessage(MessageCategory.ErrorWindowOnly, logStatus);
@@ -386,7 +387,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
                     {
                         // Every board dependency is recorded as Add with its current
                         // configuration, whatever the manager's own action type.
-                        frameworkConfig.SelectedOptions[module.Id] = new ModuleActionItem(module.Id, Board.ExtensionId, ModuleSelectionActionType.AddOrRemoveModule)
+                        frameworkConfig.SelectedOptions[module.Id] = new ModuleActionItem(module.Id, Board.ExtensionId, ModuleSelectionActionType.Add)
                         {
                             ActionType = ModuleSelectionActionType.Add,
                             ConfigValue = module.CurrentConfiguration

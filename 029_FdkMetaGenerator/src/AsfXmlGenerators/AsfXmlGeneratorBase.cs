@@ -161,7 +161,7 @@ namespace Fdk.MetaGenerator.AsfXmlGenerators
 
             if (!string.IsNullOrEmpty(State.FdkManifestInfo.Documentation))
             {
-                helpBuildElements.Add(new AsfXmlBuildElement(AsfXmlBuildType.Doc, State.FdkManifestInfo.Documentation)
+                helpBuildElements.Add(new AsfXmlBuildElement(AsfXmlBuildType.OnlineHelp, State.FdkManifestInfo.Documentation)
                 {
                     BuildSubType = AsfXmlBuildSubType.Help
                 });
@@ -169,11 +169,11 @@ namespace Fdk.MetaGenerator.AsfXmlGenerators
             // A getting started entry is always present; a null guide becomes an empty path rather
             // than dropping the element.
             helpBuildElements.Add(State.FdkManifestInfo.GettingStartedGuide != null
-                ? new AsfXmlBuildElement(AsfXmlBuildType.GettingStartedGuide, State.FdkManifestInfo.GettingStartedGuide)
+                ? new AsfXmlBuildElement(AsfXmlBuildType.OfflineHelp, State.FdkManifestInfo.GettingStartedGuide)
                 {
                     BuildSubType = AsfXmlBuildSubType.Help
                 }
-                : new AsfXmlBuildElement(AsfXmlBuildType.GettingStartedGuide, string.Empty)
+                : new AsfXmlBuildElement(AsfXmlBuildType.OfflineHelp, string.Empty)
                 {
                     BuildSubType = AsfXmlBuildSubType.Help
                 });
@@ -253,7 +253,7 @@ namespace Fdk.MetaGenerator.AsfXmlGenerators
         {
             // Extension matching ignores case, so ".C" and ".S" are treated like ".c" and ".s".
             var extension = Path.GetExtension(Path.GetFileName(fileFullPath));
-            subType = AsfXmlBuildSubType.Normal;
+            subType = AsfXmlBuildSubType.None;
             switch (extension.ToLower())
             {
                 case ".c":
@@ -263,12 +263,12 @@ namespace Fdk.MetaGenerator.AsfXmlGenerators
                         // instead of compiled units.
                         if (isBuildActionCompile)
                         {
-                            buildType = AsfXmlBuildType.CFile;
+                            buildType = AsfXmlBuildType.CSource;
                         }
                         else
                         {
-                            buildType = AsfXmlBuildType.File;
-                            subType = AsfXmlBuildSubType.CSourceCode;
+                            buildType = AsfXmlBuildType.Distribute;
+                            subType = AsfXmlBuildSubType.File;
                         }
                     break;
                 }
@@ -276,12 +276,12 @@ namespace Fdk.MetaGenerator.AsfXmlGenerators
                 {
                         if (isBuildActionCompile)
                         {
-                            buildType = AsfXmlBuildType.AsmFile;
+                            buildType = AsfXmlBuildType.AsmSource;
                         }
                         else
                         {
-                            buildType = AsfXmlBuildType.File;
-                            subType = AsfXmlBuildSubType.CSourceCode;
+                            buildType = AsfXmlBuildType.Distribute;
+                            subType = AsfXmlBuildSubType.File;
                         }
                     break;
                 }
@@ -301,29 +301,29 @@ namespace Fdk.MetaGenerator.AsfXmlGenerators
                         }
                         else
                         {
-                            buildType = AsfXmlBuildType.File;
-                            subType = AsfXmlBuildSubType.CSourceCode;
+                            buildType = AsfXmlBuildType.Distribute;
+                            subType = AsfXmlBuildSubType.File;
                         }
                     break;
                 }
                 case ".lds":
                 {
-                    buildType = AsfXmlBuildType.LinkerScript;
-                    subType = AsfXmlBuildSubType.LinkerScriptMemoryRegions;
+                    buildType = AsfXmlBuildType.LinkerConfig;
+                    subType = AsfXmlBuildSubType.Script;
                     break;
                 }
                 case ".inf":
                 {
-                        buildType = AsfXmlBuildType.File;
-                        subType = AsfXmlBuildSubType.AVRXplorerFlagFile;
+                        buildType = AsfXmlBuildType.Distribute;
+                        subType = AsfXmlBuildSubType.File;
                         break;
                 }
                 // Any unknown extension, including files with no extension, is shipped as a plain
                 // file.
                 default:
                 {
-                        buildType = AsfXmlBuildType.File;
-                        subType = AsfXmlBuildSubType.CSourceCode;
+                        buildType = AsfXmlBuildType.Distribute;
+                        subType = AsfXmlBuildSubType.File;
                         break;
                 }
             }

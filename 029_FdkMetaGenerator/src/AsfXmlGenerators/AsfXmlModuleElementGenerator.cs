@@ -21,7 +21,7 @@ namespace Fdk.MetaGenerator.AsfXmlGenerators
             // The module id and project caption are fixed here, so repeated calls to
             // GetAsfXmlElementInstance add to the same element.
             _asfXmlModuleElement = new AsfXmlModuleElement(asfXmlGeneratorState.ModuleId,
-                AsfXmlModuleType.Normal,State.ProjectCaption);
+                AsfXmlModuleType.Application,State.ProjectCaption);
         }
 
         /// <summary>

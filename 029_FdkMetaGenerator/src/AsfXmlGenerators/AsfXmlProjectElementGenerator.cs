@@ -3,7 +3,7 @@ using System.Xml.Linq;
 using Teltarex.Studio.Extensibility.Toolchain;
 using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.FrameworkConfig;
 using Fdk.DataProvider.DataModel.AsfXml;
-using Platforms = Teltarex.Studio.Extensibility.Toolchain.Platforms;
+using Platforms = Teltarex.Studio.Services.Device.Platforms;
 
 namespace Fdk.MetaGenerator.AsfXmlGenerators
 {
@@ -79,7 +79,7 @@ namespace Fdk.MetaGenerator.AsfXmlGenerators
 
             switch (Project.Platform)
             {
-                case Platforms.Avr:
+                case Platforms.AVR8:
                     generatorEnum = "xdk_avrgcc";
                     break;
                 case Platforms.Avr32:

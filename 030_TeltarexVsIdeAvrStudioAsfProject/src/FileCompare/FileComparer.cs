@@ -182,10 +182,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.FileCompare
                         {
                             string tempDirPath = DirectoryHelper.CreateTemporaryFolder();
                             asfFile = tempDirPath + Path.DirectorySeparatorChar + Path.GetFileName(importedFileInfo.FrameworkSourcePath);
-                            // This overload takes no version argument, unlike the two-version
-                            // path. The left side is the framework copy and the right side is the
-                            // live project file at projectItemAbsolutePath.
-                            FileExtractor.GetFileFromAsfDistribution(importedFileInfo.FrameworkSourcePath, asfFile, importedFileInfo.ContentId);
+                            // The left side is the framework copy of the project's distribution and
+                            // the right side is the live project file at projectItemAbsolutePath.
+                            FileExtractor.GetFileFromAsfDistribution(importedFileInfo.FrameworkSourcePath, asfFile, importedFileInfo.ContentId, project);
                         }
                         catch (Exception exp)
                         {

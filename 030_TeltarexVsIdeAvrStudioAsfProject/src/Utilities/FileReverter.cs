@@ -44,7 +44,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
                             FileExtractor.GetFileFromAsfDistribution(
                                 importedFileEntry.FrameworkSourcePath,
                                 tempfile,
-                                importedFileEntry.ContentId);
+                                importedFileEntry.ContentId,
+                                project);
                         }
                         catch (Exception e)
                         {

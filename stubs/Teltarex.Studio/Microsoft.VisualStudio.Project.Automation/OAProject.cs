@@ -1,5 +1,6 @@
 // Stand-in for the IDE (Teltarex Studio host): the automation (EnvDTE) view of an MPF project node.
 using System;
+using System.IO;
 using EnvDTE;
 
 namespace Microsoft.VisualStudio.Project.Automation
@@ -18,20 +19,29 @@ namespace Microsoft.VisualStudio.Project.Automation
 
         public object Object => _project;
 
-        public string Name { get => throw NotAvailable(); set => throw NotAvailable(); }
-        public string FileName => throw NotAvailable();
+        public string Name { get => (_project as Teltarex.VsIde.AvrStudio.Project.Management.AvrProjectNode)?.ProjectName; set => throw NotAvailable(); }
+        public string FileName => FullName;
         public bool IsDirty { get => throw NotAvailable(); set => throw NotAvailable(); }
         public Projects Collection => throw NotAvailable();
         public void SaveAs(string NewFileName) => throw NotAvailable();
-        public DTE DTE => throw NotAvailable();
+        public DTE DTE { get; } = new OADTE();
         public string Kind => throw NotAvailable();
-        public ProjectItems ProjectItems => throw NotAvailable();
-        public Properties Properties => throw NotAvailable();
+        public ProjectItems ProjectItems => new OAProjectItems(this, _project);
+        /// <summary>The project's "FullPath": its folder, ending with a separator.</summary>
+        public Properties Properties => new OAProperties(new OAProperty("FullPath", () => Path.GetDirectoryName(FullName) + Path.DirectorySeparatorChar, null));
         public string UniqueName => throw NotAvailable();
         public object get_Extender(string ExtenderName) => throw NotAvailable();
         public object ExtenderNames => throw NotAvailable();
         public string ExtenderCATID => throw NotAvailable();
-        public string FullName => throw NotAvailable();
+        /// <summary>The project file: the project's name with ".cproj" in its folder.</summary>
+        public string FullName
+        {
+            get
+            {
+                var node = (Teltarex.VsIde.AvrStudio.Project.Management.AvrProjectNode)_project;
+                return Path.Combine(node.ProjectFolder, node.ProjectName + ".cproj");
+            }
+        }
         public bool Saved { get => throw NotAvailable(); set => throw NotAvailable(); }
         public ConfigurationManager ConfigurationManager => throw NotAvailable();
         public Globals Globals => throw NotAvailable();

@@ -29,6 +29,31 @@ namespace Microsoft.VisualStudio.Project
             _properties[propertyName] = propertyValue;
         }
 
+        /// <summary>Folder of the project file.</summary>
+        public string ProjectFolder { get; set; }
+
+        /// <summary>File name of the project file.</summary>
+        public string ProjectFile { get; set; }
+
+        /// <summary>The project's guid (ProjectGuid property); empty when it has none.</summary>
+        public Guid ProjectIDGuid
+        {
+            get
+            {
+                Guid projectGuid;
+                Guid.TryParse(GetProjectProperty("ProjectGuid"), out projectGuid);
+                return projectGuid;
+            }
+        }
+
+        /// <summary>Tells the views that the items under the node changed; the in-memory project has no view to refresh.</summary>
+        public virtual void OnInvalidateItems(HierarchyNode parent)
+        {
+        }
+
+        /// <summary>The MSBuild project that holds the node's properties.</summary>
+        public MSBuildProject BuildProject => new MSBuildProject(this);
+
         /// <summary>The nodes selected in the project tree (the stand-in host sets them).</summary>
         public IList<HierarchyNode> SelectedNodes { get; } = new List<HierarchyNode>();
 

@@ -4,5 +4,8 @@ namespace Teltarex.Studio.Extensibility.Toolchain
     public interface IToolchain
     {
         ToolchainInfo Info { get; }
+
+        /// <summary>The provider of the toolchain's options page (a Library.Toolchain.ToolchainOptionsControlProvider), or null.</summary>
+        object GetToolchainOptionsControlProvider();
     }
 }

@@ -11,10 +11,12 @@ namespace Teltarex.Studio.Extensibility.Toolchain
 
         public AssemblerOptions Assembler { get; set; } = new AssemblerOptions();
 
-        public AssemblerOptions PreprocessingAssembler { get; set; } = new AssemblerOptions();
+        public PreprocessingAssemblerOptions PreprocessingAssembler { get; set; } = new PreprocessingAssemblerOptions();
 
         public IDictionary<string, IList<string>> CommonOptions { get; set; } = new Dictionary<string, IList<string>>();
 
         public LinkerOptions Linker { get; set; } = new LinkerOptions();
+
+        public ArchiverOptions Archiver { get; set; } = new ArchiverOptions();
     }
 }

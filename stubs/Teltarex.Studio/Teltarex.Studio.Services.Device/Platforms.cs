@@ -3,6 +3,8 @@ namespace Teltarex.Studio.Services.Device
 {
     public enum Platforms
     {
-        AVR8
+        AVR8,
+        Avr32,
+        Arm
     }
 }

@@ -1,4 +1,6 @@
 // Stand-in for the IDE (Teltarex Studio host): a pack component used by a project.
+using System.Collections.Generic;
+
 namespace Teltarex.Studio.Services.Pack
 {
     public interface IProjectComponent
@@ -6,5 +8,7 @@ namespace Teltarex.Studio.Services.Pack
         string CClass { get; }
 
         string CGroup { get; }
+
+        IEnumerable<IComponentFile> Files { get; }
     }
 }

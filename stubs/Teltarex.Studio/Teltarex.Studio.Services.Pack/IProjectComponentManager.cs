@@ -11,6 +11,9 @@ namespace Teltarex.Studio.Services.Pack
 
         IEnumerable<IComponentContext> GetVersions(IProjectComponent component);
 
+        /// <summary>Removes the project's components that match any of the queries.</summary>
+        void RemoveComponents(IEnumerable<ComponentQuery> queries, ComponentActionSetting setting);
+
         void UpdateComponentToSpecificVersion(IProjectComponent component, IComponentContext version, ComponentActionSetting setting);
     }
 }

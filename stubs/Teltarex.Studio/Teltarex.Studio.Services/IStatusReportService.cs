@@ -3,7 +3,7 @@ namespace Teltarex.Studio.Services
 {
     public interface IStatusReportService
     {
-        void ReportStatus(Status status);
+        void ReportStatus(IStatus status);
 
         void ReportInformation(string message);
     
@@ -11,6 +11,6 @@ namespace Teltarex.Studio.Services
 
         void WriteOutputWindow(string message, string paneName, StatusSeverity severity);
 
-        void ReportStatusInteractive(Status status);
+        void ReportStatusInteractive(IStatus status);
 }
 }

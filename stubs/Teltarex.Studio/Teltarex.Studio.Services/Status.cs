@@ -21,6 +21,8 @@ namespace Teltarex.Studio.Services
 
         public Exception InnerException { get; }
 
+        public string InteractiveMessageTitle { get; set; }
+
         public bool IsOk()
         {
             return this.StatusSeverity != StatusSeverity.Error;

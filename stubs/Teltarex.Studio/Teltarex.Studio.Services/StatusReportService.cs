@@ -5,7 +5,7 @@ namespace Teltarex.Studio.Services
 {
     public class StatusReportService : IStatusReportService
     {
-        public void ReportStatus(Status status)
+        public void ReportStatus(IStatus status)
         {
             Console.WriteLine("{0} {1}: {2}", status.StatusSeverity, status.StatusCode, status.StatusText);
         }
@@ -26,7 +26,7 @@ namespace Teltarex.Studio.Services
         }
 
         /// <summary>The IDE shows the report in a message box as well; here it goes to the console.</summary>
-        public void ReportStatusInteractive(Status status)
+        public void ReportStatusInteractive(IStatus status)
         {
             ReportStatus(status);
         }

@@ -8,6 +8,7 @@ namespace Teltarex.Studio.Services
         Warning,
         Error,
         Serious,
-        Failure
+        Failure,
+        Exception
     }
 }

@@ -12,6 +12,15 @@ namespace Teltarex.VsIde.AvrStudio.Project.Management
         /// <summary>Name of the active configuration; the first configuration when unset.</summary>
         public string ActiveConfigurationName { get; set; }
 
+        /// <summary>Runs the change on the properties of each configuration.</summary>
+        public void ModifyAllConfigurations(Action<AvrProjectConfigProperties> modify)
+        {
+            foreach (var config in ProjectConfigurations)
+            {
+                modify((AvrProjectConfigProperties)config.ConfigurationProperties);
+            }
+        }
+
         /// <summary>The active configuration's properties, or null when the project has none.</summary>
         public AvrProjectConfigProperties GetActiveConfigProperties()
         {

@@ -12,5 +12,19 @@ namespace Teltarex.VsIde.AvrStudio.Project.Management
         public string Name { get; }
 
         public object ConfigurationProperties { get; }
+
+        /// <summary>1 when this is the Debug configuration, else 0.</summary>
+        public int get_IsDebugOnly(out int isDebugOnly)
+        {
+            isDebugOnly = Name == "Debug" ? 1 : 0;
+            return 0;
+        }
+
+        /// <summary>1 when this is the Release configuration, else 0.</summary>
+        public int get_IsReleaseOnly(out int isReleaseOnly)
+        {
+            isReleaseOnly = Name == "Release" ? 1 : 0;
+            return 0;
+        }
     }
 }

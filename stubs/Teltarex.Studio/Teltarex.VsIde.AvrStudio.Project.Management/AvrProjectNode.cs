@@ -9,8 +9,6 @@ namespace Teltarex.VsIde.AvrStudio.Project.Management
         public string ProjectName { get; set; }
 
         /// <summary>The project's folder on disk.</summary>
-        public string ProjectFolder { get; set; }
-
         public AvrConfigurationManager ConfigurationManager { get; } = new AvrConfigurationManager();
 
         /// <summary>The toolchain the project builds with (set by the host's toolchain service).</summary>

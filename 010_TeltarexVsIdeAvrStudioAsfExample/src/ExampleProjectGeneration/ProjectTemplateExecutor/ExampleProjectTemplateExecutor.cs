@@ -19,11 +19,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration.P
 
 		public void Execute(out string exceptionTrace)
 		{
-			// Runs after a failed creation as well, since CreateExampleProject swallows its
-			// exceptions; Project may then be null or the previously selected project.
+			// CreateExampleProject runs the post-creation actions itself (main file, refresh,
+			// created event), and only when the project was created.
 			_exampleProjectTemplateCreator.CreateExampleProject(_projectId, out exceptionTrace);
-
-			PostProjectCreationActions();
 		}
 
 		private void PostProjectCreationActions()

@@ -121,11 +121,11 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration.P
 
 					// Records the build order in the solution, in addition to the project-level
 					// dependency set below.
-					var buildDependency = project.DTE.Solution.SolutionBuild.BuildDependencies.Item(projName);
+					var buildDependency = project.DTE.Solution.SolutionBuild.BuildDependencies.Item(project.UniqueName);
 
 					if (buildDependency != null)
 					{
-						buildDependency.AddProject(dependProj);
+						buildDependency.AddProject(dependProject.UniqueName);
 					}
 
 					ExampleProjectUtils.SetProjectDependency(project, dependProject);
@@ -140,9 +140,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration.P
 
 		private static EnvDTE.Project GetDteProject(string projectName)
 		{
-			// Matches on a substring of the file name, so a name contained in another project's
-			// file name can return the wrong project.
-			return ShellServices.DTE().Solution.Projects.Cast<EnvDTE.Project>().FirstOrDefault(project => project.FileName.Contains(projectName));
+			// The project file is named after the project, so the whole file name is compared.
+			return ShellServices.DTE().Solution.Projects.Cast<EnvDTE.Project>().FirstOrDefault(project => string.Equals(Path.GetFileNameWithoutExtension(project.FileName), projectName, StringComparison.OrdinalIgnoreCase));
 		}
 
 		private static void PostProjectCreationActions()

@@ -13,7 +13,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorer.ViewModel
     using Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.ViewModelUtils;
     using Teltarex.VsIde.AvrStudio.Asf.Navigator.Providers;
     using Teltarex.VsIde.AvrStudio.AsfWizardElements;
-    using Teltarex.VsIde.AvrStudio.Utils.Extensions;
+    using Teltarex.VsIde.AvrStudio.Utils;
     using Teltarex.VsIde.AvrStudio.Utils.Windows;
 
     using Microsoft.VisualStudio.PlatformUI;
@@ -71,7 +71,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorer.ViewModel
         {
             if (show)
             {
-                var ctrl = new ProgressControl();
+                var ctrl = new AsfWizardElements.ProgressControl();
                 this._progressHostForm = new ProgressHostForm(ctrl);
                 _progressHostForm.SetDteMainWindowAsOwner();
                 ctrl.SetStatusMessage("Preparing ASF Explorer...");

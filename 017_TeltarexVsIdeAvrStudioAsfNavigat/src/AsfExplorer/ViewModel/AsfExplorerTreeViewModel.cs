@@ -1,5 +1,6 @@
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorer.ViewModel
 {
+    using Project = EnvDTE.Project;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
@@ -14,8 +15,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorer.ViewModel
     using Teltarex.VsIde.AvrStudio.Asf.Navigator.Providers;
     using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
     using Teltarex.VsIde.AvrStudio.AsfWizardElements;
-    using Teltarex.VsIde.AvrStudio.Common;
-    using Teltarex.VsIde.AvrStudio.Utils.Extensions;
+    using Teltarex.VsIde.AvrStudio.Utils;
 
     using EnvDTE;
 

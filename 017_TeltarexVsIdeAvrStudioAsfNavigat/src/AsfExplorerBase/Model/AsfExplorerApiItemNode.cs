@@ -10,6 +10,7 @@ using Microsoft.VisualStudio.Shell;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Model
 {
+    using Project = EnvDTE.Project;
     /// <summary>
     ///     Api item nodes in the "API" folder in ASF root folder.
     /// </summary>

@@ -8,6 +8,7 @@ using Microsoft.VisualStudio.Shell;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Model
 {
+    using Project = EnvDTE.Project;
     /// <summary>
     /// Item for a module configuration file. Double-click handling matches the API item: the
     /// injected action first, the editor as fallback.

@@ -3,6 +3,7 @@ using EnvDTE;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Model
 {
+    using Project = EnvDTE.Project;
     /// <summary>
     /// Represents a module that another module depends on.
     /// </summary>

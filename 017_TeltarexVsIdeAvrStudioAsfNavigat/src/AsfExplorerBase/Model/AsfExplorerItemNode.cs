@@ -4,6 +4,7 @@ using EnvDTE;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Model
 {
+    using Project = EnvDTE.Project;
     /// <summary>
     /// Base for any other node in ASf explorer.
     /// </summary>

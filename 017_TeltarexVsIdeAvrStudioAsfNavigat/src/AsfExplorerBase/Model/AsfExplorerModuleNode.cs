@@ -6,6 +6,7 @@ using EnvDTE;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Model
 {
+    using Project = EnvDTE.Project;
     /// <summary>
     /// Represents a package/module used in a project.
     /// </summary>

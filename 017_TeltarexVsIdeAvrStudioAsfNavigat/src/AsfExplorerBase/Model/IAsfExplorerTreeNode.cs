@@ -2,6 +2,7 @@ using EnvDTE;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Model
 {
+    using Project = EnvDTE.Project;
     /// <summary>
     /// This the the model at its basic level.
     /// This is extended for each thing we need to present.

@@ -4,6 +4,7 @@ using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.View
 {
+    using Project = EnvDTE.Project;
     /// <summary>
     /// Data of a Project used to determine if the ModuleSelectionView needs to be updated
     /// </summary>

@@ -7,14 +7,12 @@ using System.Windows.Controls.Primitives;
 using Asf.Service.Interface;
 using Asf.Service.Interface.Events;
 using Teltarex.VsIde.AvrStudio.Asf.Navigator.Automation;
-using Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.Explanations;
 using Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.Wizard;
 using Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ViewModel;
 using Teltarex.VsIde.AvrStudio.Asf.Navigator.Utilities;
 using Teltarex.VsIde.AvrStudio.Project.Management;
 using Teltarex.VsIde.AvrStudio.AsfWizardElements;
 using EnvDTE;
-using Microsoft.VisualStudio.Project;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.View
 {
@@ -259,7 +257,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.View
         {
             if (AsfModuleExplorerAutomation.Instance.IsRunFromIntegrationTestContext)
             {
-                this.moduleSelectionControl.DoAction(ModuleEventType.ChangeConfig, moduleId, contentId, option);
+                this.moduleSelectionControl.DoAction(ModuleEventType.ConfigurationChange, moduleId, contentId, option);
             }
         }
         /// <summary>

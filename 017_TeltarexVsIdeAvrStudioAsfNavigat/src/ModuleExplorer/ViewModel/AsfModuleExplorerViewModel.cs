@@ -376,7 +376,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ViewModel
 
                 string programmingLanguage;
                 // A C++ project only gets a warning; the board check below still runs.
-                if (project.HasProgrammingLanguage(out programmingLanguage) && programmingLanguage == "cpp")
+                if (ProjectUtilities.HasProgrammingLanguage(project, out programmingLanguage) && programmingLanguage == "cpp")
                 {
                     MessageBox.Show(Resources.AsfWizardStartedforCppProject, Resources.AsfWizardStartedWithCppProjectTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
@@ -429,7 +429,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ViewModel
             {
                 // A null project ends up in the catch below and is reported as a warning, not
                 // thrown.
-                if (project.IsAcmeProject())
+                if (ProjectUtilities.IsAcmeProject(project))
                 {
                     MessageBox.Show("The project has been imported from Teltarex Start." + Environment.NewLine +
                                     "Adding ASF modules is not guaranteed to work", "Warning: Teltarex Start Project", MessageBoxButtons.OK, MessageBoxIcon.Warning);

@@ -11,6 +11,7 @@ using Asf.Service.Interface;
 using Teltarex.Studio.Services;
 using Teltarex.VsIde.AvrStudio.AsfWizardElements;
 using Teltarex.VsIde.AvrStudio.Utils;
+using Teltarex.VsIde.AvrStudio.AvrProjectManager;
 #pragma warning disable 1591
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement.Conversion
@@ -163,7 +164,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement.Conversion
             }
             catch (System.Exception ex)
             {
-                ATServiceProvider.StatusService.ReportStatusInteractive(new Status(14000, StatusSeverity.Critical, ex.Message, ex));
+                ATServiceProvider.StatusService.ReportStatusInteractive(new Status(14000, StatusSeverity.Serious, ex.Message, ex));
             }
 
             if (folderName != null)

@@ -436,7 +436,7 @@ namespace Fdk.Common
         /// <param name="project">The project to search.</param>
         /// <param name="fileName">Name of the file to look for.</param>
         /// <returns>Full path of the matching file, or an empty string.</returns>
-        public static string GetProjectItem(Project project, string fileName)
+        public static string GetProjectItem(this Project project, string fileName)
         {
             // Walks the whole project tree on every call and compares file names only, ignoring
             // case. Linked files are not searched, and the first match in dictionary order is

@@ -9,7 +9,7 @@ using Microsoft.VisualStudio.OLE.Interop;
 namespace Fdk.Common
 {
     // This class provides help for the management of the error list 
-    public class ErrorListManager
+    public static class ErrorListManager
     {
         #region Private Member Variables
         /// <summary>
@@ -25,13 +25,13 @@ namespace Fdk.Common
             _errorListProvider = errorListProvider;
         }
         // Counts the number of errors within an error entry list.
-        public static int GetErrorCount(IList<ErrorTask> errorTasks)
+        public static int GetErrorCount(this IList<ErrorTask> errorTasks)
         {
             // Only entries in the Error category count; warnings and messages are excluded.
             return errorTasks.Count(errorTask => errorTask.ErrorCategory == TaskErrorCategory.Error);
         }
         // Counts the number of warnings within an error entry list.
-        public static int GetWarningCount(IList<ErrorTask> errorTasks)
+        public static int GetWarningCount(this IList<ErrorTask> errorTasks)
         {
             // Messages are counted together with warnings, so this total can exceed the number of
             // entries in the Warning category.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel;
+using ProjectSettingsSaver = Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.ProjectSettingsSaver;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting;
 using Teltarex.VsIde.AvrStudio.Asf.Common.Licensing;
 using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration;
@@ -85,7 +86,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
 
                 // The option is read on every OK click, so ticking "don't show again" takes effect
                 // on the next click without reopening the wizard.
-                var isWarningEnabled = (bool) dte.Properties("Teltarex Software Framework", "General")
+                var isWarningEnabled = (bool) dte.get_Properties("Teltarex Software Framework", "General")
                     .Item("ExampleProjectWarning")
                     .Value;
                 if (isWarningEnabled)
@@ -419,12 +420,12 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
         {
             try
             {
-                var exampleProjectSettingsSaver = Configurations.ExampleProjectSettingsContext.ExampleProjectSettingsSaver;
+                var exampleProjectSettingsSaver = ExampleProjectSettingsContext.ExampleProjectSettingsSaver;
 
                 if ((null != exampleProjectSettingsSaver) &&
                     ((_exampleProjectParams.SelectedCreationType != "Add to Solution")))
                 {
-                    Configurations.ExampleProjectSettingsContext.ProjectLocation = _exampleProjectParams.ProjectDirectory;
+                    ExampleProjectSettingsContext.ProjectLocation = _exampleProjectParams.ProjectDirectory;
                     exampleProjectSettingsSaver.SaveProjectLocation();
                 }
             }

@@ -13,6 +13,8 @@ using Microsoft.VisualStudio.Shell;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSelection.UI.ViewModel
 {
+    using Project = EnvDTE.Project;
+
     public class ExampleProjectSelectionViewModel :
         ViewModelBase<ExampleProjectSelectionViewModel>, IExampleProjectTemplateSelectionView<SearchData, ICollection<List<object>>>
     {
@@ -410,13 +412,13 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
         /// </summary>
         private static string GetDefaultBaseFolderForProjectCreation()
         {
-            var projLocation = Configurations.ExampleProjectSettingsContext.ProjectLocation;
+            var projLocation = ExampleProjectSettingsContext.ProjectLocation;
             var defaultProjectCreationPath = string.Empty;
             var dte = Package.GetGlobalService(typeof(DTE)) as DTE;
             if (null != dte)
             {
                 defaultProjectCreationPath =
-                    (dte.Properties("Environment", "ProjectsAndSolution")
+                    (dte.get_Properties("Environment", "ProjectsAndSolution")
                         .Item("ProjectsLocation")
                         .Value).ToString();
             }

@@ -569,7 +569,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                                         allModules.Add(board.BoardObject);
 
                                         // Apply the saved configuration of the board's configurable modules
-                                        foreach (dynamic dependentBoardModule in board.BoardObject.get_prerequisites(true))
+                                        foreach (dynamic dependentBoardModule in ((dynamic)board.BoardObject).get_prerequisites(true))
                                         {
                                             if (dependentBoardModule != null
                                                 && dependentBoardModule.PythonType == AsfExtensionManager.Instance.Scope.SelectByConfig
@@ -588,7 +588,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                                         // Board prerequisites are added after the configuration
                                         // step, so the header reflects the configurations just
                                         // applied.
-                                        foreach (dynamic prerequisiteModule in board.BoardObject.get_prerequisites(true))
+                                        foreach (dynamic prerequisiteModule in ((dynamic)board.BoardObject).get_prerequisites(true))
                                         {
                                             allModules.Add(prerequisiteModule);
                                         }
@@ -694,7 +694,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                 string message = e.Message + e.InnerException;
                 operationAction.Log = new ModuleActionLogInfo
                 {
-                    Status = LogStatus.Error,
+                    Status = LogStatus.ERROR,
                     StatusDescription = message
                 };
 

@@ -8,6 +8,7 @@ using Asf.Service.Interface;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.DataModel
 {
+    using Project = EnvDTE.Project;
     /// <summary>
     /// Builds the list of top-level modules shown for a device, toolchain and project, keyed by
     /// module id.

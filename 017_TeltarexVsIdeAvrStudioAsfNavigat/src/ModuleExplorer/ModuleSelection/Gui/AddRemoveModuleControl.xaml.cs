@@ -91,7 +91,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                     // handler sends the selected module instead.
                     var eventArg = new ModuleSelectionEventArgs(
                         this.AvailableModuleInfo,
-                        ModuleEventType.AddModuleToProject);
+                        ModuleEventType.Add);
 
                     // Raise the event for Add Module
                     this.ModuleAdded(this, eventArg);
@@ -113,7 +113,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                 {
                     var eventArg = new ModuleSelectionEventArgs(
                         this.SelectedModuleInfo,
-                        ModuleEventType.RemoveModuleFromProject);
+                        ModuleEventType.Remove);
 
                     // Raise the event for Remove Module
                     this.ModuleRemoved(this, eventArg);

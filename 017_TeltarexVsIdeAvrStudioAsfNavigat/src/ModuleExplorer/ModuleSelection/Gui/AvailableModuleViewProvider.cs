@@ -20,7 +20,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
             ModuleInfo module = null;
             // Fills module by out parameter; a missing module gives an empty list rather than an
             // error.
-            GetAvailableModuleInfo(moduleId, contentId, parent.Project, out module);
+            GetAvailableModuleInfo(moduleId, contentId, parent.Project, ref module);
             if (module == null)
             {
                 return node;
@@ -38,7 +38,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                     {
                         continue;
                     }
-                    AsfExplorerFileItemNode tempNode = new AsfExplorerApiItemNode(Path.GetFileName(header), contentId, header, parent, OnHeaderFileDoubleClick);
+                    AsfExplorerItemNode tempNode = new AsfExplorerApiItemNode(Path.GetFileName(header), contentId, header, parent, OnHeaderFileDoubleClick);
                     node.Add(tempNode);
                 }
             }
@@ -52,7 +52,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                     }
                     // Config files share the header handler, so both open read-only from the temp
                     // copy.
-                    AsfExplorerFileItemNode tempNode = new AsfExplorerConfigItemNode(Path.GetFileName(config), contentId, config, parent, OnHeaderFileDoubleClick);
+                    AsfExplorerItemNode tempNode = new AsfExplorerConfigItemNode(Path.GetFileName(config), contentId, config, parent, OnHeaderFileDoubleClick);
                     node.Add(tempNode);
                 }
             }

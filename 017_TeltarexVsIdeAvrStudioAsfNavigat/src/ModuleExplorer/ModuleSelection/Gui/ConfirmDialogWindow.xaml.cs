@@ -83,17 +83,17 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
             const string RemoveModuleMessage = "You are removing the below module from the current project\n";
             const string AddModuleMessage = "You are adding the below module to the current project\n";
 
-            if (eventType == ModuleEventType.AddModuleToProject)
+            if (eventType == ModuleEventType.Add)
             {
                 title = "Adding Module";
                 mesageToBeWritten = AddModuleMessage;
             }
-            else if (eventType == ModuleEventType.RemoveModuleFromProject)
+            else if (eventType == ModuleEventType.Remove)
             {
                 title = "Removing Module";
                 mesageToBeWritten = RemoveModuleMessage;
             }
-            else if (eventType == ModuleEventType.ConfigurationChanged)
+            else if (eventType == ModuleEventType.ConfigurationChange)
             {
                 title = "Configuration Change";
                 mesageToBeWritten = ConfigurationChangedMessage;

@@ -18,6 +18,7 @@ using Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.Data
 using Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.Wizard;
 using Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.WizardSupport;
 using Teltarex.VsIde.AvrStudio.Utils.DragAndDrop.Framework;
+using Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.DragAndDrop;
 using Asf.Service.Interface;
 using Asf.Service.Interface.Events;
 using Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.Gui.ViewModel;
@@ -124,13 +125,13 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
             //Necessary to change the number of moduleItem
             IDictionary<ModuleIdentifier, ModuleInfo> modulesMereged = new Dictionary<ModuleIdentifier, ModuleInfo>();
 
-            if (eventType == ModuleEventType.AddAction)
+            if (eventType == ModuleEventType.Add)
             {
 
                 modulesMereged = Presenter.GetAvailableModules(ContentId);
                
             }
-            else if (eventType == ModuleEventType.RemoveAction || eventType== ModuleEventType.ChangeConfigurationAction)
+            else if (eventType == ModuleEventType.Remove || eventType== ModuleEventType.ConfigurationChange)
             {
                 modulesMereged = Presenter.GetSelectedModules(string.Empty);
             }
@@ -203,11 +204,11 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
             ModuleIdentifier key = new ModuleIdentifier(moduleId, contentId);
             if (selectedModules.ContainsKey(key))
             {
-                InfoAndSummaryTab.SelectedModuleChanged(moduleInfo, ModuleSelectionActionType.SelectedDistribution);
+                InfoAndSummaryTab.SelectedModuleChanged(moduleInfo, ModuleSelectionActionType.Remove);
             }
             else if(availableModules.ContainsKey(key))
             {
-                InfoAndSummaryTab.SelectedModuleChanged(moduleInfo, ModuleSelectionActionType.AvailableDistribution);
+                InfoAndSummaryTab.SelectedModuleChanged(moduleInfo, ModuleSelectionActionType.Add);
             }
         }
 
@@ -216,12 +217,12 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
         {
             switch (e.Action)
             {
-                case ModuleEventType.AddAction:
+                case ModuleEventType.Add:
                     ModulesMover.MoveAvailableModulesToSelectedModules(e.ModuleInfo.ModuleId,
                                                                         e.ModuleInfo.ModuleProxy.AsfDistribution.ContentId,
                                                                         Presenter);
                     break;
-                case ModuleEventType.RemoveAction:
+                case ModuleEventType.Remove:
                     bool deleteSuccessful = ModulesMover.MoveSelectedModulesToAvailableModules(Presenter, e.ModuleInfo);                
                     if (!deleteSuccessful)
                         return;
@@ -306,13 +307,13 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                 if (!hasAccepted)
                 {
                 
-                    MessageBox.Show(Properties.Resources.OneOrMoreLicenseAgreementsNotAccepted, Properties.Resources.LicenseAgreementFailed, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    MessageBox.Show(Navigator.Resources.OneOrMoreLicenseAgreementsNotAccepted, Navigator.Resources.LicenseAgreementFailed, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
             }
             catch (Exception ex)
             {
                
-                MessageBox.Show(ex.Message, Properties.Resources.LicenseAgreementFailed, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(ex.Message, Navigator.Resources.LicenseAgreementFailed, MessageBoxButton.OK, MessageBoxImage.Warning);
             }
 
             return hasAccepted;
@@ -358,7 +359,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
         private static void HandleErrorWhenExecutingActions(Exception ex)
         {
             if (ex != null)
-                MessageBox.Show(ex.Message, Properties.Resources.ApplicationBuilderErrorTitle, MessageBoxButton.OK,
+                MessageBox.Show(ex.Message, Navigator.Resources.ApplicationBuilderErrorTitle, MessageBoxButton.OK,
                                              MessageBoxImage.Error);
         }
 
@@ -381,6 +382,35 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
         #endregion
 
         #region Drag and drop
+
+        /// <summary>
+        /// Available modules are dragged into the selected tree to add them and selected ones back
+        /// to remove them; each tree first refuses its own items, then takes the other tree's.
+        /// </summary>
+        private void InitailzeDragAndDrop()
+        {
+            string[] dataFormats = { typeof(ModuleSelectionControl).FullName };
+
+            var additionProvider = new TreeViewDataProviderAddition<TreeView, TreeViewItem>(dataFormats[0]);
+            additionProvider.ShowDragStatus += AvailableModules_PopUpShow;
+            additionProvider.CloseDragStatus += PopUpClose;
+            AvailableModulesControl.InitializeDragManager(typeof(TreeView), additionProvider);
+
+            var removalProvider = new TreeViewDataProviderRemoval<TreeView, TreeViewItem>(dataFormats[0]);
+            removalProvider.ShowDragStatus += SelectedModules_PopUpShow;
+            removalProvider.CloseDragStatus += PopUpClose;
+            SelectedModulesControl.InitializeDragManager(typeof(TreeView), removalProvider);
+
+            AvailableModulesControl.InitializeDropManager(typeof(TreeView), new TreeViewDataConsumerAddition<TreeView, TreeViewItem>(dataFormats));
+            var toAvailable = new TreeViewToTreeView<TreeView, TreeViewItem>(dataFormats);
+            toAvailable.DropEventHandler += AvailableModules_DropEventHandler;
+            AvailableModulesControl.InitializeDropManager(typeof(TreeView), toAvailable);
+
+            SelectedModulesControl.InitializeDropManager(typeof(TreeView), new TreeViewDataConsumerRemoval<TreeView, TreeViewItem>(dataFormats));
+            var toSelected = new TreeViewToTreeView<TreeView, TreeViewItem>(dataFormats);
+            toSelected.DropEventHandler += SelectedModules_DropEventHandler;
+            SelectedModulesControl.InitializeDropManager(typeof(TreeView), toSelected);
+        }
 
         public event EventHandler<AsfWizardPopupEventArgs> PopupShow;
         public event EventHandler<AsfWizardPopupEventArgs> PopupClose;
@@ -499,7 +529,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                     var module = Presenter.GetModuleInfo(moduleId);
                     if (ModuleDragAdded != null && module != null)
                     {
-						ModuleSelectionEventArgs args = new ModuleSelectionEventArgs(module, ModuleEventType.AddAction);
+						ModuleSelectionEventArgs args = new ModuleSelectionEventArgs(module, ModuleEventType.Add);
                         ModuleDragAdded(this, args);
                     }
                 }
@@ -515,7 +545,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                 ModuleInfo moduleInfo = avrObj.DataTransferred as ModuleInfo;
                 if (ModuleDragRemoved != null && moduleInfo != null)
                 {
-                    ModuleSelectionEventArgs args = new ModuleSelectionEventArgs(moduleInfo, ModuleEventType.RemoveAction);
+                    ModuleSelectionEventArgs args = new ModuleSelectionEventArgs(moduleInfo, ModuleEventType.Remove);
                     ModuleDragRemoved(this, args);
                 }
             }
@@ -530,7 +560,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
             var moduleInfo = args.ModuleInfo;
             if (moduleInfo != null)
             {
-                InfoAndSummaryTab.SelectedModuleChanged(args.ModuleInfo, ModuleSelectionActionType.SelectedDistribution);
+                InfoAndSummaryTab.SelectedModuleChanged(args.ModuleInfo, ModuleSelectionActionType.Remove);
             }
             addRemoveModuleControl.SelectedModuleInfo = moduleInfo;
             
@@ -541,7 +571,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
 		    var moduleInfo = args.ModuleInfo;
             if (moduleInfo != null)
             {
-                InfoAndSummaryTab.SelectedModuleChanged(args.ModuleInfo, ModuleSelectionActionType.AvailableDistribution);
+                InfoAndSummaryTab.SelectedModuleChanged(args.ModuleInfo, ModuleSelectionActionType.Add);
             }
             addRemoveModuleControl.AvailableModuleInfo = moduleInfo;
 		}

@@ -366,7 +366,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
 
                     if (ModuleConfigurationChanged != null)
                     {
-                        var args = new ModuleSelectionEventArgs(oModuleInfo, ModuleEventType.ModuleConfigUpdated);
+                        var args = new ModuleSelectionEventArgs(oModuleInfo, ModuleEventType.ConfigurationChange);
                         ModuleConfigurationChanged(this, args);
                     }
                 }

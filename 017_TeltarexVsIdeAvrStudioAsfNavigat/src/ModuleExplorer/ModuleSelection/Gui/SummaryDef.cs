@@ -2,6 +2,7 @@ using EnvDTE;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.Gui
 {
+    using Project = EnvDTE.Project;
     /// <summary>
     /// View model behind the summary page of the module selection wizard. It holds the summary rows
     /// shown for the project the wizard was opened on.

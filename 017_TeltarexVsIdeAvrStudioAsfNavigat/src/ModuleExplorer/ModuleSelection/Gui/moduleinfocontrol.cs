@@ -12,7 +12,6 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
     using System.Windows.Media;
     using Asf.Common.Licensing;
     using Asf.DataProvider.DataModel.AsfModule;
-    using Asf.DataProvider.DataModel.AsfProject;
     using Asf.Navigator.Automation;
     using Asf.ProjectManagement.Utilities;
     using global::Asf.Service.Interface;

@@ -25,6 +25,7 @@ using Teltarex.VsIde.AvrStudio.Project.Management;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.Wizard
 {
+    using Project = EnvDTE.Project;
     public class ModuleSelectionWizardPresenter : IModuleSelectionWizardPresenter, IAsfWizardPresenter
     {
         #region Data
@@ -379,7 +380,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                     // DisplayExecutionProgressDialog is expected to block until ExecutionCompleted
                     // is signalled from that thread. The finally block then regenerates the header
                     // and finishes the wizard even if starting the thread throws.
-                    var executorThread = new Thread(ExecuteOperations);
+                    var executorThread = new System.Threading.Thread(ExecuteOperations);
                     executorThread.SetApartmentState(ApartmentState.STA);
                     executorThread.Start(actionExecutor);
                     ModuleSelectionControl.DisplayExecutionProgressDialog();
@@ -677,7 +678,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
             if (module != null)
             {
                 //If the selected module has options and no options are selected, add one
-                if (module.ModuleElementType == ModuleElementType.TeltarexModuleTypesVariant)
+                if (module.ModuleElementType == ModuleElementType.SelectByConfig)
                 {
                     // A variant module with no option gets its default, but only when that default
                     // is a valid option.
@@ -709,10 +710,10 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
 
                             switch (moduleType)
                             {
-                                case ModuleElementType.FeatureModuleType:
+                                case ModuleElementType.Module:
                                     dependsOnModules.Add(mcuModule.ModuleInfo);
                                     break;
-                                case ModuleElementType.BSPModuleType:
+                                case ModuleElementType.SelectByDevice:
                                     // For a board support module, only its first dependency is
                                     // reported, as the board module.
                                     if (mcuModule.TopLevelDependentModuleIDList.Count > 0)
@@ -730,7 +731,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                                         }
                                     }
                                     break;
-                                case ModuleElementType.TeltarexModuleTypesVariant:
+                                case ModuleElementType.SelectByConfig:
                                     dependsOnModules.Add(mcuModule.ModuleInfo);
                                     break;
                             }
@@ -794,7 +795,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
             {
                 _modulesStateCurrent.AddToTopLevelSelection(
                    module.ModuleProxy.AsfDistribution.ContentId, module.ModuleId,
-                   ModuleSelectionActionType.Added, module.ModuleProxy.CurrentConfiguration);
+                   ModuleSelectionActionType.Add, module.ModuleProxy.CurrentConfiguration);
             }
         }
 
@@ -957,12 +958,12 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
             bool isValidModuleId = false;
             isConfigChanged = false;
             
-            foreach (var selectedModule in _selectedModules)
+            foreach (var selected in _selectedModules)
             {
                 // The module must be selected or be a dependency of a selected one; other ids only
                 // produce a warning.
-                if (selectedModule.Value.ModuleId.Equals(moduleId) 
-                    || selectedModule.Value.ModuleProxy.CompleteDependentList.Contains(moduleId))
+                if (selected.Value.ModuleId.Equals(moduleId) 
+                    || selected.Value.ModuleProxy.CompleteDependentList.Contains(moduleId))
                 {
                     isValidModuleId = true;
                     break;
@@ -1177,10 +1178,10 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                     if (topLevelModule != null && topLevelModule.ModuleType != "build-specific")
                     {
                         _modulesStateCurrent.AddToTopLevelSelection(actionItem.ContentId,
-                            topLevelModule.Id, ModuleSelectionActionType.Added, actionItem.ConfigValue);
+                            topLevelModule.Id, ModuleSelectionActionType.Add, actionItem.ConfigValue);
 
                         _modulesStateSaved.AddToTopLevelSelection(actionItem.ContentId,
-                            topLevelModule.Id, ModuleSelectionActionType.Added, actionItem.ConfigValue);
+                            topLevelModule.Id, ModuleSelectionActionType.Add, actionItem.ConfigValue);
                     }
                 }
             }            
@@ -1371,9 +1372,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                         // so every entry written here is Added.
                         frameworkConfig.SelectedOptions[selectedModule.ModuleId] = 
                                             new ModuleActionItem(selectedModule.ModuleId,
-                                    selectedModule.ModuleProxy.AsfDistribution.ContentId, ModuleSelectionActionType.Removed)
+                                    selectedModule.ModuleProxy.AsfDistribution.ContentId, ModuleSelectionActionType.Remove)
                         {
-                            ActionType = ModuleSelectionActionType.Added,
+                            ActionType = ModuleSelectionActionType.Add,
                             ConfigValue = selectedModule.ModuleProxy.CurrentConfiguration
                         };
                     }

@@ -25,7 +25,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
             this.InitializeComponent();
 
             // A null project name is shown as an empty string rather than failing the format.
-            this.Title = string.Format(Resources.ApplicationBuilderProjectEditorExecutionWindowTitle, projectName ?? string.Empty);
+            this.Title = string.Format(Navigator.Resources.ApplicationBuilderProjectEditorExecutionWindowTitle, projectName ?? string.Empty);
 
             // Indicate that the window has not finished its execution yet.
             this.OperationComplete = false;

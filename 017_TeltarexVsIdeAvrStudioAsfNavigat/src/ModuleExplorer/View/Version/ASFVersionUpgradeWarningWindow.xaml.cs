@@ -23,78 +23,19 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.View.Version
     ///     Interaction logic for ASFVersionUpgradeWarningWindow.xaml
     /// </summary>
     [ExcludeFromCoverage]
-    public class ASFVersionUpgradeWarningWindow : DialogWindow, IComponentConnector
+    public partial class ASFVersionUpgradeWarningWindow : DialogWindow
     {
-        /// <summary>
-        ///     Stackpanel 1 containing all warning messages details.
-        /// </summary>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal System.Windows.Controls.StackPanel stackPanel1;
 
-        /// <summary>
-        ///     Stackpanel 2 containing alert icon display.
-        /// </summary>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal System.Windows.Controls.StackPanel stackPanel4;
 
-        /// <summary>
-        ///     Textblock containing warning heading text display.
-        /// </summary>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal System.Windows.Controls.TextBlock textBlock1;
 
-        /// <summary>
-        ///     Textblock containing warning text display.
-        /// </summary>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal System.Windows.Controls.TextBlock textBlock2;
 
-        /// <summary>
-        ///     Expander to display details of which file were modified since last project version update.
-        /// </summary>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal System.Windows.Controls.Expander expander1;
 
-        /// <summary>
-        ///     Stackpanel containing all list of the file which modified.
-        /// </summary>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal System.Windows.Controls.StackPanel stackPanel3;
 
-        /// <summary>
-        ///     Listbox containing list of the file which modified.
-        /// </summary>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal System.Windows.Controls.ListBox ListBoxModifiedFile;
 
-        /// <summary>
-        ///     Stackpanel containing revert button display.
-        /// </summary>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal System.Windows.Controls.StackPanel stackPanel2;
 
-        /// <summary>
-        ///     Label on bottom of windows contains heading instructions.
-        /// </summary>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal System.Windows.Controls.Label LabelRevertWarning;
 
-        /// <summary>
-        ///     ButtonRevert user event to click on Yes.
-        /// </summary>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal System.Windows.Controls.Button ButtonRevert;
 
-        /// <summary>
-        ///     ButtonCancelRevert user event to click on No.
-        /// </summary>
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal System.Windows.Controls.Button ButtonCancelRevert;
 
-        /// <summary>
-        ///     Tells the status of the window if contents were loaded.
-        /// </summary>
-        private bool _contentLoaded;
 
         /// <summary>
         /// window open for versioning tracking.
@@ -208,8 +149,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.View.Version
                // show file compare application not configured dialog box
                var compareAppMessageBoxResult = System.Windows.Forms.MessageBox.Show(
                Win32Window.FromDteMainWindowHandle(),
-               Resources.CompareAppPathNotFound,
-               Resources.FileCompareApplicationConfigurationCheckTitle,
+               Navigator.Resources.CompareAppPathNotFound,
+               Navigator.Resources.FileCompareApplicationConfigurationCheckTitle,
                System.Windows.Forms.MessageBoxButtons.YesNo,
                System.Windows.Forms.MessageBoxIcon.Warning);
 
@@ -239,79 +180,6 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.View.Version
             }
         }
 
-        /// <summary>
-        ///     InitializeComponent
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCode]
-        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (this._contentLoaded)
-            {
-                return;
-            }
 
-            this._contentLoaded = true;
-            var resourceLocater =
-                new System.Uri(
-                    "/Asf.Navigator;component/moduleexplorer/view/version/asfversionupgradewarningwindow.xaml",
-                    System.UriKind.Relative);
-
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-
-        /// <summary>
-        ///     Connect
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCode]
-        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1033:InterfaceMethodsShouldBeCallableByChildTypes")]
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1800:DoNotCastUnnecessarily")]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-            case 1:
-                this.stackPanel1 = (System.Windows.Controls.StackPanel)(target);
-                return;
-            case 2:
-                this.stackPanel4 = (System.Windows.Controls.StackPanel)(target);
-                return;
-            case 3:
-                this.textBlock1 = (System.Windows.Controls.TextBlock)(target);
-                return;
-            case 4:
-                this.textBlock2 = (System.Windows.Controls.TextBlock)(target);
-                return;
-            case 5:
-                this.expander1 = (System.Windows.Controls.Expander)(target);
-                return;
-            case 6:
-                this.stackPanel3 = (System.Windows.Controls.StackPanel)(target);
-                return;
-            case 7:
-                this.ListBoxModifiedFile = (System.Windows.Controls.ListBox)(target);
-                this.ListBoxModifiedFile.MouseDoubleClick += new System.Windows.Input.MouseButtonEventHandler(ListBoxModifiedFile_MouseDoubleClick);
-                return;
-            case 8:
-                this.stackPanel2 = (System.Windows.Controls.StackPanel)(target);
-                return;
-            case 9:
-                this.LabelRevertWarning = (System.Windows.Controls.Label)(target);
-                return;
-            case 10:
-                this.ButtonRevert = (System.Windows.Controls.Button)(target);
-                this.ButtonRevert.Click += new System.Windows.RoutedEventHandler(ButtonRevert_Click);
-                return;
-            case 11:
-                this.ButtonCancelRevert = (System.Windows.Controls.Button)(target);
-                this.ButtonCancelRevert.Click += new System.Windows.RoutedEventHandler(ButtonCancelRevert_Click);
-                return;
-            }
-
-            this._contentLoaded = true;
-        }
     }
 }

@@ -5,7 +5,6 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.View.Version
     using System.IO;
     using System.Linq;
     using System.Windows;
-    using Teltarex.VsIde.AvrStudio.Asf.Common.Navigator.Utils;
     using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Globals;
     using Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement;
     using Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement.Conversion;

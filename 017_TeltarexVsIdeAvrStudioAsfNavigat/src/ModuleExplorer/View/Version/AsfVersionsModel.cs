@@ -2,9 +2,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.View.Version
 {
     using System;
     using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
-    using Teltarex.VsIde.AvrStudio.AsfProjectExtension;
     using Teltarex.VsIde.AvrStudio.Project.Management;
-    using Teltarex.VsIde.AvrStudio.Project.Management.Utils;
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Linq;

@@ -21,7 +21,6 @@ namespace Teltarex.Acme.Wizard.Pages.ViewModel
         public delegate void HasErrorsHandler(bool hasError, string errorMessage, bool hasMissingComponents);
 
         private readonly CmsisPackInfo _newCmsisPackInfo;
-        private readonly CmsisPackInfo _oldCmsisPackInfo;
         private readonly ProjectInfoViewModel _projectInfoViewModel;
         private readonly bool _isReconfigure;
         private NonSecureCmsisFilePathViewModel _nonSecureCmsisFilePathViewModel;
@@ -29,7 +28,6 @@ namespace Teltarex.Acme.Wizard.Pages.ViewModel
         public CmsisImporterPageViewModel(CmsisPackInfo newCmsisPackInfo, CmsisPackInfo oldCmsisPackInfo, ProjectInfoViewModel projectInfoViewModel, bool isReconfigure)
         {
             _newCmsisPackInfo = newCmsisPackInfo;
-            _oldCmsisPackInfo = oldCmsisPackInfo;
             _projectInfoViewModel = projectInfoViewModel;
             _isReconfigure = isReconfigure;
         }

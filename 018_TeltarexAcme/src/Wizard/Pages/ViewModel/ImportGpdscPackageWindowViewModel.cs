@@ -340,6 +340,7 @@ namespace Teltarex.Acme.Wizard.Pages.ViewModel
                 {
                     importExecutorData.BackupProjectName = viewModel.BackupFileName;
                     importExecutorData.BackupCurrentProject = viewModel.IsBackupRequired;
+                    _modifiedFileListViewModel.BackupOverwrittenFiles = viewModel.IsBackupRequired;
                     ImportProject(importExecutorData);
                 }
             }

@@ -9,12 +9,10 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
     using Asf.DataProvider.DataModel.AsfModule;
     using Asf.Navigator.AsfExplorerBase.Model;
     using Asf.Navigator.AsfExplorerBase.Providers;
-    using Asf.Navigator.AsfExplorerBase.Resources.Commands;
     using Asf.Navigator.AsfExplorerBase.ViewModel;
     using Asf.Navigator.AsfExplorerBase.ViewModelUtils;
     using Asf.Navigator.ModuleExplorer.ModuleSelection.Wizard;
     using Common.EventArg;
-    using Resources.Commands.MenuItemContainerCommands;
     /// <summary>
     /// Summary info class for change summary dialog
     /// </summary>

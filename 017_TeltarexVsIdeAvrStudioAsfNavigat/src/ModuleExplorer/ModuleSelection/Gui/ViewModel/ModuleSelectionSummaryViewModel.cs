@@ -9,6 +9,7 @@ using Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.Data
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.Gui.ViewModel
 {
+    using Project = EnvDTE.Project;
     public class ModuleSelectionSummaryViewModel : ISummaryViewModel, INotifyPropertyChanged
     {
         private ICommand _selectedItemChanged;
