@@ -6,11 +6,9 @@ using System.Xml.Linq;
 using Teltarex.Studio.Services;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Logger;
 using Teltarex.VsIde.AvrStudio.Asf.Navigator;
 using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
 using Teltarex.VsIde.AvrStudio.Asf.Service.ManifestReader;
-using Teltarex.VsIde.AvrStudio.Asf.Service.Properties;
 using Microsoft.VisualStudio.ExtensionManager;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Service

@@ -29,6 +29,8 @@ using Microsoft.VisualStudio.Shell;
 
 namespace Teltarex.VsIde.AvrStudio.Asf.Service
 {
+    using Project = EnvDTE.Project;
+
     public class AsfService : IAsfServiceEx
     {
         private readonly IServiceProvider serviceProvider;
@@ -518,7 +520,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Service
 
         private string GetRelativePath(Project project, string filePath)
         {
-            string relPath = project.GetPathRelativeToProjectDir(filePath);
+            string relPath = ProjectUtilities.GetPathRelativeToProjectDir(project, filePath);
             if (!string.IsNullOrEmpty(relPath))
             {
                 // One leading backslash is stripped so that "\src\a.c" becomes "src/a.c", matching
@@ -563,7 +565,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Service
         /// <param name="contentId">The content id of the module</param>
         public IEnumerable<IAsfModule> GetAvailableModules(Project project, string contentId)
         {
-                return DoActionForModuleStatus(project, contentId, presenter => presenter.GetAvailableModules(string.Empty));
+                return DoActionForModuleStatus(project, contentId, presenter => presenter.GetAvailableModules(contentId));
            
         }
 
@@ -573,7 +575,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Service
         /// <param name="project">Project to get the selected modules for</param>
         public IEnumerable<IAsfModule> GetSelectedModules(Project project, string contentId)
         {
-            return DoActionForModuleStatus(project, contentId, presenter => presenter.GetSelectedModules(string.Empty));
+            return DoActionForModuleStatus(project, contentId, presenter => presenter.GetSelectedModules(contentId));
         }
 
         ////SAsfService supported methods start here
@@ -811,7 +813,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Service
 
                 if (moduleData != null)
                 {
-                    Module module = new Module(typeof(Module), distribution.ExtensionWrapper, moduleId, presenter.DeviceName, presenter.ToolChain, moduleData, AsfExtensionManager.Instance.Scope);
+                    Module module = new Module(distribution.ExtensionWrapper, moduleId, presenter.DeviceName, presenter.ToolChain, moduleData, AsfExtensionManager.Instance.Scope);
 
                     if (module != null && module.CanResolve())
                     {
@@ -823,9 +825,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Service
                     }
                 }
 
-                // Files of build-specific modules are added too; here the content id is passed in
-                // the tool-chain position, as the call stands.
-                McuModuleStore mcuModuleStore = distribution.GetMcuModuleStore(presenter.DeviceName, contentId, project);
+                // Files of build-specific modules for the presenter's device and tool chain are added too.
+                McuModuleStore mcuModuleStore = distribution.GetMcuModuleStore(presenter.DeviceName, presenter.ToolChain, project);
 
                 if (mcuModuleStore != null)
                 {
@@ -949,7 +950,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Service
 
                 if (moduleData != null)
                 {
-                    Module module = new Module(typeof(Module), distribution.ExtensionWrapper, moduleId, presenter.DeviceName, presenter.ToolChain, moduleData, AsfExtensionManager.Instance.Scope);
+                    Module module = new Module(distribution.ExtensionWrapper, moduleId, presenter.DeviceName, presenter.ToolChain, moduleData, AsfExtensionManager.Instance.Scope);
 
                     if (module != null && module.CanResolve())
                     {
@@ -997,7 +998,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Service
             AsfDistribution distribution = AsfDistributionManager.Instance.GetDistributions(contentId).FirstOrDefault();
             // The manifest of the first known distribution for the content id is reused; with
             // none, a new manifest for that id is used.
-            AsfManifest asfManifest = distribution != null ? distribution.AsfManifest : new AsfManifest(contentId);
+            AsfManifest asfManifest = distribution != null ? distribution.AsfManifest : new AsfManifest(contentId, null, true);
 
             if (repoExists)
             {

@@ -10,6 +10,9 @@ using Microsoft.VisualStudio.Shell;
 
 namespace FDK.Validator
 {
+    using ProjectUtilities = Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities.ProjectUtilities;
+    using ProjectItemsInfo = Fdk.Common.ProjectItemsInfo;
+
     /// <summary>
     /// Class that support to validate the  Package.
     /// </summary>

@@ -3,7 +3,6 @@ namespace Fdk.VsixGenerator
     using System;
     using System.IO;
     using Teltarex.VsIde.AvrStudio.Project.Management;
-    using Teltarex.VsIde.FileAndPathManagement.FileHandling;
     using Common;
     using Common.OutputLogger;
     using Common.FdkManifest;

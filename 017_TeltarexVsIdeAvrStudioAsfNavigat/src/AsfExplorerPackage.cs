@@ -291,7 +291,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
 			MenuCommand menuCmd = sender as MenuCommand;
 			if (menuCmd != null && menuCmd.CommandID.Guid == GuidList.guidAsfExplorerCmdSet)
 			{
-				AsfExplorerMenuCallBack(sender, e);
+				AsfExplorerMenuCallBack?.Invoke(sender, e);
 			}
 		}
 
@@ -300,7 +300,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
 			var menuCmd = sender as OleMenuCommand;
 			if (menuCmd != null && menuCmd.CommandID.Guid == GuidList.guidAsfExplorerCmdSet)
 			{
-				AsfExplorerBeforeQueryStatusMenuCallBack(sender, e);
+				AsfExplorerBeforeQueryStatusMenuCallBack?.Invoke(sender, e);
 			}
 		}
 

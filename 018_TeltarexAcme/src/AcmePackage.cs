@@ -55,6 +55,7 @@ namespace Teltarex.Acme
     [ProvideAutomationObject("Acme.Automation")]
     [ProvideMenuResource("Menus.ctmenu", 1)]
     [ProvideToolWindow(typeof(TeltarexStartToolWindow), Style = VsDockStyle.Tabbed, Transient = true)]
+    [ProvideToolWindow(typeof(MCCToolWindow), Style = VsDockStyle.Tabbed, Transient = true)]
     [PackageRegistration(UseManagedResourcesOnly = true)]
     [InstalledProductRegistration("#110", "#112", "1.0", IconResourceID = 400)]
     public sealed class AcmePackage : Package

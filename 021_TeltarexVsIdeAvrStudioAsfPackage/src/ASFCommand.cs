@@ -26,6 +26,8 @@
          {
              this.CommandID = commandID;
              this.CommandGUID = commandGUID;
+             this.MenuCommandHandler = menuCommandHandler;
+             this.BeforeQueryStatusHandler = beforeQueryStatusHandler;
          }
 
          public int CommandID { get; set; }

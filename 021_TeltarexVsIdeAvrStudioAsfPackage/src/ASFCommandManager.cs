@@ -36,7 +36,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
     using Teltarex.VsIde.AvrStudio.Project.Management;
     using Teltarex.VsIde.AvrStudio.Utils.Windows;
     using EnvDTE;
-    using Fdk.Common;
+    using Zalravik.Common;
 
     using Microsoft.VisualStudio;
     using Microsoft.VisualStudio.PlatformUI;
@@ -143,41 +143,40 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
                     {
                         // These ids are registered here, but this dispatcher does nothing for
                         // them. They are handled elsewhere, or they act as menu containers.
-                        case PkgCmdIDList.CreateBoardProject:
-                        case PkgCmdIDList.SWFrameworkHome:
-                        case PkgCmdIDList.SWFrameworkInteractiveMode:
+                        case PkgCmdIDList.cmdidSoftwareFramework:
+                        case PkgCmdIDList.ExampleProjectHelpMenu:
                             break;
-                        case PkgCmdIDList.CommandIdExampleProjectsHelp:
-                            ExampleProjectHelpHandler.InvokeExampleProjectHelp(ExampleProjectHelpHandler.Projecthelp.ExampleProject);
+                        case PkgCmdIDList.cmdidViewExampleProjectOnlineHelp:
+                            ExampleProjectHelpHandler.InvokeExampleProjectHelp(ExampleProjectHelpHandler.Projecthelp.Online);
                             break;
-                        case PkgCmdIDList.CommandIdBoardHelp:
-                            ExampleProjectHelpHandler.InvokeExampleProjectHelp(ExampleProjectHelpHandler.Projecthelp.Board);
+                        case PkgCmdIDList.cmdidViewExampleProjectOfflineHelp:
+                            ExampleProjectHelpHandler.InvokeExampleProjectHelp(ExampleProjectHelpHandler.Projecthelp.Offline);
                             break;
-                        case PkgCmdIDList.menuItemCreateExampleProject:
+                        case PkgCmdIDList.cmdidCreateExampleProject:
                             CreateExampleProject();
                             break;
-                        case PkgCmdIDList.CommandIdCompareFileWithSoftwareFramework:
+                        case PkgCmdIDList.cmdidCompareSoftwareFrameworkFileFromItem:
                             BeginCompareWithSoftwareFrameworkFiles();
                             break;
-                        case PkgCmdIDList.CommandIdRevertToOriginalSoftwareFrameworkFile:
+                        case PkgCmdIDList.cmdidRevertToSoftwareFrameworkFileFromItem:
                             BeginRevertToSoftwareFrameworkFiles();
                             break;
-                        case PkgCmdIDList.CommandIdRevertFolderToOriginalSoftwareFrameworkFiles:
+                        case PkgCmdIDList.cmdidRevertToSoftwareFrameworkFileFromFolder:
                             this.BeginRevertToSoftwareFrameworkFilesFromFolderNode();
                             break;
-                        case PkgCmdIDList.CommandIdReloadCustomDistribution:
+                        case PkgCmdIDList.cmdReloadAsfDistributions:
                             this.ReloadCustomDistribution();
                             break;
-                        case PkgCmdIDList.gitListCommand:
+                        case PkgCmdIDList.cmdCheckForXdkUpdates:
                             ShowGitExtensionsListWindow();
                             break;
-                        case PkgCmdIDList.ReloadAsfProject:
+                        case PkgCmdIDList.cmdReloadAsfProject:
                             this.ReloadAsfProject();
                             break;
-                        case PkgCmdIDList.CommandIdValidateCustomDistribution:
+                        case PkgCmdIDList.cmdValidateAsfDistributions:
                             this.ValidateCurrentCustomDistribution();
                             break;
-                        case PkgCmdIDList.AddFileToCustomDistribution:
+                        case PkgCmdIDList.cmdInvokeAddFileToCustomDistribution:
                             AddFileToCustomDistribution();
                             break;
                     }
@@ -214,28 +213,27 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
                 var menuItem = sender as MenuCommand;
                 // Starts as Unsupported. Commands whose branch does not overwrite this value leave
                 // the menu item's properties untouched.
-                var asfQueryStatusResult = ASFQueryStatusResult.Unsupported;
+                var asfQueryStatusResult = ASFQueryStatusResult.NOTSUPPORTED;
                 if (menuItem != null && menuItem.CommandID.Guid == GuidList.guidAsfCmdSet)
                 {
                     switch (menuItem.CommandID.ID)
                     {
-                        case PkgCmdIDList.CreateBoardProject:
-                        case PkgCmdIDList.SWFrameworkHome:
-                        case PkgCmdIDList.SWFrameworkInteractiveMode:
-                        case PkgCmdIDList.gitListCommand:
+                        case PkgCmdIDList.cmdidSoftwareFramework:
+                        case PkgCmdIDList.ExampleProjectHelpMenu:
+                        case PkgCmdIDList.cmdCheckForXdkUpdates:
                             break;
-                        case PkgCmdIDList.CommandIdExampleProjectsHelp:
-                            asfQueryStatusResult = ExampleProjectHelpHandler.GetHelpButtonVisisbilityStatus(ExampleProjectHelpHandler.Projecthelp.ExampleProject);
+                        case PkgCmdIDList.cmdidViewExampleProjectOnlineHelp:
+                            asfQueryStatusResult = ExampleProjectHelpHandler.GetHelpButtonVisisbilityStatus(ExampleProjectHelpHandler.Projecthelp.Online);
                             SetAccessSpecificsToMenuItem(menuItem, asfQueryStatusResult);
                             break;
-                        case PkgCmdIDList.CommandIdBoardHelp:
-                            asfQueryStatusResult = ExampleProjectHelpHandler.GetHelpButtonVisisbilityStatus(ExampleProjectHelpHandler.Projecthelp.Board);
+                        case PkgCmdIDList.cmdidViewExampleProjectOfflineHelp:
+                            asfQueryStatusResult = ExampleProjectHelpHandler.GetHelpButtonVisisbilityStatus(ExampleProjectHelpHandler.Projecthelp.Offline);
                             SetAccessSpecificsToMenuItem(menuItem, asfQueryStatusResult);
                             break;
-                        case PkgCmdIDList.menuItemCreateExampleProject:
+                        case PkgCmdIDList.cmdidCreateExampleProject:
                             this.menuItemCreateExampleProject_BeforeQueryStatus(sender, e);
                             break;
-                        case PkgCmdIDList.CommandIdCompareFileWithSoftwareFramework:
+                        case PkgCmdIDList.cmdidCompareSoftwareFrameworkFileFromItem:
 
                             // Picking first selected project for calling the method.
                             menuItem.Visible = !ProjectUtilities.IsAcmeProject(ProjectUtilities.GetFirstSelectedProject());
@@ -244,35 +242,35 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
                             this.AreAllSelectedFilesAndFolderBelongToSoftwareFrameworkCompare(ref asfQueryStatusResult);
                             SetAccessSpecificsToMenuItem(menuItem, asfQueryStatusResult);
                             break;
-                        case PkgCmdIDList.CommandIdRevertToOriginalSoftwareFrameworkFile:
+                        case PkgCmdIDList.cmdidRevertToSoftwareFrameworkFileFromItem:
 
                             // Picking first selected project for calling the method.
                             menuItem.Visible = !ProjectUtilities.IsAcmeProject(ProjectUtilities.GetFirstSelectedProject());
                             this.AreAllSelectedFilesBelongToSoftwareFrameworkRevert(ref asfQueryStatusResult);
                             SetAccessSpecificsToMenuItem(menuItem, asfQueryStatusResult);
                             break;
-                        case PkgCmdIDList.CommandIdRevertFolderToOriginalSoftwareFrameworkFiles:
+                        case PkgCmdIDList.cmdidRevertToSoftwareFrameworkFileFromFolder:
 
                             // Picking first selected project for calling the method.
                             menuItem.Visible = !ProjectUtilities.IsAcmeProject(ProjectUtilities.GetFirstSelectedProject());
                             this.AreSelectedFolderBelongToSoftwareFramework(ref asfQueryStatusResult);
                             SetAccessSpecificsToMenuItem(menuItem, asfQueryStatusResult);
                             break;
-                        case PkgCmdIDList.CommandIdReloadCustomDistribution:
+                        case PkgCmdIDList.cmdReloadAsfDistributions:
                             // Visible and Enabled are tied together, so a hidden command can never
                             // be invoked.
                             menuItem.Visible = IsCustomDistributionConfigured();
                             menuItem.Enabled = menuItem.Visible;
                             break;
-                        case PkgCmdIDList.ReloadAsfProject:
+                        case PkgCmdIDList.cmdReloadAsfProject:
                             menuItem.Visible = IsCustomDistributionConfigured() && IsCustomDistributionProject();
                             menuItem.Enabled = menuItem.Visible;
                             break;
-                        case PkgCmdIDList.CommandIdValidateCustomDistribution:
+                        case PkgCmdIDList.cmdValidateAsfDistributions:
                             menuItem.Visible = IsCustomDistributionConfigured();
                             menuItem.Enabled = menuItem.Visible;
                             break;
-                        case PkgCmdIDList.AddFileToCustomDistribution:
+                        case PkgCmdIDList.cmdInvokeAddFileToCustomDistribution:
                             menuItem.Visible = CanShowAddFileToCustomDistribution();
                             menuItem.Enabled = menuItem.Visible;
                             break;
@@ -298,14 +296,14 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
                 // A result carrying the Disabled flag only disables the item and leaves Supported
                 // unchanged. Any other result marks the item supported and enables it only when
                 // the Enabled flag is present.
-                if ((asfQueryStatusResult & ASFQueryStatusResult.Disabled) == ASFQueryStatusResult.Disabled)
+                if ((asfQueryStatusResult & ASFQueryStatusResult.NOTSUPPORTED) == ASFQueryStatusResult.NOTSUPPORTED)
                 {
                     menuCommand.Enabled = false;
                 }
                 else
                 {
                     menuCommand.Supported = true;
-                    menuCommand.Enabled = asfQueryStatusResult.HasFlag(ASFQueryStatusResult.Enabled);
+                    menuCommand.Enabled = asfQueryStatusResult.HasFlag(ASFQueryStatusResult.ENABLED);
                 }
             }
         }
@@ -619,7 +617,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
         /// <param name="asfQueryStatusResult">Comparision result.</param>
         private void AreAllSelectedFilesAndFolderBelongToSoftwareFrameworkCompare(ref ASFQueryStatusResult asfQueryStatusResult)
         {
-            asfQueryStatusResult = ASFQueryStatusResult.Unsupported;
+            asfQueryStatusResult = ASFQueryStatusResult.NOTSUPPORTED;
             var hierarchyNodes = ProjectUtilities.GetSelectedNodes();
             if (hierarchyNodes == null)
             {
@@ -643,7 +641,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
                         ProjectUtilities.IsSoftwareFrameworkFile(hierarchyNode as FileNode, ref asfQueryStatusResult);
                         // Any file that is not a framework file disables the command for the whole
                         // selection.
-                        if ((asfQueryStatusResult & ASFQueryStatusResult.Disabled) == ASFQueryStatusResult.Disabled)
+                        if ((asfQueryStatusResult & ASFQueryStatusResult.NOTSUPPORTED) == ASFQueryStatusResult.NOTSUPPORTED)
                         {
                             return;
                         }
@@ -653,12 +651,12 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
                             // enabled.
                             if (hierarchyNodes.Count == 1 && hierarchyNode.Caption == "asf.h")
                             {
-                                asfQueryStatusResult = ASFQueryStatusResult.NotVisible;
+                                asfQueryStatusResult = ASFQueryStatusResult.HIDDEN;
                                 return;
                             }
                             else
                             {
-                                asfQueryStatusResult = ASFQueryStatusResult.Enabled;
+                                asfQueryStatusResult = ASFQueryStatusResult.ENABLED;
                             }
                         }
                     }
@@ -680,7 +678,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
                             // This compares for equality with Disabled, while the file branch
                             // above tests the flag bit. Combined flag values are therefore treated
                             // differently in the two branches.
-                            if (asfQueryStatusResult != ASFQueryStatusResult.Disabled)
+                            if (asfQueryStatusResult != ASFQueryStatusResult.NOTSUPPORTED)
                             {
                                 count++;
                             }
@@ -688,7 +686,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
 
                         if (count > 0)
                         {
-                            asfQueryStatusResult = ASFQueryStatusResult.Enabled;
+                            asfQueryStatusResult = ASFQueryStatusResult.ENABLED;
                         }
                     }
                 }
@@ -783,7 +781,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
         /// <param name="queryStatusResult">ASFQueryStatusResult pointing the visibilty of a menu item.</param>
         private void AreAllSelectedFilesBelongToSoftwareFrameworkRevert(ref ASFQueryStatusResult queryStatusResult)
         {
-            queryStatusResult = ASFQueryStatusResult.Unsupported;
+            queryStatusResult = ASFQueryStatusResult.NOTSUPPORTED;
             var hierarchyNodes = ProjectUtilities.GetSelectedNodes();
             if (hierarchyNodes == null)
             {
@@ -799,7 +797,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
                     // Any non-framework file in the selection disables Revert. Otherwise the
                     // command is enabled as soon as one selected framework file is dirty. If no
                     // file is dirty, the value left by the last check remains.
-                    if ((queryStatusResult & ASFQueryStatusResult.Disabled) == ASFQueryStatusResult.Disabled)
+                    if ((queryStatusResult & ASFQueryStatusResult.NOTSUPPORTED) == ASFQueryStatusResult.NOTSUPPORTED)
                     {
                         return;
                     }
@@ -807,7 +805,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
                     {
                         if (AsfFileTracker.Instance.IsFileDirty(fileNode))
                         {
-                            queryStatusResult = ASFQueryStatusResult.Enabled;
+                            queryStatusResult = ASFQueryStatusResult.ENABLED;
                         }
                     }
                 }
@@ -820,7 +818,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
         /// <param name="asfQueryStatusResult">ASFQueryStatusResult pointing the visibility of menu item.</param>
         private void AreSelectedFolderBelongToSoftwareFramework(ref ASFQueryStatusResult asfQueryStatusResult)
         {
-            asfQueryStatusResult = ASFQueryStatusResult.Unsupported;
+            asfQueryStatusResult = ASFQueryStatusResult.NOTSUPPORTED;
             var hierarchyNodes = ProjectUtilities.GetSelectedNodes();
             if (hierarchyNodes == null)
             {
@@ -838,16 +836,16 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
                 // clean folder, or a non-folder first selection, hides it.
                 if (AsfFileTracker.Instance.IsFolderDirty((FolderNode)hierarchyNodes[0]))
                 {
-                    asfQueryStatusResult = ASFQueryStatusResult.Enabled;
+                    asfQueryStatusResult = ASFQueryStatusResult.ENABLED;
                 }
                 else
                 {
-                    asfQueryStatusResult = ASFQueryStatusResult.NotVisible;
+                    asfQueryStatusResult = ASFQueryStatusResult.HIDDEN;
                 }
             }
             else
             {
-                asfQueryStatusResult = ASFQueryStatusResult.NotVisible;
+                asfQueryStatusResult = ASFQueryStatusResult.HIDDEN;
             }
         }
 
@@ -1138,7 +1136,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
             {
                 if (show)
                 {
-                    ProgressControl progressControl = new ProgressControl();
+                    AsfWizardElements.ProgressControl progressControl = new AsfWizardElements.ProgressControl();
                     this._progressHostForm = new ProgressHostForm(progressControl);
                     this._progressHostForm.SetDteMainWindowAsOwner();
                     progressControl.SetStatusMessage(progressText);

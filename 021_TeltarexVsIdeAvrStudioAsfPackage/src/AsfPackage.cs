@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 using Teltarex.Studio.Services;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.AppBuilder;
-using Teltarex.VsIde.AvrStudio.Asf.ActionBase.Constants;
+using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.FileCompare;
 using Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.Providers;
 using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.Automation;
 using Teltarex.VsIde.AvrStudio.Asf.Common;
@@ -30,7 +30,9 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
     [Guid(GuidList.guidAsfPkgString)]
     [ProvideService(typeof(IAsfVersionInfoService))]
     [ProvideAutoLoad("{ADFC4E64-0397-11D1-9F4E-00A0C911004F}")]
+    [ProvideOptionPage(typeof(OptionsPage.NewExampleProjectOptionsPage), "Teltarex Software Framework", "Example Projects", 0, 0, true)]
     [ProvideAutomationObject("Asf.Automation")]
+    [ProvideAutomationObject("AsfModuleSelection.Automation")]
     [ProvideAutomationObject("AsfExampleProjectSelection.Automation")]
     [ProvideAutomationObject("AsfExampleProjectSearch.Automation")]
     public sealed class AsfPackage : Package
@@ -172,87 +174,19 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
             // Set the Command Manager Object
             asfCommandManager = new ASFCommandManager(menuCommandService, this);
 
-            // Add the manage command
-            var asfManageMenuCommandId = new ASFCommand(
-                GuidList.guidAsfCmdSet,
-                (int) CommandId.ManageCommandId,
-                null, /* call back */
-                null); /* query status */
-            // Every command is added with no callback and no query status handler, so the command
-            // manager decides how each id is handled.
-            asfCommandManager.AddCommand(asfManageMenuCommandId);
-
-            // Add the Example Application command
-            var asfExampleApplicationMenuCommandId = new ASFCommand(
-                GuidList.guidAsfCmdSet,
-                (int) CommandId.ExampleApplicationCommandId,
-                null, /* call back */
-                null); /* query status */
-            asfCommandManager.AddCommand(asfExampleApplicationMenuCommandId);
-
-            // Example Project Dialog command
-            var asfExampleProjectDialog = new ASFCommand(
-                GuidList.guidAsfCmdSet,
-                (int) CommandId.ExampleProjectDialogCommandId,
-                null, /* call back */
-                null); /* query status */
-            asfCommandManager.AddCommand(asfExampleProjectDialog);
-
-            var asfGcc48ModuleMenuCommandId = new ASFCommand(
-                GuidList.guidAsfCmdSet,
-                (int) CommandId.Gcc48ModuleCommandId,
-                null, /* call back */
-                null); /* query status */
-            asfCommandManager.AddCommand(asfGcc48ModuleMenuCommandId);
-
-            var asfIar76ModuleMenuCommandId = new ASFCommand(
-                GuidList.guidAsfCmdSet,
-                (int) CommandId.Iar76ModuleCommandId,
-                null, /* call back */
-                null); /* query status */
-            asfCommandManager.AddCommand(asfIar76ModuleMenuCommandId);
-
-            var asfGccProjectReferenceMenuCommandId = new ASFCommand(
-                GuidList.guidAsfCmdSet,
-                (int) CommandId.GccProjectReferenceCommandId,
-                null, /* call back */
-                null); /* query status */
-            asfCommandManager.AddCommand(asfGccProjectReferenceMenuCommandId);
-
-            var asfGccRemoveProjectReferenceMenuCommandId = new ASFCommand(
-                GuidList.guidAsfCmdSet,
-                (int) CommandId.GccRemoveProjectReferenceCommandId,
-                null, /* call back */
-                null); /* query status */
-            asfCommandManager.AddCommand(asfGccRemoveProjectReferenceMenuCommandId);
-
-            var asfIarProjectReferenceMenuCommandId = new ASFCommand(
-                GuidList.guidAsfCmdSet,
-                (int) CommandId.IarProjectReferenceCommandId,
-                null, /* call back */
-                null); /* query status */
-            asfCommandManager.AddCommand(asfIarProjectReferenceMenuCommandId);
-
-            var asfCompareFileOption = new ASFCommand(
-                GuidList.guidAsfCmdSet,
-                (int) CommandId.CompareFilesCommandId,
-                null, /* call back */
-                null); /* query status */
-            asfCommandManager.AddCommand(asfCompareFileOption);
-
-            var asfInvokeMissingAsfWizardCommand = new ASFCommand(
-                GuidList.guidAsfCmdSet,
-                (int)CommandId.AsfWizardCommandId,
-                null, /* call back */
-                null); /* query status */
-            asfCommandManager.AddCommand(asfInvokeMissingAsfWizardCommand);
-
-            var asfProjectPreviousVersionCommand = new ASFCommand(
-                GuidList.guidAsfCmdSet,
-                (int)CommandId.AsfProjectPreviousVersionsCommandId,
-                null, /* call back */
-                null); /* query status */
-            asfCommandManager.AddCommand(asfProjectPreviousVersionCommand);
+            // Every command the command table defines is added with no callback and no query
+            // status handler, so the command manager decides how each id is handled.
+            foreach (var commandId in new[]
+            {
+                PkgCmdIDList.cmdidCreateExampleProject, PkgCmdIDList.cmdidCompareSoftwareFrameworkFileFromItem,
+                PkgCmdIDList.cmdidRevertToSoftwareFrameworkFileFromItem, PkgCmdIDList.cmdidRevertToSoftwareFrameworkFileFromFolder,
+                PkgCmdIDList.cmdidViewExampleProjectOnlineHelp, PkgCmdIDList.cmdidViewExampleProjectOfflineHelp,
+                PkgCmdIDList.cmdReloadAsfDistributions, PkgCmdIDList.cmdCheckForXdkUpdates, PkgCmdIDList.cmdReloadAsfProject,
+                PkgCmdIDList.cmdValidateAsfDistributions, PkgCmdIDList.cmdInvokeAddFileToCustomDistribution
+            })
+            {
+                asfCommandManager.AddCommand(new ASFCommand(GuidList.guidAsfCmdSet, commandId, null, null));
+            }
         }
 
         /// <summary>
@@ -290,7 +224,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
                 // The current provider id is set from the enum name, so it must match the id the
                 // provider registered just above uses, or lookups by the current id will not find
                 // it.
-                AppBuilderContext.CurrentProviderId = AppBuilderProviderType.VisualStudio.ToString();
+                AppBuilderContext.CurrentProviderId = AppBuilderProviderType.AvrStudio5.ToString();
             }
             catch (Exception exception)
             {
@@ -330,11 +264,11 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
                 }
 
                 // update the default module removal behavior
-                AppBuilderContext.SetPropertyValue(AppBuilderPropertyStrings.DisplayModuleRemovalConfirmationDialog.ToString(), true);
+                AppBuilderContext.SetPropertyValue(AppBuilderContextPropertyNames.DisplayModuleRemovalConfirmationDialog, true);
                 // These defaults are written at every package load, so removing a module asks for
                 // confirmation and leaves lower-level modules in place whatever was set earlier in
                 // the context.
-                AppBuilderContext.SetPropertyValue(AppBuilderPropertyStrings.RemoveLowLevelModulesWhenHighLevelModulesAreRemoved.ToString(), false);
+                AppBuilderContext.SetPropertyValue(AppBuilderContextPropertyNames.RemoveLowLevelModulesWhenHighLevelModulesAreRemoved, false);
             }
             catch (Exception exception)
             {

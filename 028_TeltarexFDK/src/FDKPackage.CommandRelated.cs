@@ -12,6 +12,9 @@ namespace Teltarex.FDK
     using Fdk.Common.FdkManifest;
     using Fdk.Ui.PrepareDirManager;
     using global::FDK.Validator;
+    using Fdk.ActionBase;
+    using Fdk.DataProvider.DataModel;
+    using ProjectUtilities = Fdk.Common.ProjectUtilities;
 
     /// <summary>
     /// Routes the package's menu commands: decides visibility and enablement in BeforeQueryStatus
@@ -33,6 +36,14 @@ namespace Teltarex.FDK
         #endregion
 
         #region Constructors
+
+        public FdkCommandManager(IServiceProvider serviceProvider)
+        {
+            _serviceProvider = serviceProvider;
+            _dte = serviceProvider.GetService(typeof(DTE)) as DTE;
+            InitErrorListProvider();
+        }
+
         #endregion
 
         #region Callbacks
@@ -41,7 +52,7 @@ namespace Teltarex.FDK
         {
             OleMenuCommand osender = sender as OleMenuCommand;
             // Default is hidden and disabled, so a command this switch does not handle stays off.
-            var queryStatus = FDKQueryStatusResult.SUPPORTED_DISABLED | FDKQueryStatusResult.SUPPORTED_INVISIBLE;
+            var queryStatus = FDKQueryStatusResult.NOTSUPPORTED;
             if (osender != null && osender.CommandID.Guid == GuidList.guidAsfMenuGroupCmdSet)
             {
                 switch (osender.CommandID.ID)
@@ -111,7 +122,7 @@ namespace Teltarex.FDK
                         // not passed along.
                         if (_errorListProvider != null)
                         {
-                            PackageManager.GetInstance.PackageProject(currentPackageConfig: null, fromCommandLine: false);
+                            PackageManager.GetInstance.PackageProject(fdkManifestInfo: null, isAutomationContext: false);
                         }
                         break;
                     default: break;
@@ -132,7 +143,7 @@ namespace Teltarex.FDK
                     case PkgCmdIDList.cmdidInvokeGenerateExtensionFromSolutionNode:
                         // A null config and fromCommandLine false mark an interactive run started
                         // from the menu.
-                        PackageManager.GetInstance.PackageSolution(currentPackageConfig: null, fromCommandLine: false);
+                        PackageManager.GetInstance.PackageSolution(fdkManifestInfo: null, isAutomationContext: false);
                         break;
                     default:
                         break;
@@ -148,6 +159,28 @@ namespace Teltarex.FDK
             }
             if (menuCommand.CommandID.Guid == GuidList.guidFDKCmdSet)
             {
+                // Only the ASF example has a project model (019's contributor) and a creator
+                // (011's factory); the module and third-party kinds have neither.
+                if (menuCommand.CommandID.ID != PkgCmdIDList.cmdidFdkAsfExample)
+                {
+                    return;
+                }
+                var fdkProject = new AsfExampleProjectContributor();
+                fdkProject.ProjectName = fdkProject.GetDefaultProjectNameForProjectCreation("FdkExampleProject");
+                string reason;
+                if (!fdkProject.ValidateProjectInfo(out reason))
+                {
+                    if (StatusReporter != null && !string.IsNullOrEmpty(reason))
+                    {
+                        StatusReporter.ReportStatus(new Status(12000, StatusSeverity.Error, reason, null));
+                    }
+                    return;
+                }
+                var projectCreator = FdkProjectCreatorFactory.GetProjectCreator(fdkProject);
+                if (projectCreator != null)
+                {
+                    projectCreator.Create();
+                }
             }
         }
 
@@ -173,7 +206,7 @@ namespace Teltarex.FDK
             {
                 // The INVISIBLE flag takes priority: any result containing it hides and disables
                 // the item, even if SUPPORTED_ENABLED is also set.
-                if ((asfQueryStatusResult & FDKQueryStatusResult.SUPPORTED_INVISIBLE) == FDKQueryStatusResult.SUPPORTED_INVISIBLE)
+                if ((asfQueryStatusResult & FDKQueryStatusResult.NOTSUPPORTED) == FDKQueryStatusResult.NOTSUPPORTED)
                 {
                     menuCommand.Visible = menuCommand.Enabled = false;
                 }
@@ -182,7 +215,7 @@ namespace Teltarex.FDK
                     menuCommand.Supported = true;
                     // Visible and Enabled move together, so an unsupported item is hidden rather
                     // than greyed out.
-                    menuCommand.Visible = menuCommand.Enabled = asfQueryStatusResult.HasFlag(FDKQueryStatusResult.SUPPORTED_ENABLED);
+                    menuCommand.Visible = menuCommand.Enabled = asfQueryStatusResult.HasFlag((FDKQueryStatusResult.SUPPORTED | FDKQueryStatusResult.ENABLED));
                 }
             }
         }
@@ -190,7 +223,7 @@ namespace Teltarex.FDK
         internal void GetQueryStatusResultForValidateProjectMenuItem(ref FDKQueryStatusResult result)
         {
             // Starts hidden so that a null selection or an exception leaves the item hidden.
-            result = FDKQueryStatusResult.SUPPORTED_DISABLED | FDKQueryStatusResult.SUPPORTED_INVISIBLE;
+            result = FDKQueryStatusResult.NOTSUPPORTED;
             try
             {
                 // A direct cast throws InvalidCastException if the service is not IAsfServiceEx;
@@ -201,11 +234,11 @@ namespace Teltarex.FDK
                 {
                     if (rdts.IsFdkProject(project))
                     {
-                        result = FDKQueryStatusResult.SUPPORTED_ENABLED;
+                        result = (FDKQueryStatusResult.SUPPORTED | FDKQueryStatusResult.ENABLED);
                     }
                     else
                     {
-                        result = FDKQueryStatusResult.SUPPORTED_DISABLED | FDKQueryStatusResult.SUPPORTED_INVISIBLE;
+                        result = FDKQueryStatusResult.NOTSUPPORTED;
                     }
                 }
 
@@ -224,7 +257,7 @@ namespace Teltarex.FDK
 
         internal void GetQueryStatusResultForGenerateFdkProjectMenuItem(ref FDKQueryStatusResult result)
         {
-            result = FDKQueryStatusResult.SUPPORTED_DISABLED | FDKQueryStatusResult.SUPPORTED_INVISIBLE;
+            result = FDKQueryStatusResult.NOTSUPPORTED;
             try
             {
                 var project = ProjectUtilities.GetFirstSelectedProject();
@@ -236,11 +269,11 @@ namespace Teltarex.FDK
                     AsfProject asfProject = new AsfProject(avrNode);
                     if (asfProject.IsAsfPackagingSupportedProject())
                     {
-                        result = FDKQueryStatusResult.SUPPORTED_ENABLED;
+                        result = (FDKQueryStatusResult.SUPPORTED | FDKQueryStatusResult.ENABLED);
                     }
                     else
                     {
-                        result = FDKQueryStatusResult.SUPPORTED_DISABLED | FDKQueryStatusResult.SUPPORTED_INVISIBLE;
+                        result = FDKQueryStatusResult.NOTSUPPORTED;
                     }
                 }
             }

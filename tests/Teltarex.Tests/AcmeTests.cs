@@ -7,7 +7,6 @@ using System.Net.Sockets;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Text;
-using System.Threading;
 using Acme.Actions.ActionInfo.Add;
 using Acme.Actions.ActionInfo.Remove;
 using Acme.DataModel.Model;
@@ -339,11 +338,12 @@ namespace Teltarex.Tests
         private sealed class Server : IDisposable
         {
             private readonly HttpListener _listener = new HttpListener();
-            private readonly Thread _thread;
+            private readonly Func<HttpListenerRequest, string> _answer;
             private readonly string _backend = AcmeDebugStatusSettings.TeltarexStartBackendURL;
 
             public Server(Func<HttpListenerRequest, string> answer)
             {
+                _answer = answer;
                 var socket = new TcpListener(IPAddress.Loopback, 0);
                 socket.Start();
                 var port = ((IPEndPoint)socket.LocalEndpoint).Port;
@@ -351,55 +351,55 @@ namespace Teltarex.Tests
                 AcmeDebugStatusSettings.TeltarexStartBackendURL = $"http://127.0.0.1:{port}";
                 _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
                 _listener.Start();
-                _thread = new Thread(() =>
+                _listener.BeginGetContext(OnRequest, null);
+            }
+
+            private void OnRequest(IAsyncResult result)
+            {
+                HttpListenerContext context;
+                try
                 {
-                    while (_listener.IsListening)
-                    {
-                        try
-                        {
-                            var context = _listener.GetContext();
-                            var body = answer(context.Request);
-                            context.Response.StatusCode = body == null ? 404 : 200;
-                            context.Response.KeepAlive = false;
-                            var bytes = Encoding.UTF8.GetBytes(body ?? "not found");
-                            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                            context.Response.Close();
-                        }
-                        catch (Exception)
-                        {
-                        }
-                    }
-                });
-                _thread.Start();
+                    context = _listener.EndGetContext(result);
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                _listener.BeginGetContext(OnRequest, null);
+                var body = _answer(context.Request);
+                context.Response.StatusCode = body == null ? 404 : 200;
+                context.Response.KeepAlive = false;
+                var bytes = Encoding.UTF8.GetBytes(body ?? "not found");
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
             }
 
             public void Dispose()
             {
                 _listener.Close();
-                _thread.Join();
                 AcmeDebugStatusSettings.TeltarexStartBackendURL = _backend;
             }
         }
+    }
 
-        /// <summary>Implements an interface of the IDE from a table of its members (getters are "get_Name").</summary>
-        private class Fake : RealProxy
+    /// <summary>Implements an interface of the IDE from a table of its members (getters are "get_Name").</summary>
+    internal class Fake : RealProxy
+    {
+        private readonly Dictionary<string, Func<object[], object>> _members;
+
+        private Fake(Type type, Dictionary<string, Func<object[], object>> members) : base(type)
         {
-            private readonly Dictionary<string, Func<object[], object>> _members;
+            _members = members;
+        }
 
-            private Fake(Type type, Dictionary<string, Func<object[], object>> members) : base(type)
-            {
-                _members = members;
-            }
+        public static T Of<T>(Dictionary<string, Func<object[], object>> members) => (T)new Fake(typeof(T), members).GetTransparentProxy();
 
-            public static T Of<T>(Dictionary<string, Func<object[], object>> members) => (T)new Fake(typeof(T), members).GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                if (!_members.TryGetValue(call.MethodName, out var member))
-                    throw new NotImplementedException(call.MethodName);
-                return new ReturnMessage(member(call.Args), null, 0, call.LogicalCallContext, call);
-            }
+        public override IMessage Invoke(IMessage msg)
+        {
+            var call = (IMethodCallMessage)msg;
+            if (!_members.TryGetValue(call.MethodName, out var member))
+                throw new NotImplementedException(call.MethodName);
+            return new ReturnMessage(member(call.Args), null, 0, call.LogicalCallContext, call);
         }
     }
 }

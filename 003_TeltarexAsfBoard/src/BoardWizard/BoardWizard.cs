@@ -10,12 +10,10 @@ using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.ProjectData;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.Globals;
 using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration;
 using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSelection.UI.ViewModel;
-using Teltarex.VsIde.AvrStudio.Asf.Navigator.BoardWizard.ViewModel;
 using Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.Gui;
 using Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.View.Version;
 using Teltarex.VsIde.AvrStudio.Asf.Navigator.PostProjectAction;
 using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities;
-using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.SourceCode;
 using Teltarex.VsIde.AvrStudio.Project.Management;
 using Teltarex.VsIde.AvrStudio.Utils.Windows;
 using EnvDTE;
@@ -45,6 +43,7 @@ namespace Teltarex.Asf_Board.BoardWizard
         /// it so each wizard run builds a creator for its own project.
         /// </summary>
         private static ExampleProjectTemplateCreator _exampleProjectTemplateCreator = null;
+        private static Project _exampleProjectTemplateCreatorProject;
 
         public BoardWizard(Project project, bool showWarning)
         {
@@ -226,9 +225,14 @@ namespace Teltarex.Asf_Board.BoardWizard
        
         public static ExampleProjectTemplateCreator GetExampleProjectTemplateCreator(Project project)
         {
-            // Lazily creates the creator on first use; later calls return the cached one even if a
-            // different project is passed.
-            return _exampleProjectTemplateCreator ?? (_exampleProjectTemplateCreator = CreateExampleProjectCreator(project));
+            // Lazily creates the creator on first use; later calls for the same project return the
+            // cached one, and another project gets a creator of its own.
+            if (_exampleProjectTemplateCreator == null || _exampleProjectTemplateCreatorProject != project)
+            {
+                _exampleProjectTemplateCreator = CreateExampleProjectCreator(project);
+                _exampleProjectTemplateCreatorProject = project;
+            }
+            return _exampleProjectTemplateCreator;
         }
 
         public override bool TryCancelWizard()
@@ -273,7 +277,7 @@ namespace Teltarex.Asf_Board.BoardWizard
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    HandleSamProjects(project, ModuleSelectionActionType.ModuleRemoved);
+                    HandleSamProjects(project, ModuleSelectionActionType.Remove);
                 });
             }
             var exampleProjectTemplateCreator = GetExampleProjectTemplateCreator(project);
@@ -290,7 +294,7 @@ namespace Teltarex.Asf_Board.BoardWizard
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    HandleSamProjects(project, ModuleSelectionActionType.ModuleAdded);
+                    HandleSamProjects(project, ModuleSelectionActionType.Add);
                 });
             }
         }
@@ -337,7 +341,7 @@ namespace Teltarex.Asf_Board.BoardWizard
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    HandleSamProjects(project, ModuleSelectionActionType.ModuleAdded);
+                    HandleSamProjects(project, ModuleSelectionActionType.Add);
                 });
             }        
         }

@@ -1,8 +1,6 @@
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.ExampleProject;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Board;
 using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSelection.UI.ViewModel;
 using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSelection;
-using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.ProjectCommon;
 using System.Windows.Controls;
 using System.Windows;
 

@@ -92,15 +92,15 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Service.ManifestReader
             {
                 case "git":
                     {
-                        return AsfContentType.AsfGit;
+                        return AsfContentType.Git;
                     }
                 case "dir":
                     {
-                        return AsfContentType.AsfDirectory;
+                        return AsfContentType.Directory;
                     }
                 case "zip":
                     {
-                        return AsfContentType.AsfZip;
+                        return AsfContentType.Zip;
                     }
                 default:
                     {

@@ -32,7 +32,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Service.ManifestReader
         private AsfContent GetAsfContentFromGitRepo(string path, string contentId)
         {
             var versions = this.GetVersionsFromTags(path, contentId);
-            var content = new AsfContent(AsfContentType.AsfGit, path,versions);
+            var content = new AsfContent(AsfContentType.Git, path,versions);
             return content;
         }
 

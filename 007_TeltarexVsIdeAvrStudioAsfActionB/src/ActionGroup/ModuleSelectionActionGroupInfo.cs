@@ -486,9 +486,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionGroup
 
                 foreach (var file in Module.UserLibraries)
                 {
-                    // This delete action has no Distribution set, unlike the other deletes.
                     var action = new DeleteActionInfo
                     {
+                        Distribution = Distribution,
                         Path = Path.Combine(Distribution.SrcDir, Distribution.FollowFolderStructure ? file : Path.GetFileName(file))
                     };
                     Actions.Add(action);

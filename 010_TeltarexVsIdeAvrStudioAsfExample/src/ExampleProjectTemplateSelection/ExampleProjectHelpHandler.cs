@@ -69,25 +69,12 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
                             string extensionDirectory = GetExampleProjectExtensionDirectory(project);
                             if (!string.IsNullOrEmpty(extensionDirectory))
                             {
-                                // The distribution base path is opened as a zip archive; the help
-                                // entry is looked up by its path in it.
-                                using (ZipFile zip1 = ZipFile.Read(extensionDirectory))
+                                // The distribution base path is a zip archive holding the help entry.
+                                string helpFilePath = ExtractHelpFile(extensionDirectory, path);
+                                if (helpFilePath != null)
                                 {
-                                    ZipEntry entryToExtract = zip1[path];
-                                    string directoryPathInArchive = Path.GetTempPath();
-                                    string helpFilePath = Path.GetFullPath(Path.Combine(directoryPathInArchive, path));
-                                    // Both the requested path and the entry's own file name must
-                                    // resolve under the temp folder, so entries containing ".." or
-                                    // rooted paths are not written or launched.
-                                    if (entryToExtract != null && IsWithinDirectory(directoryPathInArchive, helpFilePath)
-                                        && IsWithinDirectory(directoryPathInArchive, Path.GetFullPath(Path.Combine(directoryPathInArchive, entryToExtract.FileName))))
-                                    {
-                                        // Overwrites an earlier extraction of the same file in the
-                                        // temp folder.
-                                        entryToExtract.Extract(directoryPathInArchive, ExtractExistingFileAction.OverwriteSilently);
-                                        // Opens the extracted file with its associated program.
-                                        Process.Start(helpFilePath);
-                                    }
+                                    // Opens the extracted file with its associated program.
+                                    Process.Start(helpFilePath);
                                 }
                             }
                         }
@@ -104,6 +91,31 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
             }
 
             return VSConstants.S_OK;
+        }
+
+        /// <summary>
+        /// Extracts the entry of the distribution archive into the temp folder and returns the
+        /// extracted file's path; null when the archive has no such entry or the entry would be
+        /// written outside the temp folder.
+        /// </summary>
+        public static string ExtractHelpFile(string distributionArchivePath, string entryPath)
+        {
+            using (ZipFile zip1 = ZipFile.Read(distributionArchivePath))
+            {
+                ZipEntry entryToExtract = zip1[entryPath];
+                string directoryPathInArchive = Path.GetTempPath();
+                string helpFilePath = Path.GetFullPath(Path.Combine(directoryPathInArchive, entryPath));
+                // Both the requested path and the entry's own file name must resolve under the
+                // temp folder, so entries containing ".." or rooted paths are not written.
+                if (entryToExtract != null && IsWithinDirectory(directoryPathInArchive, helpFilePath)
+                    && IsWithinDirectory(directoryPathInArchive, Path.GetFullPath(Path.Combine(directoryPathInArchive, entryToExtract.FileName))))
+                {
+                    // Overwrites an earlier extraction of the same file in the temp folder.
+                    entryToExtract.Extract(directoryPathInArchive, ExtractExistingFileAction.OverwriteSilently);
+                    return helpFilePath;
+                }
+            }
+            return null;
         }
 
         public static void launchWebLink(string location)

@@ -157,7 +157,7 @@ namespace FDK.Validator.Validation
             string projectDevice = ProjectUtilities.GetProjectPropertyDispatcher(projectNode, "avrdevice");
             ProjectToolchainOptions projectToolchainOptions = null;
 
-            // C and Cpp projects take the same path; any other language yields no include paths.
+            // C and Cpp projects ask their compiler's toolchain; any other language yields no include paths.
             if (string.Compare(projectLanguage, "C", System.StringComparison.OrdinalIgnoreCase) == 0)
             {
                 projectToolchainOptions =
@@ -167,7 +167,7 @@ namespace FDK.Validator.Validation
             else if (string.Compare(projectLanguage, "Cpp", System.StringComparison.OrdinalIgnoreCase) == 0)
             {
                 projectToolchainOptions =
-                        (toolchain as ICCompilerToolchain)
+                        (toolchain as ICppCompilerToolchain)
                             .CreateProjectToolchainOptions("", projectDevice);
             }
 

@@ -11,6 +11,7 @@ using System.IO;
 
 namespace FDK.Validator.Validation
 {
+	using Expression = System.Linq.Expressions.Expression;
 
 	/// <summary>
 	/// Checks the project's extension.xdkmanifest files: exactly one should exist, it must match
@@ -191,7 +192,7 @@ namespace FDK.Validator.Validation
 							// A validator key with no matching entry in the manifest's Validators
 							// is skipped; a true result means the value failed and errorString
 							// holds the message.
-							if (fdkManifestInfo.Validators.ContainsKey(validatorKeys) && fdkManifestInfo.Validators[validatorKeys](extdata, ref errorString))
+							if (fdkManifestInfo.Validators.ContainsKey(validatorKeys) && fdkManifestInfo.Validators[validatorKeys](extdata, out errorString))
 							{
 								var errorOut = string.Format("{0} : {1}", props.Name, errorString);
 								AddToErrorlist(errorOut, filePath);

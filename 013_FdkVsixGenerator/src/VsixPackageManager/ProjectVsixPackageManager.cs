@@ -3,7 +3,6 @@ namespace Fdk.VsixGenerator.VsixPackageManager
     using System.Collections.Generic;
     using System.IO;
     using Common.FdkManifest;
-    using Common.Metadata.Base.Interface;
     using MetaGenerator;
     using PrepareDir;
     using PrepareDir.PrepareMetaData;

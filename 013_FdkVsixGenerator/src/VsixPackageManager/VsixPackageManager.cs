@@ -2,7 +2,6 @@ namespace Fdk.VsixGenerator.VsixPackageManager
 {
     using Teltarex.VsIde.AvrStudio.Utils.Windows;
     using Fdk.Common.FdkManifest;
-    using Fdk.Common.Helper;
     using Fdk.VsixGenerator.PrepareDir;
     using Fdk.VsixGenerator.PrePostActions;
     using Microsoft.VisualStudio.PlatformUI;
@@ -258,7 +257,7 @@ namespace Fdk.VsixGenerator.VsixPackageManager
             }
         }
 
-        public abstract List<PrepareDir.PrepareDir> GetPrepareDirActions();
+        public abstract List<PrepareDir> GetPrepareDirActions();
 
         private void ShowModalProgressDialog()
         {
@@ -330,7 +329,7 @@ namespace Fdk.VsixGenerator.VsixPackageManager
         /// </summary>
         /// <param name="tasks">List of error task.</param>
         /// <param name="prepareDir">Prepare directory object.</param>
-        protected static void UpdateErrorTasks(List<ErrorTask> tasks, PrepareDir.PrepareDir prepareDir)
+        protected static void UpdateErrorTasks(List<ErrorTask> tasks, PrepareDir prepareDir)
         {
             if (prepareDir.Errorlist != null && prepareDir.Errorlist.Count > 0)
             {

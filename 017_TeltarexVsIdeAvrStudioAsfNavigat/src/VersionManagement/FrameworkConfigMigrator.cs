@@ -38,7 +38,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
                 return;
             }
 
-            // Only a value with exactly one hyphen yields a version; e.g. "3.5-1" gives "3", while
+            // Only a value with exactly one hyphen yields a version, the part before it; e.g. "3.5-1" gives "3.5", while
             // "3.5" or "3-5-1" leave the version unset.
             var asfVersion = GetMajorVersion(frameworkVersion);
 

@@ -272,6 +272,8 @@ namespace Teltarex.Acme.ChromiumBrowser
             {
                 Address = url
             };
+            browser.FrameLoadStart += OnFrameLoadStart;
+            browser.LoadError += Browser_LoadError;
 
             return browser;
 

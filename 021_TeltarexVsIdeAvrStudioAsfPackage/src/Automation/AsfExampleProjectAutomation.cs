@@ -7,6 +7,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage.Automation
     using System.Windows;
     using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution;
     using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration;
+    using ProjectTemplateExecutor = Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration.ProjectTemplateExecutor;
     using Teltarex.VsIde.AvrStudio.AsfPackage.OptionsPage;
     using EnvDTE;
     using global::Asf.Service.Interface;

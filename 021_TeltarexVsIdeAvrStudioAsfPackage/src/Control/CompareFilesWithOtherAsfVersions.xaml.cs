@@ -290,7 +290,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage.Control
             var nodesList = new List<HierarchyNode>();
             // Passed by ref and read back after each call; the value left from the previous node
             // carries over if a call does not set it.
-            var tempStatus = ASFQueryStatusResult.ASFComponentConfigObjectNotFound;
+            var tempStatus = ASFQueryStatusResult.NOTSUPPORTED;
 
             foreach (var fileNode in hierarchyNodes)
             {
@@ -298,7 +298,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage.Control
                 ProjectUtilities.IsSoftwareFrameworkFile(fileNode as FileNode, ref tempStatus);
 
                 // Only nodes with a component config found are kept.
-                if (tempStatus == ASFQueryStatusResult.ASFComponentConfigObjected)
+                if (tempStatus == ASFQueryStatusResult.SUPPORTED)
                 {
                     nodesList.Add(fileNode);
                 }

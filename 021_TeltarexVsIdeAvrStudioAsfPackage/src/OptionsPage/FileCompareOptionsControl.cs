@@ -2,7 +2,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage.OptionsPage
 {
     using System;
     using System.Diagnostics.CodeAnalysis;
-    using Utils;
+    using Utils.Windows;
     using Microsoft.VisualStudio.Shell;
     using System.Windows.Forms;
     using global::Asf.Service.Interface;
@@ -96,7 +96,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage.OptionsPage
         /// <param name="hlpevent">The <see cref="System.Windows.Forms.HelpEventArgs"/> instance containing the event data.</param>
         private void FileCompareOptionsControl_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            ((Help) Package.GetGlobalService(typeof(SVsHelp))).DisplayTopicFromF1Keyword("VS.ToolsOptionsPages.AVR_Software_Framework.File_Compare");
+            ((Microsoft.VisualStudio.VSHelp.Help) Package.GetGlobalService(typeof(SVsHelp))).DisplayTopicFromF1Keyword("VS.ToolsOptionsPages.AVR_Software_Framework.File_Compare");
         }
         /// <summary>
         /// Handles the Load event of the FileCompareOptionsControl control.

@@ -13,6 +13,7 @@ namespace Fdk.Ui.Automation
     using System.IO;
     using System.Runtime.InteropServices;
     using System.Threading;
+    using Thread = System.Threading.Thread;
     using System.Windows;
 
     /// <summary>
@@ -54,11 +55,11 @@ namespace Fdk.Ui.Automation
 
         public bool PackageSolution(string name, string orgname, string shorName, string author, string uuid, string version)
         {
-            FDKQueryStatusResult fdkQueryStatusResult = FDKQueryStatusResult.FDKQSR_NOTSUPPORTED;
+            FDKQueryStatusResult fdkQueryStatusResult = FDKQueryStatusResult.NOTSUPPORTED;
             // The status is passed by reference and starts as not supported, so it stays not
             // supported unless the package manager changes it.
             PackageManager.GetInstance.GetQueryStatusResultForPackageSolutionAsVsix(ref fdkQueryStatusResult);
-            if (fdkQueryStatusResult == FDKQueryStatusResult.FDKQSR_NOTSUPPORTED)
+            if (fdkQueryStatusResult == FDKQueryStatusResult.NOTSUPPORTED)
             {
                 return false;
             }
@@ -118,9 +119,9 @@ namespace Fdk.Ui.Automation
             // The result holds a single "False" entry for failure and is empty on success, because
             // the list is cleared below.
             List<string> list = new List<string> { false.ToString() };
-            FDKQueryStatusResult fdkQueryStatusResult = FDKQueryStatusResult.FDKQSR_NOTSUPPORTED;
+            FDKQueryStatusResult fdkQueryStatusResult = FDKQueryStatusResult.NOTSUPPORTED;
             PackageManager.GetInstance.GetQueryStatusResultForPackageSolutionAsVsix(ref fdkQueryStatusResult);
-            if (fdkQueryStatusResult == FDKQueryStatusResult.FDKQSR_NOTSUPPORTED)
+            if (fdkQueryStatusResult == FDKQueryStatusResult.NOTSUPPORTED)
             {
                 return new ArrayList(list);
             }

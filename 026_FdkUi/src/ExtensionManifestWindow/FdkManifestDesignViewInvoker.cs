@@ -1,7 +1,6 @@
 using System.IO;
 using EnvDTE;
 using Fdk.Common.FdkManifest;
-using Fdk.DataProvider.ValidValuesProvider;
 using Fdk.Ui.ExtensionManifestWindow.View;
 using Fdk.Ui.ExtensionManifestWindow.ViewModel;
 using Teltarex.VsIde.AvrStudio.Utils.Windows;

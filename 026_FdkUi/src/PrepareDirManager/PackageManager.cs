@@ -14,7 +14,6 @@ using Fdk.Common;
 using Fdk.Common.FdkManifest;
 using Fdk.Common.OutputLogger;
 using Fdk.DataProvider.DataModel;
-using Fdk.DataProvider.DataProvider;
 using Fdk.Ui.Automation;
 using Fdk.Ui.ExtensionManifestWindow;
 using Fdk.Ui.ExtensionManifestWindow.View;
@@ -230,7 +229,7 @@ namespace Fdk.Ui.PrepareDirManager
         {
             // The result is reset first, so it is Unsupported unless some project supports ASF
             // packaging.
-            result = FDKQueryStatusResult.Unsupported;
+            result = FDKQueryStatusResult.NOTSUPPORTED;
             try
             {
                 var dte = Package.GetGlobalService(typeof(DTE)) as DTE;
@@ -246,7 +245,7 @@ namespace Fdk.Ui.PrepareDirManager
                             var asfProject = new AsfProject(item.Object as AvrProjectNode);
                             if (asfProject.IsAsfPackagingSupportedProject())
                             {
-                                result = FDKQueryStatusResult.Supported;
+                                result = FDKQueryStatusResult.SUPPORTED | FDKQueryStatusResult.ENABLED;
                                 break; //at least one asf project is available, so show option to package as example ext vsix
                             }
                         }
@@ -282,6 +281,7 @@ namespace Fdk.Ui.PrepareDirManager
         private static PrepareDirManager _prepareDirManager;
         private readonly DTE _dte;
         private static PackageManager _packageManager;
+        private BuildEvents _buildEvents;
         #endregion
 
         /// <summary>
@@ -290,6 +290,12 @@ namespace Fdk.Ui.PrepareDirManager
         private PackageManager()
         {
             _dte = Package.GetGlobalService(typeof(DTE)) as DTE;
+            if (_dte != null)
+            {
+                // Packaging after a requested rebuild continues when the build is done.
+                _buildEvents = _dte.Events.BuildEvents;
+                _buildEvents.OnBuildDone += BuildEvents_OnBuildDone;
+            }
         }
     }
 }

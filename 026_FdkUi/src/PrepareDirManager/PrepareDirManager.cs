@@ -10,7 +10,7 @@ using Fdk.Common;
 using Fdk.Common.FdkManifest;
 using Fdk.Common.OutputLogger;
 using Fdk.DataProvider.DataModel;
-using Fdk.DataProvider.DataProvider;
+using Fdk.DataProvider.ProjectSettingsSaver;
 
 namespace Fdk.Ui.PrepareDirManager
 {
@@ -83,6 +83,20 @@ namespace Fdk.Ui.PrepareDirManager
                 errorTasks.AddRange(VsixPackageManager.Package());
             }
             return errorTasks;
+        }
+
+        /// <summary>
+        /// Starts the rebuild that the XDK settings ask for before packaging.
+        /// </summary>
+        /// <returns>true when a rebuild was started: packaging goes on when it is done.</returns>
+        public virtual bool PerformRebuild()
+        {
+            if (!XdkSettingsContext.RebuildAndExport || _dte == null)
+            {
+                return false;
+            }
+            _dte.ExecuteCommand(BuildType, string.Empty);
+            return true;
         }
 
         #region protected helper methods

@@ -8,8 +8,6 @@ using Fdk.Common;
 using Fdk.Common.FdkManifest;
 using Fdk.Common.OutputLogger;
 using Fdk.DataProvider.DataModel;
-using Fdk.DataProvider.DataProvider;
-using Fdk.DataProvider.ValidValuesProvider;
 using Fdk.Ui.ExtensionManifestWindow;
 using Fdk.Ui.ExtensionManifestWindow.View;
 using FDK.Validator;
@@ -20,6 +18,15 @@ namespace Fdk.Ui.PrepareDirManager
 {
     public class ProjectPrepareDirManager : PrepareDirManager
     {
+        public ProjectPrepareDirManager(Project project, FdkManifestInfo fdkManifestInfo = null, bool isAutomationContext = false) :
+            base(fdkManifestInfo, isAutomationContext)
+        {
+            _project = project;
+            // The selected project is rebuilt with this command before packaging.
+            BuildType = "Build.RebuildSelection";
+            VsixPackageManager = new ProjectVsixPackageManager(project, isAutomationContext);
+        }
+
         #region derivative class methods
 
         protected override string BuildType { get { return _buildType; } set { _buildType = value; } }

@@ -10,7 +10,6 @@ using Fdk.Common;
 using Fdk.Common.FdkManifest;
 using Fdk.Common.OutputLogger;
 using Fdk.DataProvider.DataModel;
-using Fdk.DataProvider.DataProvider;
 using Fdk.Ui.ExtensionManifestWindow;
 using Fdk.Ui.ExtensionManifestWindow.View;
 using FDK.Validator;

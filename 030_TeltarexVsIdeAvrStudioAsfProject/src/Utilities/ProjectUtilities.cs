@@ -387,7 +387,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
             uint projectItemId = GetSelectionItemID(out multiItemSelect, out hierarchyPtr);
 
             // Determine if the item is the Solution item.
-            if (((uint)VSConstants.VSITEMID.Root).CompareTo(projectItemId) == 0 && hierarchyPtr.ToInt32() == 0)
+            if (((uint)VSConstants.VSITEMID.Root).CompareTo(projectItemId) == 0 && hierarchyPtr == IntPtr.Zero)
             {
                 itemIsASolution = true;
             }

@@ -9,6 +9,12 @@ namespace Microsoft.VisualStudio.Project
             ItemNode.SetMetadata(ProjectFileConstants.Include, path);
         }
 
+        public FileNode(ProjectNode root, ProjectElement element)
+        {
+            ItemNode = element;
+            Url = element.GetFullPathForElement();
+        }
+
         public string FileName => System.IO.Path.GetFileName(Url);
 
         public string GetMkDocument()

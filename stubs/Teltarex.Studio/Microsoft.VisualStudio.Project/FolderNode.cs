@@ -7,6 +7,7 @@ namespace Microsoft.VisualStudio.Project
         {
             Url = path;
             ItemNode.SetMetadata(ProjectFileConstants.Include, path);
+            ItemNode.ItemName = "Folder";
         }
 
         /// <summary>The folder's path below the project node, e.g. "src\\asf".</summary>

@@ -7,6 +7,9 @@ namespace Teltarex.Studio.Extensibility.Toolchain
     {
         public IList<string> IncludePaths { get; set; } = new List<string>();
 
+        /// <summary>The toolchain's own include folders (its standard headers).</summary>
+        public IList<string> DefaultIncludePaths { get; set; } = new List<string>();
+
         public IList<string> SymbolDefines { get; set; } = new List<string>();
 
         public IList<string> SymbolUndefines { get; set; } = new List<string>();

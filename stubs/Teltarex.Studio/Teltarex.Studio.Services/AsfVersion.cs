@@ -5,6 +5,8 @@ namespace Teltarex.Studio.Services
     {
         public string VersionText { get; set; }
 
+        public string Description { get; set; }
+
         public override string ToString()
         {
             return VersionText;

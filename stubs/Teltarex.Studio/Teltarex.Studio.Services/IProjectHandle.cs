@@ -8,5 +8,8 @@ namespace Teltarex.Studio.Services
         void RemoveFile(string projectRelativePath, bool deleteFromDisk);
 
         void SetProperty(string propertyName, string value, string condition);
+
+        /// <summary>Name of the toolchain the project builds with.</summary>
+        string ToolchainName { get; }
     }
 }

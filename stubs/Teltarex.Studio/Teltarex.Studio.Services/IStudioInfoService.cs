@@ -4,5 +4,8 @@ namespace Teltarex.Studio.Services
     public interface IStudioInfoService
     {
         string ExecutablePath { get; }
+
+        /// <summary>The IDE's product name as shown to the user.</summary>
+        string DisplayName { get; }
     }
 }

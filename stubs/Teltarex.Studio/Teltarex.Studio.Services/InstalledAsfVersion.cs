@@ -7,8 +7,6 @@ namespace Teltarex.Studio.Services
     {
         public string CommitTag { get; set; }
 
-        public string Description { get; set; }
-
         public string HelpUrl { get; set; }
 
         public int CompareTo(object obj)

@@ -9,6 +9,16 @@ namespace Teltarex.VsIde.AvrStudio.Project.Management
         {
         }
 
+        public AvrFileNode(ProjectNode root, ProjectElement element) : base(root, element)
+        {
+        }
+
+        /// <summary>Whether the toolchain builds files of this node's kind.</summary>
+        protected virtual bool IsSupportedExtension(string toolchainName, string toolchainFlavour, string language)
+        {
+            return true;
+        }
+
         /// <summary>Number of icon refreshes asked for (the stand-in has no tree to redraw).</summary>
         public int IconRefreshCount { get; private set; }
 

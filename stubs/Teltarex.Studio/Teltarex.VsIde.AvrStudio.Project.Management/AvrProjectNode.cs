@@ -8,6 +8,9 @@ namespace Teltarex.VsIde.AvrStudio.Project.Management
     {
         public string ProjectName { get; set; }
 
+        /// <summary>The project's device setting.</summary>
+        public AvrPlatformSettings PlatformSettings { get; } = new AvrPlatformSettings();
+
         /// <summary>The project's folder on disk.</summary>
         public AvrConfigurationManager ConfigurationManager { get; } = new AvrConfigurationManager();
 
@@ -25,6 +28,13 @@ namespace Teltarex.VsIde.AvrStudio.Project.Management
         public IToolchain GetCurrentToolchain()
         {
             return Toolchain;
+        }
+
+        /// <summary>The name of the project's active configuration, or null when it has none.</summary>
+        public string GetActiveConfiguration(string projectName)
+        {
+            var properties = ConfigurationManager.GetActiveConfigProperties();
+            return properties == null ? null : properties.Name;
         }
     }
 }

@@ -141,7 +141,7 @@ namespace Teltarex.Asf_Board.BoardWizard.Model
 
                     var kit = _asfService.GetKitInfo(kitString, boardTemplateData.DeviceSeries);
                     // A board whose kit is not found is still listed, with a null kit.
-                    boardDataItems.Add(kit != null ? new BoardDataItem(boardTemplateData, kit) : new BoardDataItem(boardTemplateData, null));
+                    boardDataItems.Add(kit != null ? new BoardDataItem(boardTemplateData, kit, boardTemplateData.ExtensionId) : new BoardDataItem(boardTemplateData, null, boardTemplateData.ExtensionId));
                 }
             }
             return boardDataItems;

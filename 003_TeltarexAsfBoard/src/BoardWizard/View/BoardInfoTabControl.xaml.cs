@@ -5,7 +5,6 @@ using Teltarex.VsIde.AvrStudio.Asf.DataProvider;
 using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSelection.UI.ViewModel;
 using Teltarex.VsIde.AvrStudio.Project.AvrProjectWizards.DeviceSelection;
 using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSelection;
-using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.AsfMigration;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Board;
 using Teltarex.Asf_Board.BoardWizard.ViewModel;
 

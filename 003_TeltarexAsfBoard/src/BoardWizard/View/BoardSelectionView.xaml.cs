@@ -21,8 +21,8 @@ namespace Teltarex.Asf_Board.BoardWizard.View
 
     public partial class BoardSelectionView : DialogWindow
     {
-        private readonly ProgressControl
-            _loadProjectsProgressControl = new ProgressControl();
+        private readonly Teltarex.VsIde.AvrStudio.AsfWizardElements.ProgressControl
+            _loadProjectsProgressControl = new Teltarex.VsIde.AvrStudio.AsfWizardElements.ProgressControl();
 
         private BoardSelectionViewModel _boardSelectionViewModel;
 

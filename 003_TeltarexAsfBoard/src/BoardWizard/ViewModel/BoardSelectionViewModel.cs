@@ -10,7 +10,6 @@ using Teltarex.Studio.Services.Device;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Board;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution;
 using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSelection;
-using Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.ViewModelUtils;
 using Teltarex.VsIde.AvrStudio.Project.AvrProjectWizards.UI.Pages.DeviceSelection;
 using Teltarex.VsIde.AvrStudio.Utils.Windows;
 using Asf.SourceControlManager.UI.ViewModelUtils;

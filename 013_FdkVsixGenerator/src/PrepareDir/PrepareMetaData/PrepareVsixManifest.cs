@@ -57,9 +57,9 @@ namespace Fdk.VsixGenerator.PrepareDir.PrepareMetaData
 
                 Log(string.Format(Resource.CreatingExtensionVsixmanifestFile, strVsixManifestFlName));
 
-                using (VsixManifestTemplateContentStream)
+                using (var templateStream = VsixManifestTemplateContentStream)
                 {
-                    XsltTransform.TransformAndCreateXml(FdkManifestFilePath, VsixManifestTemplateContentStream, strVsixManifestFlName);
+                    XsltTransform.TransformAndCreateXml(FdkManifestFilePath, templateStream, strVsixManifestFlName);
                 }
             }
             catch (Exception e)

@@ -20,17 +20,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement.Conversion
     /// Interaction logic for AsfConversionBackupControl.xaml
     /// </summary>
     [ExcludeFromCoverageAttribute]
-    public class AsfConversionBackupControl : UserControl, IAsfWizardPage, IComponentConnector
+    public partial class AsfConversionBackupControl : UserControl, IAsfWizardPage
     {
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields", Justification = "Auto Generated Code")]
-        internal RadioButton CheckboxNoBackup;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields", Justification = "Auto Generated Code")]
-        internal RadioButton CheckboxBackup;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields", Justification = "Auto Generated Code")]
-        internal TextBox TextBoxLocForBackup;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields", Justification = "Auto Generated Code")]
-        internal Button BrowseBackupFolderPath;
-        private bool _contentLoaded;
         private int _pageIndex;
         private IAsfWizard _wizard;
         private string _pageTitle;
@@ -215,54 +206,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement.Conversion
 
         #region Auto Generated Code
 
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (_contentLoaded)
-            {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Asf.Navigator;component/versionmanagement/conversion/asfconversionbackupcontrol" +
-                      ".xaml", System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
 
-        /// <summary>
-        /// Connect
-        /// </summary>
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        [SuppressMessage("Microsoft.Design", "CA1033:InterfaceMethodsShouldBeCallableByChildTypes")]
-        [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-        [SuppressMessage("Microsoft.Performance", "CA1800:DoNotCastUnnecessarily")]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-            case 1:
-                this.CheckboxNoBackup = ((System.Windows.Controls.RadioButton)(target));
-                this.CheckboxNoBackup.Checked += new System.Windows.RoutedEventHandler(this.CheckboxNoBackup_Checked);
-                return;
-            case 2:
-                this.CheckboxBackup = ((System.Windows.Controls.RadioButton)(target));
-                this.CheckboxBackup.Checked += new System.Windows.RoutedEventHandler(this.CheckboxBackup_Checked);
-                return;
-            case 3:
-                this.TextBoxLocForBackup = ((System.Windows.Controls.TextBox)(target));
-                return;
-            case 4:
-                this.BrowseBackupFolderPath = ((System.Windows.Controls.Button)(target));
-                this.BrowseBackupFolderPath.Click += new System.Windows.RoutedEventHandler(this.BrowseBackupFolderPath_Click);
-                return;
-            }
-            this._contentLoaded = true;
-        }
 
         #endregion
     }

@@ -15,13 +15,12 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement.Conversion
     /// This class represents the summary page of the conversion wizard
     /// </summary>
     [ExcludeFromCoverageAttribute]
-    public class AsfConversionSummaryControl : UserControl, IAsfWizardPage, IComponentConnector
+    public partial class AsfConversionSummaryControl : UserControl, IAsfWizardPage
     {
         private int _pageIndex;
         private IAsfWizard _wizard;
         private string _pageTitle;
         private string _pageSubTitle;
-        private bool _contentLoaded;
 
         public event EventHandler<AsfWizardPopupEventArgs> PopupShow = delegate { };
         public event EventHandler<AsfWizardPopupEventArgs> PopupClose = delegate { };
@@ -135,36 +134,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement.Conversion
         #endregion
 
         #region Auto Generated Code        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (_contentLoaded)
-            {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Asf.Navigator;component/versionmanagement/conversion/asfconversionsummarycontrol" +
-                      ".xaml", System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
 
-        /// <summary>
-        /// Connect
-        /// </summary>
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        [SuppressMessage("Microsoft.Design", "CA1033:InterfaceMethodsShouldBeCallableByChildTypes")]
-        [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-        [SuppressMessage("Microsoft.Performance", "CA1800:DoNotCastUnnecessarily")]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            this._contentLoaded = true;
-        }
         #endregion
     }
 }

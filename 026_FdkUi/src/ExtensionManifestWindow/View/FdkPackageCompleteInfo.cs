@@ -21,6 +21,9 @@ namespace Fdk.Ui.ExtensionManifestWindow.View
 		}
 
 		public string OutputPath { get; private set; }
+
+		/// <summary>Whether the dialog with the package's path is to be shown (the XDK setting).</summary>
+		public bool IsPackageCompleteInfo { get { return XdkSettingsContext.ShowXDKOutputDirectoryPath; } }
 		
 		/// <summary>
 		/// Shows the path as the hyperlink text; OutputPath is only set in the constructor, so this

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using Teltarex.Studio.Framework;
+using Teltarex.VsIde.AvrStudio.Utils.Windows;
 using Fdk.Common.FdkManifest;
 using Fdk.DataProvider;
 using EnvDTE;
@@ -36,6 +37,20 @@ namespace Fdk.Ui.ExtensionManifestWindow.ViewModel
 		public ICommand IconClearButtonClick { get; set; }
 		public ICommand PreviewClearButtonClick { get; set; }
 		public ICommand DocClearButtonClick { get; set; }
+
+		protected FdkManifestControlViewModel(FdkManifestInfo fdkManifestInfo, string fdManifestFileName)
+		{
+			FdkManifestInfo = fdkManifestInfo;
+			_fdManifestFileName = fdManifestFileName;
+			_dte = Microsoft.VisualStudio.Shell.Package.GetGlobalService(typeof(DTE)) as DTE;
+			ReBuildExport = XdkSettingsContext.RebuildAndExport;
+			IconBrowseButtonClick = new RelayCommand<EventArgs>(IconBrowseButtonClickHandler);
+			LicenseBrowseButtonClick = new RelayCommand<EventArgs>(LicenseBrowseButtonClickHandler);
+			PreviewBrowseButtonClick = new RelayCommand<EventArgs>(PreviewBrowseButtonClickHandler);
+			AdvancedButtonClicked = new RelayCommand<EventArgs>(AdvancedButtonClickedHandler);
+			IconClearButtonClick = new RelayCommand<EventArgs>(IconClearButtonClickHandler);
+			PreviewClearButtonClick = new RelayCommand<EventArgs>(PreviewClearButtonClickHandler);
+		}
 		
 
 		public string Id

@@ -71,27 +71,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
                         }
                         else if (_exampleProjectInfo != null && !String.IsNullOrEmpty(_exampleProjectInfo.ExampleProjectExtensionDir))
                         {
-                            string filename = url;
-                            string tempDir = System.IO.Path.GetTempPath();
-                            // The resolved target must stay under the temp folder, so a name
-                            // containing ".." is rejected before the archive is opened.
-                            string targetPath = Path.GetFullPath(Path.Combine(tempDir, filename));
-                            if (!IsInsideFolder(tempDir, targetPath))
+                            string targetPath = ExampleProjectHelpHandler.ExtractHelpFile(_exampleProjectInfo.ExampleProjectExtensionDir, url);
+                            if (targetPath != null)
                             {
-                                return;
-                            }
-                            using (var zip = ZipFile.Read(_exampleProjectInfo.ExampleProjectExtensionDir))
-                            {
-                                // The entry's own stored name is checked again because it, not the
-                                // requested name, decides where Extract writes.
-                                ZipEntry e = zip[filename];
-                                if (!IsInsideFolder(tempDir, Path.GetFullPath(Path.Combine(tempDir, e.FileName))))
-                                {
-                                    return;
-                                }
-                                // Existing temp files are overwritten so a stale copy from an
-                                // earlier extraction is replaced.
-                                e.Extract(tempDir, ExtractExistingFileAction.OverwriteSilently);
                                 Process.Start(targetPath);
                             }
                         }
@@ -104,19 +86,6 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
                 // box instead of propagating from the mouse handler.
                 MessageBox.Show(String.Format(Teltarex.VsIde.AvrStudio.Asf.ExampleProject.Properties.Resources.KitInformationHelpNavigationFailed, ex.Message), Teltarex.VsIde.AvrStudio.Asf.ExampleProject.Properties.Resources.KitInformationHelpNavigationFailedMessageBoxTitle, MessageBoxButton.OK, MessageBoxImage.Warning);
             }
-        }
-
-        private static bool IsInsideFolder(string folder, string fullPath)
-        {
-            string basePath = Path.GetFullPath(folder);
-            // The trailing separator stops a sibling such as "Temp2" from matching a base folder
-            // "Temp".
-            if (!basePath.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal))
-            {
-                basePath += Path.DirectorySeparatorChar;
-            }
-            // Comparison ignores case because Windows paths are case insensitive.
-            return fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase);
         }
 
         private static bool IsValidHtttpUrl(string url)

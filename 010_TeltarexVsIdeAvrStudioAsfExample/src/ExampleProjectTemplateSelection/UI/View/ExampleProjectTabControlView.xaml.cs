@@ -14,7 +14,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
         #region Constructors
 
         /// <summary>
-        /// Holds an empty TabControl; tabs come from elsewhere.
+        /// Shows the tabs of the ExampleProjectTabControlViewModel in its DataContext, each with its tree.
         /// </summary>
         public ExampleProjectTabControlView()
         {

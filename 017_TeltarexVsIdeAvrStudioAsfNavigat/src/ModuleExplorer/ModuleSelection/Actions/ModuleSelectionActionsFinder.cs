@@ -184,11 +184,27 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
             {
                 PopulateOperationsForSelectedOptions();
                 PerformOperationExecution();
+                RaiseModuleEvents();
             }
 
             catch (Exception e)
             {
                 throw new Exception(string.Format(Resources.FailedToExecuteOperationsForSelectedOptions, e.Message), e.InnerException);
+            }
+        }
+
+        /// <summary>
+        /// Tells ModuleEvent's subscribers of each module added to or removed from the project.
+        /// </summary>
+        private void RaiseModuleEvents()
+        {
+            foreach (ModuleSelectionActionGroupInfo executionEntity in _executionContext.FinalExecutionActionGroups)
+            {
+                ModuleEvent.RaiseModuleEventChanged(this, new global::Asf.Service.Interface.Events.ModuleEventArgs(
+                    _moduleSelectionPresenter.Project, executionEntity.Module,
+                    executionEntity.ActionType == ModuleSelectionActionType.Add
+                        ? global::Asf.Service.Interface.Events.ModuleEventType.Add
+                        : global::Asf.Service.Interface.Events.ModuleEventType.Remove));
             }
         }
 

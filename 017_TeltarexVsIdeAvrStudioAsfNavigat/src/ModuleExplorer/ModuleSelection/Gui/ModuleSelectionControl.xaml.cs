@@ -26,7 +26,7 @@ using Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.Gui.
 namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.Gui
 {
 	[ExcludeFromCoverage]
-    public partial class ModuleSelectionControl : UserControl, IModuleSelectionControl, System.Windows.Markup.IComponentConnector
+    public partial class ModuleSelectionControl : UserControl, IModuleSelectionControl
 	{
         #region Constructor 
         
@@ -80,16 +80,6 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
         #region Members
 
         private ExecutionProgressWindow _windowExecutionProgress;
-        internal Grid MainGrid;
-        internal DockPanel AvailableModulesPanel;
-        internal AvailableModulesControl AvailableModulesControl;
-        internal DockPanel SelectedModulesPanel;
-        internal SelectedModulesControl SelectedModulesControl;
-        internal DockPanel ModuleInfoAndSummaryPanel;
-        internal InfoAndSummaryTabControl InfoAndSummaryTab;
-        internal DockPanel ModuleSelectionDockPanel;
-        internal AddRemoveModuleControl addRemoveModuleControl;
-        private bool _contentLoaded;
         
         #endregion
 
@@ -593,63 +583,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
 
         #region XAML generated code for Test purpose
 
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (_contentLoaded)
-                return;
-            _contentLoaded = true;
-            Uri resourceLocater = new Uri("/Asf.Navigator;component/moduleexplorer/moduleselection/gui/moduleselectioncontrol.xaml", UriKind.Relative);
-            Application.LoadComponent(this, resourceLocater);
-        }
 
-        /// <summary>
-        /// Connect
-        /// </summary>
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        [SuppressMessage("Microsoft.Design", "CA1033:InterfaceMethodsShouldBeCallableByChildTypes")]
-        [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-        [SuppressMessage("Microsoft.Performance", "CA1800:DoNotCastUnnecessarily")]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    this.MainGrid = ((System.Windows.Controls.Grid)(target));
-                    return;
-                case 2:
-                    this.AvailableModulesPanel = ((System.Windows.Controls.DockPanel)(target));
-                    return;
-                case 3:
-                    this.AvailableModulesControl = ((AvailableModulesControl)(target));
-                    return;
-                case 4:
-                    this.SelectedModulesPanel = ((System.Windows.Controls.DockPanel)(target));
-                    return;
-                case 5:
-                    this.SelectedModulesControl = ((SelectedModulesControl)(target));
-                    return;
-                case 6:
-                    this.ModuleInfoAndSummaryPanel = ((System.Windows.Controls.DockPanel)(target));
-                    return;
-                case 7:
-                    this.InfoAndSummaryTab = ((InfoAndSummaryTabControl)(target));
-                    return;
-                case 8:
-                    this.ModuleSelectionDockPanel = ((System.Windows.Controls.DockPanel)(target));
-                    return;
-                case 9:
-                    this.addRemoveModuleControl = ((AddRemoveModuleControl)(target));
-                    return;
-            }
-            this._contentLoaded = true;
-        }
 
         #endregion
     }

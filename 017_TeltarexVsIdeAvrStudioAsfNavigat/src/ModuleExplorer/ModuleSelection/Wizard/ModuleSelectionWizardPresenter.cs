@@ -67,6 +67,13 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
         #region Methods
 
         /// <summary>
+        /// A presenter with no control, over the project's own module stores (as the ASF service uses it).
+        /// </summary>
+        public ModuleSelectionWizardPresenter(Project project) : this(project, null, null)
+        {
+        }
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="ModuleSelectionWizardPresenter"/> class.
         /// </summary>
         public ModuleSelectionWizardPresenter(Project project, IModuleSelectionControl moduleSelectionControl,
