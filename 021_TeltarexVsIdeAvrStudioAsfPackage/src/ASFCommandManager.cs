@@ -36,7 +36,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
     using Teltarex.VsIde.AvrStudio.Project.Management;
     using Teltarex.VsIde.AvrStudio.Utils.Windows;
     using EnvDTE;
-    using Zalravik.Common;
+    using ErrorListManager = Fdk.Common.ErrorListManager;
 
     using Microsoft.VisualStudio;
     using Microsoft.VisualStudio.PlatformUI;

@@ -374,26 +374,5 @@ namespace Teltarex.Tests
                 CCompiler = new CCompilerOptions(), Assembler = new AssemblerOptions(), Linker = new LinkerOptions()
             };
         }
-
-        /// <summary>Implements an interface of the IDE from a table of its members (getters are "get_Name").</summary>
-        private class Fake : RealProxy
-        {
-            private readonly Dictionary<string, Func<object[], object>> _members;
-
-            private Fake(Type type, Dictionary<string, Func<object[], object>> members) : base(type)
-            {
-                _members = members;
-            }
-
-            public static T Of<T>(Dictionary<string, Func<object[], object>> members) => (T)new Fake(typeof(T), members).GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                if (!_members.TryGetValue(call.MethodName, out var member))
-                    throw new NotImplementedException(call.MethodName);
-                return new ReturnMessage(member(call.Args), null, 0, call.LogicalCallContext, call);
-            }
-        }
     }
 }

@@ -177,10 +177,19 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage.Automation
             AsfDistribution asfDistribution = AsfDistributionManager.Instance.GetDistributions(contentId).FirstOrDefault();
             if (asfDistribution != null && asfDistribution is VersionControlledAsfDistribution)
             {
-                // The repository is opened only by path; the three empty strings fill constructor
-                // parameters that Fetch does not use here.
-                AsfGitRepository repo = new AsfGitRepository((asfDistribution as VersionControlledAsfDistribution).RepoPath, string.Empty, string.Empty, string.Empty);
-                repo.Fetch();
+                // The manager's repository is used when it knows the path; otherwise it is opened only
+                // by path, the three empty strings filling constructor parameters Fetch does not use.
+                string repoPath = (asfDistribution as VersionControlledAsfDistribution).RepoPath;
+                AsfGitRepository repo = AsfGitRepositoryManager.Instance.GetRepo(repoPath) ?? new AsfGitRepository(repoPath, string.Empty, string.Empty, string.Empty);
+                // Fetch runs asynchronously; wait for its end so the updates are applied on return.
+                using (var fetched = new System.Threading.ManualResetEvent(false))
+                {
+                    FetchStatus onFetchStatus = (state, error) => fetched.Set();
+                    repo.EventFetchStatus += onFetchStatus;
+                    repo.Fetch();
+                    fetched.WaitOne();
+                    repo.EventFetchStatus -= onFetchStatus;
+                }
             }
         }
     }

@@ -43,7 +43,7 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage.OptionsPage
                     IStatus status = new Status(
                         StatusCode: 14000,
                         StatusSeverity: StatusSeverity.Error,
-                        StatusText: string.Format(Resources.FailedToLoadPageHelpFileCompare, ex.Message),
+                        StatusText: string.Format(global::Teltarex.VsIde.AvrStudio.AsfPackage.Resources.FailedToLoadPageHelpFileCompare, ex.Message),
                         InnerException: ex.InnerException);
                     reportService.ReportStatus(status);
                 }

@@ -29,7 +29,7 @@ namespace Microsoft.VisualStudio.Project.Automation
 
         /// <summary>The item's "FullPath" and "BuildAction" (kept in the item's metadata).</summary>
         public EnvDTE.Properties Properties => new OAProperties(new OAProperty("FullPath", () => _node.Url, null),
-            new OAProperty("BuildAction", () => _node.ItemNode.GetMetadata("BuildAction"), value => _node.ItemNode.SetMetadata("BuildAction", value.ToString())));
+            new OAProperty("BuildAction", () => ParseBuildAction(_node.ItemNode.GetMetadata("BuildAction")), value => _node.ItemNode.SetMetadata("BuildAction", value.ToString())));
 
         public short FileCount => 1;
 
@@ -74,5 +74,12 @@ namespace Microsoft.VisualStudio.Project.Automation
         object EnvDTE.ProjectItem.get_Extender(string ExtenderName) => throw NotAvailable();
 
         private static Exception NotAvailable() => new NotSupportedException("The stand-in project does not offer this member.");
+
+        /// <summary>The item's build action as the project system gives it: None when the item names none.</summary>
+        private static BuildAction ParseBuildAction(string value)
+        {
+            BuildAction action;
+            return System.Enum.TryParse(value, out action) ? action : BuildAction.None;
+        }
     }
 }
