@@ -27,8 +27,8 @@ namespace Microsoft.VisualStudio.Project.Automation
 
         public EnvDTE.ProjectItems Collection => new OAProjectItems(_project, _node.Parent);
 
-        /// <summary>The item's "FullPath" and "BuildAction" (kept in the item's metadata).</summary>
-        public EnvDTE.Properties Properties => new OAProperties(new OAProperty("FullPath", () => _node.Url, null),
+        /// <summary>The item's "FullPath", "BuildAction" (kept in the item's metadata) and "IsNonMemberItem" (false: a node is a project member).</summary>
+        public EnvDTE.Properties Properties => new OAProperties(new OAProperty("FullPath", () => _node.Url, null), new OAProperty("IsNonMemberItem", () => false, null),
             new OAProperty("BuildAction", () => ParseBuildAction(_node.ItemNode.GetMetadata("BuildAction")), value => _node.ItemNode.SetMetadata("BuildAction", value.ToString())));
 
         public short FileCount => 1;

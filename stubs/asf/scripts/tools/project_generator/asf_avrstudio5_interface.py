@@ -18,6 +18,18 @@ def _attr(element, name, default=None):
     return attribute.Value if attribute is not None else default
 
 
+# A <build> entry names its kind by type and subtype, as the FDK's asf.xml model writes them.
+_SUBTYPE_KINDS = {("header-file", "api"): "api-header-file", ("library", "user"): "user-library",
+                  ("library", "compiler"): "compiler-library", ("linker-config", "script"): "linker-script"}
+
+
+def _kind(build):
+    build_type, subtype = _attr(build, "type"), _attr(build, "subtype")
+    if not subtype:
+        return build_type
+    return _SUBTYPE_KINDS.get((build_type, subtype), build_type + "-" + subtype)
+
+
 def _join(base, relative):
     """Joins two '/' paths and folds '.' and '..', e.g. ('common/gpio', '../utils') gives 'common/utils'."""
     parts = []
@@ -31,7 +43,7 @@ def _join(base, relative):
     return "/".join(parts)
 
 
-# Build item kinds: the tag of a <build type="..."> entry, and whether its value is a path relative
+# Build item kinds: the kind of a <build> entry (see _kind), and whether its value is a path relative
 # to the asf.xml that declares it (returned relative to the extension root).
 class BuildInclude(object):
     tag, is_path = "include-path", True
@@ -213,7 +225,7 @@ class Element(object):
         result = []
         for item in [self] + (self.get_prerequisites(True) if recursive else []):
             for build in item._element.Elements(_x("build")):
-                if _attr(build, "type") != build_type.tag:
+                if _kind(build) != build_type.tag:
                     continue
                 build_toolchain = _attr(build, "toolchain")
                 if build_toolchain and build_toolchain.lower() != toolchain.lower():
@@ -465,7 +477,7 @@ class Database(object):
             if isinstance(item, SelectByConfig) and item._get_property("default") not in item.get_subids():
                 errors.append("%s: the default %s is not one of its options" % (item.id, item._get_property("default")))
             for build in item._element.Elements(_x("build")):
-                kind = [k for k in _BUILD_KINDS if k.tag == _attr(build, "type")]
+                kind = [k for k in _BUILD_KINDS if k.tag == _kind(build)]
                 if kind and kind[0].is_path and kind[0] is not BuildInclude and kind[0] is not BuildModuleConfigPath:
                     path = _join(item._base, _attr(build, "value"))
                     if not File.Exists(Path.Combine(self.extension.root, path)):
