@@ -16,5 +16,11 @@ namespace VASnippetEditor
         public int mRootSnippetLanguage = -1;
         public int mSnippetFilter;
         public string mNewSnippetText;
+
+        /// <summary>The editor started on its own: the snippet folder, then the shared snippet folder where given.</summary>
+        public static EditorParams FromArguments(string[] args)
+        {
+            return args.Length == 0 ? null : new EditorParams { mAutotextFileDirectory = args[0], mSharedAutotextFileDirectory = args.Length > 1 ? args[1] : null };
+        }
     }
 }

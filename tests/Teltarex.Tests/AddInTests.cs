@@ -93,8 +93,10 @@ namespace Teltarex.Tests
             string dir = Path.Combine(Path.GetTempPath(), "snippets-" + Guid.NewGuid());
             try
             {
+                EditorParams start = EditorParams.FromArguments(new[] { dir, Path.Combine(dir, "shared") });
                 var library = new SnippetLibrary();
-                library.Load(dir, Snippet.Scope.Private);
+                library.Load(start.mAutotextFileDirectory, Snippet.Scope.Private);
+                library.Load(start.mSharedAutotextFileDirectory, Snippet.Scope.Shared);
                 Assert.Empty(library.Snippets);
                 library.Snippets.Add(new Snippet { Title = "z", Shortcut = "for", Code = "for ($selected$)" });
                 library.Snippets.Add(new Snippet { Title = "Refactor Rename", Code = "$end$" });
@@ -105,6 +107,7 @@ namespace Teltarex.Tests
                 var loaded = new SnippetLibrary();
                 loaded.Load(dir, Snippet.Scope.Private);
                 Assert.Equal(3, loaded.Snippets.Count);
+                Assert.True(File.Exists(Path.Combine(dir, "shared", SnippetLibrary.FileName)));
                 Assert.Equal(new[] { "Refactor Rename", "z" }, loaded.Filter(Snippet.Scope.Private, Snippet.Language.Cpp, new SF_AllByTitle()).ConvertAll(x => x.Title));
                 Assert.Equal("for ($selected$)", loaded.Filter(Snippet.Scope.Private, Snippet.Language.Cpp, new SF_WithSelected()).Single().Code);
                 Assert.Equal("Refactor Rename", loaded.Filter(Snippet.Scope.Private, Snippet.Language.Cpp, new SF_Required()).Single().Title);
