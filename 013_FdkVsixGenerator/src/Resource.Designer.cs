@@ -182,7 +182,7 @@ namespace Fdk.VsixGenerator {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to failed -copy license file!.
+        ///   Looks up a localized string similar to failed -copy license file! {0}.
         /// </summary>
         internal static string FailedToCopyLicenceFile {
             get {

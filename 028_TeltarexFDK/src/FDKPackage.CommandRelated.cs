@@ -115,6 +115,7 @@ namespace Teltarex.FDK
                             break;
                         }
                         PackageValidator.ValidateFdkProject(ProjectUtilities.GetFirstSelectedProject());
+                        ErrorListManager.WriteVisualStudioErrorList(PackageValidator.ErrorList);
                         break;
 
                     case PkgCmdIDList.cmdInvokeGenerateVsixFromProjectNode:
@@ -167,6 +168,7 @@ namespace Teltarex.FDK
                 }
                 var fdkProject = new AsfExampleProjectContributor();
                 fdkProject.ProjectName = fdkProject.GetDefaultProjectNameForProjectCreation("FdkExampleProject");
+                FDKPackage.FillNewExampleProjectModel(fdkProject);
                 string reason;
                 if (!fdkProject.ValidateProjectInfo(out reason))
                 {

@@ -4,7 +4,10 @@ namespace Teltarex.FDK
     using OptionsPage;
     using System;
     using System.Diagnostics;
+    using System.IO;
     using Fdk.Common;
+    using Fdk.Common.FdkManifest;
+    using Fdk.DataProvider.DataModel;
     using Fdk.VsixGenerator;
     using Microsoft.VisualStudio.Shell;
     using System.Globalization;
@@ -37,6 +40,7 @@ namespace Teltarex.FDK
 
     // Register command pages with VS
     [ProvideOptionPageAttribute(typeof(XdkSettingsOptionsPage), "Teltarex Software Framework", "XDK Settings", 0, 0, true)]
+    [ProvideOptionPageAttribute(typeof(NewFdkProjectOptionsPage), "Teltarex Software Framework", "New FDK Project", 0, 0, true)]
     [Guid(GuidList.guidFDKPkgString)]
     [ProvideAutoLoad("{ADFC4E64-0397-11D1-9F4E-00A0C911004F}")]
     [ProvideAutomationObject("Fdk.Automation")]
@@ -141,6 +145,20 @@ namespace Teltarex.FDK
                 }
             }
             catch (Exception) { }
+        }
+
+        /// <summary>
+        /// Fills a new example project's model: id, name, short name and organisation from the FDK
+        /// manifest defaults, and asf.xml in the project's own folder under the base folder.
+        /// </summary>
+        internal static void FillNewExampleProjectModel(AsfExampleProjectContributor fdkProject)
+        {
+            var manifestDefaults = new FdkManifestInfo();
+            fdkProject.UniqueId = manifestDefaults.Id;
+            fdkProject.Name = manifestDefaults.Name;
+            fdkProject.ShortName = manifestDefaults.ShortName;
+            fdkProject.Org = manifestDefaults.Org;
+            fdkProject.AsfXmlPath = Path.Combine(fdkProject.ProjectPath, fdkProject.ProjectName);
         }
 
         /// <summary>

@@ -2,9 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
+using Fdk.ActionBase.ActionExecutors;
 using Fdk.Common;
 using Fdk.Common.FdkManifest;
+using Fdk.DataProvider.DataModel;
+using Fdk.DataProvider.ProjectSettingsSaver;
 using Fdk.MetaGenerator;
 using Fdk.VsixGenerator.PrepareDir.PrepareMetaData;
 using FDK.Validator.Validation;
@@ -12,6 +16,7 @@ using Microsoft.VisualStudio.Project;
 using Microsoft.VisualStudio.Project.Automation;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
+using Teltarex.FDK;
 using Teltarex.Studio.Extensibility.Toolchain;
 using Teltarex.Studio.Library.Toolchain;
 using Teltarex.Studio.Services.Device;
@@ -127,6 +132,28 @@ namespace Teltarex.Tests
         }
 
         [Fact]
+        public void NewExampleProjectModelGivesAnAsfXmlAndAManifestTheValidatorAccepts()
+        {
+            // The base folder as the new-project options page gives it; the command names the project.
+            FdkProjectSettingsContext.ProjectLocation = dir;
+            var model = new AsfExampleProjectContributor { ProjectName = "Blink" };
+            FDKPackage.FillNewExampleProjectModel(model);
+            Assert.Equal(Path.Combine(dir, "Blink"), model.AsfXmlPath);
+
+            // 011's steps find the new project through the IDE (Package.GetGlobalService needs WPF): the texts they write.
+            string StepText(object step, string method)
+            {
+                step.GetType().GetField("_fdkProjectModel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(step, model);
+                var text = step.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(step, null);
+                return text as string ?? new StreamReader((Stream)text).ReadToEnd();
+            }
+            Assert.Equal(model.UniqueId, (string)XElement.Parse(StepText(new AddAsfXmlProjectItemActionExecutor(), "GetAsfXmlContent")).Element("project").Attribute("id"));
+            var manifest = Write(Path.Combine("VSIX", "extension.xdkmanifest"), StepText(new AddExtensionManifestActionExecutor(), "GetManifestContent"));
+            Write(Path.Combine("VSIX", "License.txt"), "");
+            Assert.Empty(Validate(manifest).Errorlist.Where(e => e.ErrorCategory == TaskErrorCategory.Error).Select(e => e.Text));
+        }
+
+        [Fact]
         public void PrepareStepsZipAndGenerateVsixMakeAnOpenablePackage()
         {
             var manifest = WriteManifest();
@@ -145,6 +172,7 @@ namespace Teltarex.Tests
             new PrepareVsixManifest(contents, manifest).Create();
             new PrepareAsfManifestXml(contents, manifest).Create();
             new PrepareZipPackage(contents, manifest).Create();
+            Assert.Contains("License.txt", Assert.Throws<Exception>(() => new PrepareLicense(contents, manifest).Create()).Message);
             Assert.False(Directory.Exists(Path.Combine(contents, "src")));
             Assert.True(File.Exists(Path.Combine(contents, "vsixcontents.zip")));
             Assert.Equal("zip", (string)XDocument.Load(Path.Combine(contents, "asf-manifest.xml")).Descendants("AsfContent").Single().Attribute("Type"));
