@@ -108,7 +108,7 @@ namespace Teltarex.Tests
             Assert.True(KitInfoProvider.TryGetKitInfo("xplained_a", out KitInfo kit));
             Assert.Equal("Xplained A", kit.KitName);
             Assert.Equal("https://localhost/kits/xplained_a", kit.KitInfoWebPageUrl);
-            Assert.Equal(string.Empty, kit.KitImageUrl);
+            Assert.Equal("pack://application:,,,/Asf.ExampleProject;component/KitInformation/Images/xplained_a.png", kit.KitImageUrl);
             Assert.False(KitInfoProvider.TryGetKitInfo("no_such_kit", out kit));
 
             var presenter = new ExampleProjectTemplateSelectionPresenter<SearchData, ICollection<List<object>>>(null);
@@ -118,6 +118,9 @@ namespace Teltarex.Tests
             var info = presenter.GetExampleProjectInfo(template);
             Assert.Equal("EVK B", info.ProjectKitName);
             Assert.Equal("https://localhost/kits/evk_b/buy", info.ProjectKitBuyKitWebPageUrl);
+            // The kit panel shows when the kit image is set; its links carry the kit page.
+            Assert.NotEmpty(info.ProjectKitImage);
+            Assert.Equal("https://localhost/kits/evk_b", info.ProjectKitInfoWebPageUrl);
         }
 
         [Fact]

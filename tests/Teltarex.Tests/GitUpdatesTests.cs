@@ -36,7 +36,7 @@ namespace Teltarex.Tests
                 repo.Tags.Add("v1.0", CommitExtension(repo, "v1.0"));
                 repo.Tags.Add("v1.1", CommitExtension(repo, "v1.1"), Signature(), "Release 1.1");
                 Repository.Clone(_remote, _local);
-                repo.Tags.Add("v1.2", CommitExtension(repo, "v1.2"), Signature(), "Release 1.2");
+                repo.Tags.Add("v1.2", CommitExtension(repo, "v1.2"), new Signature("Releaser", "releaser@example.com", DateTimeOffset.Now), "Release 1.2");
             }
         }
 
@@ -181,7 +181,7 @@ namespace Teltarex.Tests
         }
 
         [Fact]
-        public void BareRepositoryReadsFilesByCommitSha()
+        public void BareRepositoryReadsAnnotatedTagAndFilesByCommitSha()
         {
             string bare = Repository.Clone(_remote, Path.Combine(_root, "bare.git"), new CloneOptions { IsBare = true });
             var repo = new AsfGitRepository(bare);
@@ -189,6 +189,8 @@ namespace Teltarex.Tests
             Assert.True(repo.IsBareRepository);
             var tag = repo.Tags.Last();
             Assert.Equal("v1.2", tag.Name);
+            // The annotated tag's own message and tagger, not its commit's; the sha stays the commit's.
+            Assert.Equal(new[] { "Release 1.2\n", "Releaser" }, new[] { tag.Message, tag.Author });
             Assert.Equal(KeyFile("extension.xml", "v1.2"), Read(repo.GetFileStream(tag.Sha, "extension.xml")));
             Assert.Null(repo.GetFileStream(tag.Sha, "missing.xml"));
         }

@@ -333,7 +333,7 @@ namespace Asf.SourceControlManager.BaseClasses
             foreach (var localTag in localTags)
             {
                 AsfTag aTag = new AsfTag() { CanonicalName = localTag.CanonicalName, Name = localTag.FriendlyName };
-                ConstrustAsfTag(localTag.Target, ref aTag);
+                ConstrustAsfTag(localTag.Annotation ?? localTag.Target, ref aTag);
                 asfTags.Add(aTag);
             }
             return asfTags;
