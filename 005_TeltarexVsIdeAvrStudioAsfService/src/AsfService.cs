@@ -546,11 +546,11 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Service
         {
             KitInfo kitInfo;
             KitInfo returnInfo = null;
-            KitInfoProvider.TryGetKitInfo(kitName, out kitInfo);
+            KitInfoProvider.TryGetKitInfo(kitName ?? string.Empty, out kitInfo);
             if (kitInfo != null)
             {
                 // The cached kit info is cloned so that setting the series image URL does not
-                // change the shared entry; an unknown kit returns null.
+                // change the shared entry; a missing or unknown kit returns null.
                 returnInfo = kitInfo.Clone();
                 returnInfo.DeviceSeriesImageUrl = ExampleProjectTemplateInfoProvider.GetDeviceSeriesImageUrl(deviceSeries);
             }

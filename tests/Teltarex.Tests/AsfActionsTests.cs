@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Microsoft.VisualStudio.Project;
 using Teltarex.Studio.Extensibility.Toolchain;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase;
@@ -87,6 +88,11 @@ namespace Teltarex.Tests
             Assert.Equal(new[] { "F_CPU=8000000", "NDEBUG" }, remove.Actions.OfType<RemoveAssemblerFlagActionInfo>().Select(a => a.SymbolName));
             Assert.Equal("m", Assert.Single(remove.Actions.OfType<RemoveLibraryActionInfo>()).LibraryName);
             Assert.Equal("Define symbol F_CPU=8000000", add.Actions.OfType<AddDefineSymbolActionInfo>().First().ActionDescription);
+
+            // A config header among the module's headers is imported to the config folder once, and deleted once.
+            Assert.Equal(new[] { "src/asf/common/services/delay/cycle/delay.c", "src/asf/common/services/delay/delay.h", "src/Config/conf_delay.h" },
+                Group("common.services.delay#cycle", ModuleSelectionActionType.Add).Actions.OfType<ImportActionInfo>().Select(a => a.DestinationPath.Replace('\\', '/')));
+            Assert.Single(Group("common.services.delay#cycle", ModuleSelectionActionType.Remove).Actions.OfType<DeleteActionInfo>(), a => a.Path.EndsWith("conf_delay.h"));
         }
 
         [Fact]
@@ -182,6 +188,12 @@ namespace Teltarex.Tests
             var flag = new RemoveAssemblerFlagActionInfo { SymbolName = "NDEBUG" };
             Assert.False(flag.ActionFilter.CanIncludeAction(project, module, context, out reason));
             Assert.True(new RemoveDefineSymbolActionInfo { SymbolName = "DEBUG" }.ActionFilter.CanIncludeAction(project, module, context, out reason));
+
+            // A module that stays selected still needs the symbol and its assembler flag.
+            context.UnalteredActionGroups = context.FinalExecutionActionGroups;
+            context.FinalExecutionActionGroups = new List<ModuleSelectionActionGroupInfo>();
+            Assert.False(stillNeeded.ActionFilter.CanIncludeAction(project, module, context, out reason));
+            Assert.False(flag.ActionFilter.CanIncludeAction(project, module, context, out reason));
         }
 
         [Fact]
@@ -204,6 +216,10 @@ namespace Teltarex.Tests
             var file = read.ImportedFiles["src/asf/common/utils/compiler.h"];
             Assert.Equal("common/utils/compiler.h", file.FrameworkSourcePath);
             Assert.Equal("3.0.0", file.FrameworkVersion);
+
+            // Data that is no XML fails with its cause in the message.
+            string cause = Assert.ThrowsAny<Exception>(() => XElement.Parse("<framework-data>")).Message;
+            Assert.EndsWith(cause, Assert.Throws<Exception>(() => ProjectFrameworkConfigReader.Read("<framework-data>")).Message);
         }
 
         [Fact]

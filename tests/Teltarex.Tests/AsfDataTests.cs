@@ -212,6 +212,8 @@ namespace Teltarex.Tests
             string zipPath = Path.Combine(zipRoot, "asf-3.0.0.zip");
             ZipFile.CreateFromDirectory(Path.Combine(zipRoot, "3.0.0"), zipPath);
             AsfDistribution zip = CreateDistribution(zipRoot, zipPath, true);
+            // The zip's example projects are generated beside its content cache, where they are read.
+            Assert.Equal(2, zip.ExampleProjects.Count());
 
             // The git distribution reads the file at the commit its version names.
             string repoPath = Path.Combine(zipRoot, "3.0.0");

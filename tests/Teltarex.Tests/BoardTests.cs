@@ -1,16 +1,11 @@
-using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
-using Asf.Service.Interface;
-using Asf.Service.Interface.KitInfo;
 using Teltarex.Asf_Board.BoardWizard;
 using Teltarex.Asf_Board.BoardWizard.Model;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Board;
 using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.ProjectData;
-using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.KitInformation;
+using Teltarex.VsIde.AvrStudio.Asf.Service;
 using Xunit;
 
 namespace Teltarex.Tests
@@ -24,22 +19,8 @@ namespace Teltarex.Tests
     {
         private const string UserBoard = "common.boards.user_board.megaavr";
 
-        /// <summary>The ASF service as far as the model calls it: a kit for every named kit.</summary>
-        private class KitService : RealProxy
-        {
-            public KitService() : base(typeof(IAsfServiceEx)) { }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                if (call.MethodName != "GetKitInfo")
-                    throw new NotImplementedException(call.MethodName);
-                var kit = call.Args[0] == null ? null : new KitInfo { KitName = (string)call.Args[0] };
-                return new ReturnMessage(kit, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
-        private static BoardSelectionModel Model() => new BoardSelectionModel((IAsfServiceEx)new KitService().GetTransparentProxy());
+        /// <summary>The model over the ASF service, which looks the kits up in 010's kit list.</summary>
+        private static BoardSelectionModel Model() => new BoardSelectionModel(new AsfService(null));
 
         [Fact]
         public void BoardsOfADeviceComeFromItsSeriesTemplates()
@@ -81,7 +62,7 @@ namespace Teltarex.Tests
 
             Assert.Contains("atmega328p", model.GetDeviceFromBoard(new BoardDataItem(series, null, "")));
             Assert.Equal(new[] { "atmega328p" }, model.GetDeviceFromBoard(new BoardDataItem(single, null, "")));
-            Assert.Equal("XPLAINED_A", model.GetBoardDataItems(new[] { kit }).Single().KitInfo.KitName);
+            Assert.Equal("Xplained A", model.GetBoardDataItems(new[] { kit }).Single().KitInfo.KitName);
         }
     }
 }

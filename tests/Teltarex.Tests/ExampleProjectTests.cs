@@ -13,6 +13,7 @@ using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionInfo.Remove;
 using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration;
 using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSelection;
 using Teltarex.VsIde.AvrStudio.Asf.ExampleProject.KitInformation;
+using Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.FrameworkConfig;
 using Xunit;
 
 namespace Teltarex.Tests
@@ -92,6 +93,13 @@ namespace Teltarex.Tests
             Assert.Contains("../src/asf/common/boards", actions.OfType<AddIncludeActionInfo>().Select(a => a.IncludeFolderPath));
             Assert.Single(actions.OfType<AddAsfHeaderActionInfo>());
             Assert.Contains(actions.OfType<AddBuildEventsActionInfo>(), a => a.ProjectConfiguration == "Release" && a.PostBuildCommand == "avr-size \"$(OutputFileName).elf\"");
+
+            // The project records its template, the extension it depends on and each file it imports.
+            var config = ProjectFrameworkConfigReader.Read(builder.FramworkConfig);
+            Assert.Equal(new[] { XplainedBlink, Asf }, new[] { config.ProjectInfo.Id, config.ProjectInfo.ContentId });
+            Assert.Equal("3.0.0", config.ExtensionsUsed[Asf].Version);
+            Assert.Equal(imports.Keys.OrderBy(k => k), config.ImportedFiles.Keys.OrderBy(k => k));
+            Assert.Equal("common/drivers/gpio/megaavr/gpio.c", config.ImportedFiles["src/asf/common/drivers/gpio/megaavr/gpio.c"].FrameworkSourcePath);
 
             // Removing the template deletes the same files and takes its settings back out.
             var removal = ExampleProjectUtils.ConstructExampleOrBoardProjectActionBuilder(AsfDataTests.Distribution, "3.0.0", XplainedBlink, "atmega328p", false).Actions.ToList();

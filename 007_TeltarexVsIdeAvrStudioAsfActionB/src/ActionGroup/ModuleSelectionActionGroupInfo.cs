@@ -68,6 +68,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionGroup
             // lets AddIncludeActionsForConfigHeaders add include paths for the original folders of
             // the config headers.
             var bUsesCustomDistribution = Distribution.IsCustomDistribution();
+            // The config headers are read before the headers: their first read takes them out of
+            // the module's headers, so that each is imported or deleted once.
+            var moduleConfigs = Module.ModuleConfigs;
 
             if (ActionType == ModuleSelectionActionType.Add)
             {
@@ -194,7 +197,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionGroup
                     }
                 }
 
-                foreach (var file in Module.ModuleConfigs)
+                foreach (var file in moduleConfigs)
                 {
                     var fileName = Path.GetFileName(file);
 
@@ -428,7 +431,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionGroup
                     }
                 }
 
-                foreach (var file in Module.ModuleConfigs)
+                foreach (var file in moduleConfigs)
                 {
                     var fileName = Path.GetFileName(file);
                     //dont decrement if already decremented once. It may be shared by other selected module

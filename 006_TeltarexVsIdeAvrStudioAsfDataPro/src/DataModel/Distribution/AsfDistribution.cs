@@ -464,11 +464,11 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Distribution
                 if (this._projecIdtoProject.Count == 0)
                 {
                     // If the cache xml is missing, the extension manager is asked to generate the
-                    // cache xmls under BasePath. The file is then checked again, because
+                    // cache xmls in the folder it is read from. The file is then checked again, because
                     // generation may still not produce it.
                     if (File.Exists(this.exampleProjectsXmlPath) == false)
                     {
-						 AsfExtensionManager.Instance.GenerateExtensionCacheXmls(this.BasePath);
+						 AsfExtensionManager.Instance.GenerateExtensionCacheXmls(Path.GetDirectoryName(this.exampleProjectsXmlPath));
                     }
 
                     if (File.Exists(this.exampleProjectsXmlPath))

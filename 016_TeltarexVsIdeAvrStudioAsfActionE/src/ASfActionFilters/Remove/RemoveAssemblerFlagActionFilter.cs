@@ -7,6 +7,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASfActionFilters.Remove
     using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionInfo.Remove;
     using Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfModule;
     using System;
+    using System.Linq;
 
     /// <summary>
     /// Filters a queued remove-assembler-flag step. It is excluded if the same flag is already
@@ -84,8 +85,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASfActionFilters.Remove
         }
 
         /// <summary>
-        /// Only the final execution groups are searched for a matching add. Unaltered and
-        /// applicable groups are not consulted here.
+        /// Both final execution and unaltered groups are searched for an add of the same flag,
+        /// final ones first, so a module that stays selected keeps its flag.
         /// </summary>
         private bool IsRemoveAssemblerFlagOverridden(ModuleSelectionWizardExecutionContext executionContext, out string reason)
         {
@@ -93,7 +94,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASfActionFilters.Remove
             bool isOverridden = false;
             AddAssemblerFlagActionInfo foundActionInfo = null;
 
-            foreach (var group in executionContext.FinalExecutionActionGroups)
+            foreach (var group in executionContext.FinalExecutionActionGroups.Concat(executionContext.UnalteredActionGroups))
             {
                 foreach (var action in group.Actions)
                 {

@@ -407,7 +407,8 @@ class ProjectGenerator(object):
         return self.project.extension.get_asf_h_content(self._toolchain, modules if modules is not None else self._items, template_file)
 
     def get_framework_config(self):
-        """The framework-data of the new project: its modules as options, its configuration values."""
+        """The framework-data of the new project: the project, its modules as options, its
+        configuration values, the files it imports and the extensions they come from."""
         uuid = self.project.extension.uuid
         options = XElement(_x("options"))
         for item in self.project.get_prerequisites(False):
@@ -423,7 +424,25 @@ class ProjectGenerator(object):
             for name, text in [("key", key), ("value", value), ("default", value), ("content-id", uuid)]:
                 configuration.SetAttributeValue(_x(name), text)
             configurations.Add(configuration)
-        return XElement(_x("framework-data"), options, configurations, XElement(_x("files"))).ToString()
+        project = XElement(_x("project"))
+        for name, text in [("id", self.project.id), ("value", "Add"), ("content-id", uuid)]:
+            project.SetAttributeValue(_x(name), text)
+        files, dependencies, extensions = XElement(_x("files")), XElement(_x("dependencies")), [self.project.extension]
+        for kind in [BuildC, BuildAssembly, BuildHeader, BuildLinkerScript, BuildUserLibrary, BuildDistributeFile, BuildDistributeUserFile]:
+            for destination, item, source in self.get_build_from_export(kind).values():
+                file = XElement(_x("file"))
+                for name, text in [("path", destination), ("framework", ""), ("version", item.extension.version),
+                                   ("source", source), ("changed", "False"), ("content-id", item.extension.uuid)]:
+                    file.SetAttributeValue(_x(name), text)
+                files.Add(file)
+                if item.extension not in extensions:
+                    extensions.append(item.extension)
+        for extension in extensions:
+            dependency = XElement(_x("content-extension"))
+            for name, text in [("eid", extension.uuid.lower()), ("uuidref", extension.uuid), ("version", extension.version)]:
+                dependency.SetAttributeValue(_x(name), text)
+            dependencies.Add(dependency)
+        return XElement(_x("framework-data"), options, configurations, files, project, dependencies).ToString()
 
 
 _KINDS = {"module": Module, "select-by-device": SelectByDevice, "select-by-config": SelectByConfig, "board": Board}
@@ -559,7 +578,8 @@ class Extension(object):
         return None
 
     def get_missing_dependencies(self):
-        return ["%s %s" % d for d in self.dependencies if self._facade.find_extension(d[0], d[1]) is None]
+        """The (uuid, version) of each dependency that is not registered."""
+        return [d for d in self.dependencies if self._facade.find_extension(d[0], d[1]) is None]
 
 
 class ExtensionManager(object):
