@@ -145,7 +145,8 @@ namespace Acme.Actions
                     });
                 }
 
-                var toolchainSettingsFolder = Path.Combine(newcmsispackInfo.CmsisPackUnZippedFilePath, "Toolchain_Settings");
+                // Toolchain_Settings sits at the archive's root, beside the .atmelstart folder of a snapshot's pack description.
+                var toolchainSettingsFolder = Path.Combine(gpdscPath.Name == ".atmelstart" ? gpdscPath.Parent.FullName : gpdscPath.FullName, "Toolchain_Settings");
                 if (Directory.Exists(toolchainSettingsFolder))
                 {
                     DirectoryInfo toolchainSettings = new DirectoryInfo(toolchainSettingsFolder);

@@ -16,9 +16,11 @@ using Acme.Actions.Toolchain.EnvConfig;
 using Acme.DataModel.Model;
 using Acme.DataModel.Model.Filter;
 using Acme.Utils;
+using Microsoft.VisualStudio.Project.Automation;
 using Teltarex.Studio.Extensibility.Toolchain;
 using Teltarex.Studio.Services;
 using Teltarex.Studio.Services.Device;
+using Teltarex.VsIde.AvrStudio.Project.Management;
 using Xunit;
 
 namespace Teltarex.Tests
@@ -130,6 +132,10 @@ namespace Teltarex.Tests
             Assert.Equal(add.OfType<IncludeActionInfo>().Single().IncludeFolderPath, remove.OfType<RemoveIncludeActionInfo>().Single().IncludeFolderPath);
             Assert.Equal(add.OfType<AddLibraryPathActionInfo>().Single().LibraryFolderPath, remove.OfType<RemoveLibrarySearchPathActionInfo>().Single().LibrarySearchFolderPath);
             Assert.Equal(add.OfType<IncludeLinkerScriptPathInfo>().Single().FilePath, remove.OfType<RemoveLinkerScriptPathActionInfo>().Single().FilePath);
+            // The files go into the project's folders by their kind, the project saved after each.
+            var node = new AvrProjectNode { ProjectName = "Blinky", ProjectFolder = _projectDir };
+            add.OfType<ImportNonsecureFilesActionInfo>().Single().ActionExecutor.Execute(new OAProject(node));
+            Assert.Equal(new[] { "Config", "", "Device_Startup" }, pack.NonsecurecmsisFilesPathInfo.Select(f => node.FindChild(f.filePath).Parent.Caption));
         }
 
         [Fact]

@@ -15,12 +15,15 @@ using Acme.PackManager.Exceptions;
 using Acme.PackManager.PackDistribution;
 using Acme.Utils;
 using Acme.Utils.AcmeDebugStatus;
+using Microsoft.VisualStudio.Project.Automation;
 using Teltarex.Acme;
 using Teltarex.Acme.ProjectConfig;
 using Teltarex.Acme.Server;
 using Teltarex.Acme.StartupComponentHandler;
+using Teltarex.Studio.Extensibility.Toolchain;
 using Teltarex.Studio.Services;
 using Teltarex.Studio.Services.Pack;
+using Teltarex.VsIde.AvrStudio.Project.Management;
 using Xunit;
 
 namespace Teltarex.Tests
@@ -57,25 +60,22 @@ namespace Teltarex.Tests
 </package>";
 
         private readonly string _root = Path.Combine(Path.GetTempPath(), "acme18-" + Guid.NewGuid().ToString("N"));
-        private readonly Node _node = new Node();
+        private readonly AvrProjectNode _node = new AvrProjectNode { ProjectName = "Blinky" };
         private readonly AcmeProject _project;
 
         public AcmeTests()
         {
             Directory.CreateDirectory(Path.Combine(_root, ".teltarex_start"));
             foreach (var file in new[] { "src/main.c", "include/conf.h", "doc/readme.txt", "Device_Startup/flash.ld", "Blinky.cproj",
-                                         ".teltarex_start/teltarex_start_config.atstart", ".teltarex_start/TeltarexStart.env_conf" })
+                                         ".teltarex_start/teltarex_start_config.atstart" })
                 Write(file, "content of " + file);
             Write(".teltarex_start/TeltarexStart.gpdsc", Gpdsc);
-            _node.Properties[ProjectPropertyNames.GpdscFilePathElementName] = ".teltarex_start/TeltarexStart.gpdsc";
-            _node.Properties[ProjectPropertyNames.AtStartFilePathElementName] = ".teltarex_start/teltarex_start_config.atstart";
-            _project = new AcmeProject(Fake.Of<EnvDTE.Project>(new Dictionary<string, Func<object[], object>>
-            {
-                ["get_FullName"] = a => Path.Combine(_root, "Blinky.cproj"),
-                ["get_Name"] = a => "Blinky",
-                ["get_Object"] = a => _node,
-                ["get_ProjectItems"] = a => Fake.Of<EnvDTE.ProjectItems>(new Dictionary<string, Func<object[], object>> { ["GetEnumerator"] = b => new object[0].GetEnumerator() }),
-            }));
+            Write(".teltarex_start/TeltarexStart.env_conf", "<environment><configurations /></environment>");
+            _node.ProjectFolder = _root;
+            _node.SetProjectProperty(ProjectPropertyNames.GpdscFilePathElementName, ".teltarex_start/TeltarexStart.gpdsc");
+            _node.SetProjectProperty(ProjectPropertyNames.AtStartFilePathElementName, ".teltarex_start/teltarex_start_config.atstart");
+            _node.ConfigurationManager.ProjectConfigurations.Add(new AvrProjectConfig("Debug", new AvrProjectConfigProperties { ToolchainOptions = new ProjectToolchainOptions() }));
+            _project = new AcmeProject(new OAProject(_node));
         }
 
         public void Dispose()
@@ -188,7 +188,7 @@ namespace Teltarex.Tests
         }
 
         [Fact]
-        public void SnapshotsAreTakenListedAndHoldTheProjectFiles()
+        public void SnapshotsAreTakenListedAndLoadedBack()
         {
             Assert.Null(ProjectVersionController.GetAvailableSnapShots(_project));
             Assert.Equal("Blinky_1", ProjectVersionController.GetNextFileNameSuggestion(_project));
@@ -207,6 +207,27 @@ namespace Teltarex.Tests
             Assert.Contains("Toolchain_Settings/Debug.xml", files);
             Assert.DoesNotContain("doc/readme.txt", files);
             Assert.Equal("content of src/main.c", File.ReadAllText(Path.Combine(folder, "src/main.c")));
+
+            // Loaded after a change (the wizard's steps below its WPF pages: the pack description read from the folder
+            // that holds it, then the import), the snapshot gives back the sources and the toolchain settings.
+            Write("src/main.c", "edited");
+            File.Delete(Path.Combine(_root, "Device_Startup/flash.ld"));
+            var snapshot = new CmsisPackInfo { CmsisPackUnZippedFilePath = Path.Combine(folder, ".atmelstart") };
+            PackDistributionManager.Instance.AddDistribution(snapshot.CmsisPackUnZippedFilePath);
+            try
+            {
+                new CmsisPackInfoConstructor().Construct(Global.TeltarexStartGeneratorId, new Dictionary<string, string>(), ref snapshot);
+            }
+            finally
+            {
+                PackDistributionManager.Instance.RemoveDistribution(snapshot.CmsisPackUnZippedFilePath);
+            }
+            foreach (var action in new AcmePresenter(snapshot, new ProjectSettingsManager().ReadCurrentProjectCmsisPackInfo(_project), true, _project).GetFilteredComponentActionInfos())
+                action.ActionExecutor.Execute(_project.Project);
+
+            Assert.Equal("content of src/main.c", File.ReadAllText(Path.Combine(_root, "src/main.c")));
+            Assert.Equal("content of Device_Startup/flash.ld", File.ReadAllText(Path.Combine(_root, "Device_Startup/flash.ld")));
+            Assert.Equal(File.ReadAllText(Path.Combine(_root, "Debug.xml")), _node.GetProjectProperty("ToolchainSettings"));
         }
 
         [Fact]
@@ -311,27 +332,6 @@ namespace Teltarex.Tests
             var path = Path.Combine(_root, relativePath);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, text);
-        }
-
-        /// <summary>The project node behind EnvDTE.Project.Object: properties and one configuration.</summary>
-        public class Node
-        {
-            public Dictionary<string, string> Properties { get; } = new Dictionary<string, string>();
-            public Configurations ConfigurationManager { get; } = new Configurations();
-            public string GetProjectProperty(string name) => Properties.TryGetValue(name, out var value) ? value : string.Empty;
-            public void SetProjectProperty(string name, string value) => Properties[name] = value;
-        }
-
-        public class Configurations
-        {
-            public List<Configuration> ProjectConfigurations { get; } = new List<Configuration> { new Configuration() };
-        }
-
-        public class Configuration
-        {
-            public string ConfigName => "Debug";
-            public Configuration ConfigurationProperties => this;
-            public string ToolchainOptions => "<ToolchainSettings />";
         }
 
         /// <summary>A local START backend on 127.0.0.1; the settings point the program at it.</summary>

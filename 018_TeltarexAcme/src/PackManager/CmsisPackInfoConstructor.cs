@@ -26,6 +26,9 @@ namespace Acme.PackManager
 
             var model = description.Value;
             var basePath = Path.GetDirectoryName(description.Key);
+            // An .atzip or snapshot keeps its pack description under .atmelstart and the files at its root.
+            if (Path.GetFileName(basePath) == ".atmelstart")
+                basePath = Path.GetDirectoryName(basePath);
             cmsisPackInfo.Name = model.name ?? cmsisPackInfo.Name;
             cmsisPackInfo.Vendor = model.vendor ?? cmsisPackInfo.Vendor;
             cmsisPackInfo.Description = model.description ?? cmsisPackInfo.Description;

@@ -45,7 +45,10 @@ namespace Microsoft.VisualStudio.Project.Automation
         public bool Saved { get => throw NotAvailable(); set => throw NotAvailable(); }
         public ConfigurationManager ConfigurationManager => throw NotAvailable();
         public Globals Globals => throw NotAvailable();
-        public void Save(string FileName = "") => throw NotAvailable();
+        /// <summary>The project's items and properties live in its node and its files are on disk already: nothing is left to write.</summary>
+        public void Save(string FileName = "")
+        {
+        }
         public ProjectItem ParentProjectItem => throw NotAvailable();
         public CodeModel CodeModel => throw NotAvailable();
         public void Delete() => throw NotAvailable();

@@ -11,6 +11,9 @@ namespace Teltarex.VsIde.AvrStudio.Project.Management
 
         public string Name { get; }
 
+        /// <summary>The configuration's name, as the IDE's configuration object gives it.</summary>
+        public string ConfigName => Name;
+
         public object ConfigurationProperties { get; }
 
         /// <summary>1 when this is the Debug configuration, else 0.</summary>
