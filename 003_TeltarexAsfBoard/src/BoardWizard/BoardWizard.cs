@@ -103,6 +103,10 @@ namespace Teltarex.Asf_Board.BoardWizard
                                     ).ContinueWith((Task retstate) =>
                                     {
                                         ChangeCursorToArrow();
+                                        if (retstate.IsFaulted && retstate.Exception != null)
+                                        {
+                                            System.Windows.MessageBox.Show(retstate.Exception.GetBaseException().Message, Title);
+                                        }
                                     }, TaskScheduler.FromCurrentSynchronizationContext());
                 // Set after starting the task, so the wait cursor shows until the continuation
                 // restores the arrow.
