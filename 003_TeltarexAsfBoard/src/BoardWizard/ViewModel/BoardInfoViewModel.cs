@@ -68,6 +68,11 @@ namespace Teltarex.Asf_Board.BoardWizard.ViewModel
         private BoardDataItem _selectedTemplate;
 
         /// <summary>
+        /// The instance whose handler is currently attached to the static selection event
+        /// </summary>
+        private static BoardInfoViewModel _subscribedInstance;
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="BoardInfoViewModel"/> class.
         /// </summary>
         /// <param name="project">The project.</param>
@@ -91,8 +96,15 @@ namespace Teltarex.Asf_Board.BoardWizard.ViewModel
             LoadAvailableBoards(boardTemplates);
 
             // The handler is attached to a static event, so every board item in the process
-            // reports here and this instance stays referenced by that event.
+            // reports here. The handler of the previous wizard's instance is detached first, so
+            // only the latest instance stays referenced by that event.
+            if (_subscribedInstance != null)
+            {
+                BoardDataItem.BoardSelectionChangedEvent -= _subscribedInstance.BoardDataItemBoardSelectionChangedEvent;
+            }
+
             BoardDataItem.BoardSelectionChangedEvent += BoardDataItemBoardSelectionChangedEvent;
+            _subscribedInstance = this;
 
             // This call sets the initial filters and checks the project's current board, so it has
             // to run after the boards and the event handler are in place.
