@@ -161,10 +161,12 @@ namespace Teltarex.Asf_Board.BoardWizard.ViewModel
         /// </summary>
         private void LoadAllDevices()
         {
-            DeviceItems.Clear();
+            if (!ReferenceEquals(DeviceItems, _deviceSummaryCache))
+            {
+                DeviceItems.Clear();
+            }
 
-            // This clears the cache itself before it is assigned, unless DeviceItems already
-            // points to another collection. After the assignment, DeviceItems and the cache are
+            // The cache itself is never cleared here. After the assignment, DeviceItems and the cache are
             // the same instance until a filter replaces DeviceItems.
             DeviceItems = _deviceSummaryCache;
 
@@ -276,11 +278,12 @@ namespace Teltarex.Asf_Board.BoardWizard.ViewModel
             {
                 _selectedDistribution = value;
 
+                // The cache depends on the selected distribution, so it has to be rebuilt
+                // before devices are listed or filtered.
+                LoadDeviceSummaryCache();
+
                 if(IsSelectByDeviceButtonChecked)
                 {
-                    // The cache depends on the selected distribution, so it has to be rebuilt
-                    // before devices are listed or filtered.
-                    LoadDeviceSummaryCache();
                     LoadAllDevices();
                     FilterDeviceList();
                 }
