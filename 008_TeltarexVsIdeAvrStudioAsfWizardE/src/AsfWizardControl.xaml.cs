@@ -90,11 +90,22 @@ namespace Teltarex.VsIde.AvrStudio.AsfWizardElements
             {
                 InitializeWizard();
             }
+            catch (Exception ex)
+            {
+                Trace.WriteLine(ex.Message);
+            }
             finally
             {
                 // Invoke blocks the worker until page population finishes. An exception rethrown
-                // there is raised on this worker thread.
-                Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Render, new Action(PopulateUiElements));
+                // there is raised on this worker thread and traced here.
+                try
+                {
+                    Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Render, new Action(PopulateUiElements));
+                }
+                catch (Exception ex)
+                {
+                    Trace.WriteLine(ex.Message);
+                }
             }
         }
         
