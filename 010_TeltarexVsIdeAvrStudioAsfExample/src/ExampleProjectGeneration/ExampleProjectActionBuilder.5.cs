@@ -79,7 +79,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
           }
           else
           {
-            var deleteactioninfo = new DeleteActionInfo { Path = Path.Combine(kvp.Value.SrcDir, kvp.Key, "asf.xml") };
+            var deleteactioninfo = new DeleteActionInfo { Path = Path.Combine(kvp.Value.SrcDir, kvp.Value.FollowFolderStructure ? Path.Combine(kvp.Key, "asf.xml") : "asf.xml") };
             deleteactioninfo.Distribution = kvp.Value;
             modules.Add(deleteactioninfo);
           }
