@@ -778,10 +778,10 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration
     {
       // Both arguments must be absolute paths, because the Uri(string) constructor throws
       // UriFormatException on a relative path. A relative path from MakeRelativeUri comes back
-      // URI-escaped with forward slashes, so a space appears as "%20" in the result.
+      // URI-escaped with forward slashes, so it is unescaped before use.
       Uri oPath = new Uri(obsolutePath);
       Uri rtPath = new Uri(relativeToPath);
-      string result = rtPath.MakeRelativeUri(oPath).ToString();
+      string result = Uri.UnescapeDataString(rtPath.MakeRelativeUri(oPath).ToString());
       // When the two paths share no common root, MakeRelativeUri returns the absolute URI of the
       // target, which is passed through unchanged. Any truly relative result gets one extra "../"
       // prepended, because the caller resolves it from the project folder rather than from the
