@@ -34,6 +34,11 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration.P
 				ExampleProjectUtils.OpenMainProjectFile(project, _exampleProjectTemplateCreator.ExampleProjectActionBuilder.ProjectTemplateData.Name);
 			}
 
+			if (project == null)
+			{
+				return;
+			}
+
 			OnInvalidateItems(project);
 
 			AsfWizardEventListener.Instance.OnExampleProjectCreated(new AsfProject(project.Object as AvrProjectNode));
