@@ -84,9 +84,13 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectGeneration.P
 																													SolutionName = _solutionExampleProjectParams.SolutionName
 																												});
 
-				// exceptionTrace is overwritten on each pass, so only the last project's result is
-				// returned.
-				exampleProjectTemplateCreator.CreateExampleProject(projectRef.Id, out exceptionTrace);
+				// Each project's trace is appended to exceptionTrace, so earlier results are kept.
+				string projectTrace;
+				exampleProjectTemplateCreator.CreateExampleProject(projectRef.Id, out projectTrace);
+				if (!string.IsNullOrEmpty(projectTrace))
+				{
+					exceptionTrace = string.IsNullOrEmpty(exceptionTrace) ? projectTrace : exceptionTrace + Environment.NewLine + projectTrace;
+				}
 				// Add throws if the same project id appears twice in the selected references.
 				idToProjectNameMapper.Add(projectRef.Id, projData.Name);
 				firstProject = false;
