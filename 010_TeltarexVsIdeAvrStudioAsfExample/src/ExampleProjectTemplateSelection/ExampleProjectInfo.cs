@@ -84,7 +84,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
             ProjectKitName = exampleProjectInfo.ProjectKitName;
             ProjectKitImage = exampleProjectInfo.ProjectKitImage;
             ProjectKitInfoWebPageUrl = exampleProjectInfo.ProjectKitInfoWebPageUrl;
-            ExampleProjectHelpPagePath = exampleProjectInfo.ExampleProjectExtensionDir;
+            ExampleProjectHelpPagePath = exampleProjectInfo.ExampleProjectHelpPagePath;
             ExampleProjectExtensionDir = exampleProjectInfo.ExampleProjectExtensionDir;
             // Setting IsVisible here raises a property change notification during construction.
             IsVisible = exampleProjectInfo.IsVisible;
