@@ -67,6 +67,10 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
                                 retstate =>
                                 {
                                     wizardProgress.ShowOrHideProgressDialog(false);
+                                    if (retstate.IsFaulted)
+                                    {
+                                        System.Windows.MessageBox.Show(retstate.Exception.GetBaseException().Message, "Example Project", MessageBoxButton.OK, MessageBoxImage.Error);
+                                    }
                                 }, TaskScheduler.FromCurrentSynchronizationContext());
                         
                     
