@@ -99,7 +99,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
             var isMatch = false;
             foreach (var propertyValue in propertyValues)
             {
-                if (propertyValue.IndexOf(searchField, System.StringComparison.InvariantCultureIgnoreCase) != -1)
+                if (propertyValue != null && propertyValue.IndexOf(searchField, System.StringComparison.InvariantCultureIgnoreCase) != -1)
                 {
                     isMatch = true;
                     break;
