@@ -78,6 +78,14 @@ namespace Teltarex.Tests
         }
 
         [Fact]
+        public void FamilyWithTemplatesHasProjectTemplates()
+        {
+            var presenter = new ExampleProjectTemplateSelectionPresenter<SearchData, ICollection<List<object>>>(null);
+            Assert.True(presenter.HasProjectTemplates(Load("megaavr")));
+            Assert.False(presenter.HasProjectTemplates(Load("ATtiny")));
+        }
+
+        [Fact]
         public void ActionListOfExampleProject()
         {
             Assert.NotNull(AsfDataTests.Distribution);

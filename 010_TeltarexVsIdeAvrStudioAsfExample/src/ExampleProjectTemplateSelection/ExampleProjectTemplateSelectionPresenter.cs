@@ -23,13 +23,15 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
 
 		/// <summary>
 		/// Search requests queue here under _syncSearchRequestLock; each PerformSearch call queues
-		/// one thread-pool item that dequeues exactly one request, so requests are taken in arrival
-		/// order but may finish out of order.
+		/// one thread-pool item that dequeues exactly one request; items run one at a time under
+		/// _syncSearchProcessingLock, so requests are taken and finish in arrival order.
 		/// </summary>
 		private readonly Queue<SearchWorkRequest<TData, TResult>> _searchWorkRequestQueue =
 			new Queue<SearchWorkRequest<TData, TResult>>();
 
 		private readonly object _syncSearchRequestLock = new object();
+
+		private readonly object _syncSearchProcessingLock = new object();
 
 		private const string FieldNameProjectName = "ProjectName";
 
@@ -68,12 +70,12 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
 		}
 
 		/// <summary>
-		/// True when the device family has no templates at all, i.e. an empty dictionary gives
-		/// true.
+		/// True when the device family has at least one template, i.e. an empty dictionary gives
+		/// false.
 		/// </summary>
 		public bool HasProjectTemplates(ExampleProjectTemplates exampleProjectTemplates)
 		{
-			return exampleProjectTemplates.AllExampleProjectTemplatesForDeviceFamily.Count() == 0;
+			return exampleProjectTemplates.AllExampleProjectTemplatesForDeviceFamily.Count() != 0;
 		}
 
 		/// <summary>
@@ -276,30 +278,33 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
 		{
 			try
 			{
-				SearchWorkRequest<TData, TResult> searchRequest = null;
-				lock (_syncSearchRequestLock)
+				lock (_syncSearchProcessingLock)
 				{
-					if (_searchWorkRequestQueue.Count == 0)
+					SearchWorkRequest<TData, TResult> searchRequest = null;
+					lock (_syncSearchRequestLock)
 					{
-						return; // nothing to do
+						if (_searchWorkRequestQueue.Count == 0)
+						{
+							return; // nothing to do
+						}
+
+						searchRequest = _searchWorkRequestQueue.Dequeue();
+
+						if (searchRequest == null)
+						{
+							return; // nothing to do
+						}
 					}
 
-					searchRequest = _searchWorkRequestQueue.Dequeue();
-
-					if (searchRequest == null)
+					switch (searchRequest.SearchWorkRequestType)
 					{
-						return; // nothing to do
+						case SearchWorkRequestType.StartSearch:
+							PerformSearch(searchRequest);
+							break;
+						case SearchWorkRequestType.ResetSearch:
+							ClearSearch(searchRequest);
+							break;
 					}
-				}
-
-				switch (searchRequest.SearchWorkRequestType)
-				{
-					case SearchWorkRequestType.StartSearch:
-						PerformSearch(searchRequest);
-						break;
-					case SearchWorkRequestType.ResetSearch:
-						ClearSearch(searchRequest);
-						break;
 				}
 			}
 			catch (Exception exception)
