@@ -111,9 +111,12 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
         {
             // Leading and trailing spaces are removed so they do not change search results.
             var searchText = SearchProjectsTextbox.Text.Trim();
-            // Assumes loading succeeded; before the view model is assigned, or after a failed
+            // Searching is skipped until loading succeeds; before the view model is assigned, or after a failed
             // load, this field is null.
-            _exampleProjectSelectionViewModel.OnSearchForProjectsTextboxTextChanged(searchText);
+            if (_exampleProjectSelectionViewModel != null)
+            {
+                _exampleProjectSelectionViewModel.OnSearchForProjectsTextboxTextChanged(searchText);
+            }
         }
 
         private void ExecuteLoadExampleProjectTemplatesAsync()
