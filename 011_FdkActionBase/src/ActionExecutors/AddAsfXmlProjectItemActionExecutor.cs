@@ -91,8 +91,8 @@ namespace Fdk.ActionBase.ActionExecutors
         }
 
         /// <summary>
-        /// Returns null when the resource is missing. Passing null to CopyFile then throws, and the
-        /// creator swallows that exception.
+        /// Returns null when the resource is missing. Passing null to CopyFile then throws, and that
+        /// exception stops the creator and reaches its caller.
         /// </summary>
         private Stream GetAsfXmlContent()
         {

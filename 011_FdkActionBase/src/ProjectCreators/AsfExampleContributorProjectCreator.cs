@@ -27,20 +27,14 @@ namespace Fdk.ActionBase.ProjectCreators
         }
 
         /// <summary>
-        /// Each step's exceptions are swallowed, so a failed step does not stop the remaining ones
-        /// from running.
+        /// An exception from any step stops the remaining ones from running and reaches the
+        /// caller.
         /// </summary>
         public void Create()
         {
             foreach (var fdkProjectAction in FdkProjectActions)
             {
-                try
-                {
-                    fdkProjectAction.Execute(_fdkProjectModel);
-                }
-                catch 
-                {
-                }
+                fdkProjectAction.Execute(_fdkProjectModel);
             }
         }
     }
