@@ -104,9 +104,16 @@ namespace FDK.Validator.Validation
         private void ValidateContent(string filePath)
         {
             XmlDocument xDoc = new XmlDocument();
-            // Loading again here is not guarded, so an unreadable file raises an exception to the
-            // caller after ValidateSchema has already recorded it.
-            xDoc.Load(filePath);
+            // An unreadable file has already been recorded by ValidateSchema, so the content
+            // check is skipped for it.
+            try
+            {
+                xDoc.Load(filePath);
+            }
+            catch (Exception)
+            {
+                return;
+            }
             XmlNodeList assetsNodeContent =xDoc.GetElementsByTagName("AsfContent");
             if (assetsNodeContent.Count > 0)
             {
@@ -172,24 +179,24 @@ namespace FDK.Validator.Validation
         /// <param name="xmlDocument">The XML document.</param>
         private void ValidateSourceAndConfigPath(XmlDocument xmlDocument,string filepath)
         {
-            // Relative directories resolve against the first selected project's folder, not
-            // necessarily the project this validator was created for.
-            string projectFolderPath = Path.GetDirectoryName(ProjectUtilities.GetFirstSelectedProject().FullName).Replace("\\", "/") + @"/";
+            // Relative directories resolve against the folder of the project this validator was
+            // created for.
+            string projectFolderPath = Path.GetDirectoryName(Project.FullName).Replace("\\", "/") + @"/";
             var asfManifestNode = xmlDocument.DocumentElement;
 
             // Source Dir
             if (asfManifestNode != null)
             {
-                // This expects a SourceDir element to exist; a blank value is accepted and only a
-                // non-empty path that is not an existing directory is reported.
-                string sourceDir = asfManifestNode.GetElementsByTagName("SourceDir")[0].InnerText;
+                // A missing or blank SourceDir is accepted and only a non-empty path that is not an
+                // existing directory is reported.
+                string sourceDir = asfManifestNode.GetElementsByTagName("SourceDir")[0]?.InnerText;
 
                 if ((!string.IsNullOrWhiteSpace(sourceDir)) && (!Directory.Exists(Path.Combine(projectFolderPath, sourceDir))))
                 {
                     AddToErrorlist("Element SourceDir content has invalid path", filepath);
                 }
                 //Config Dir
-                string configDir = asfManifestNode.GetElementsByTagName("ConfigDir")[0].InnerText;
+                string configDir = asfManifestNode.GetElementsByTagName("ConfigDir")[0]?.InnerText;
 
                 if ((!string.IsNullOrWhiteSpace(configDir)) && (!Directory.Exists(Path.Combine(projectFolderPath, configDir))))
                 {
