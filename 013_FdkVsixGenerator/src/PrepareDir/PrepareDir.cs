@@ -188,7 +188,7 @@ namespace Fdk.VsixGenerator.PrepareDir
         {
             // Runs the delegate synchronously on the application's UI dispatcher and blocks until
             // it finishes; exceptions thrown in it surface here.
-            return System.Windows.Application.Current.Dispatcher.Invoke(method, priority);
+            return System.Windows.Application.Current.Dispatcher.Invoke(method, priority, args);
         }
     }
 }
