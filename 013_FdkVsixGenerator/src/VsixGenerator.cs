@@ -77,7 +77,7 @@ namespace Fdk.VsixGenerator
         {
             // Example: content dir C:\x and dir C:\x\img\a give "img\a"; the root itself gives an
             // empty string.
-            string directoryToSave = dir.Replace(_vsixContentDirectory, "").Trim(new[] { '\\', '/' });
+            string directoryToSave = dir.Substring(_vsixContentDirectory.Length).Trim(new[] { '\\', '/' });
 
             // Sub-folders are added before the files of the current folder, so part order follows
             // depth-first traversal.
