@@ -110,9 +110,9 @@ namespace Acme.Actions.ActionExecutor.Add.Toolchain
             {
                 // Both lists start empty after Clear, so the only duplicates found are repeats
                 // within the request, compared ignoring case: "LibA" then "liba" keeps only
-                // "LibA". Insert(0) puts accepted values in reverse of request order.
+                // "LibA". Add keeps request order.
                 if (!list.Contains(v, System.StringComparer.InvariantCultureIgnoreCase))
-                    list.Insert(0, v);
+                    list.Add(v);
                 else
                     Logger
                         .LogMessage(MessageCategory.Info, $"Value already present cannot add {v}");
