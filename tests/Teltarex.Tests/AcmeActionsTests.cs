@@ -241,6 +241,17 @@ namespace Teltarex.Tests
         }
 
         [Fact]
+        public void RemovingSeveralIncludeFoldersTakesEachFromTheCompiler()
+        {
+            var compiler = _node.ConfigurationManager.All[0].ToolchainOptions.CCompiler;
+            compiler.IncludePaths = new List<string> { "../inc", "../lib/inc" };
+
+            new RemoveIncludeAllActionInfo { IncludeFolderPaths = new List<string> { "../inc", "../lib/inc" } }.ActionExecutor.Execute(_project);
+
+            Assert.Empty(compiler.IncludePaths);
+        }
+
+        [Fact]
         public void RemovingTheMainFileOfAProjectWithoutOneFails()
         {
             var removeMain = new RemoveMainFileActionInfo();

@@ -55,6 +55,7 @@ namespace Acme.Actions.ActionExecutor.Remove
             IList<string> includePaths = toolchainOptions.CCompiler.IncludePaths;
             foreach (string relativePath in _removeIncludeAllActionInfo.IncludeFolderPaths)
             {
+                includePaths = toolchainOptions.CCompiler.IncludePaths;
                 if (Utilities.DirectoryPathInList(relativePath, includePaths))
                 {
                     toolchainOptions.CCompiler.IncludePaths.Remove(relativePath);
@@ -79,8 +80,8 @@ namespace Acme.Actions.ActionExecutor.Remove
                 // toolchains, so they are skipped rather than dereferenced.
                 if (toolchainOptions.Assembler != null)
                 {
-                    // includePaths is reassigned for each tool, so the compiler check on line 52
-                    // must run before this line within each iteration.
+                    // includePaths is reassigned for each tool and set back to the compiler's list
+                    // at the start of each iteration.
                     includePaths = toolchainOptions.Assembler.IncludePaths;
                     if (Utilities.DirectoryPathInList(relativePath, includePaths))
                     {
