@@ -4,6 +4,7 @@ using System.Linq;
 using Acme.Utils;
 using System.Collections;
 using System.Linq.Expressions;
+using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using Acme.DataModel;
 using Acme.Actions.Toolchain;
@@ -145,11 +146,11 @@ namespace Acme.Actions.ActionExecutor.Remove.Toolchain
         /// <param name="miscellaneousSettings"></param>
         protected override void UpdateMiscellaneousSettings(string miscellaneousSettings)
         {
-            // Replace removes every occurrence of the text, including occurrences inside longer
-            // options, and leaves the surrounding whitespace in place.
+            // Only occurrences bounded by whitespace or the ends of the string are removed, and the
+            // surrounding whitespace is left in place.
             if (_linker.MiscellaneousSettings.Contains(miscellaneousSettings))
             {
-                _linker.MiscellaneousSettings = _linker.MiscellaneousSettings.Replace(miscellaneousSettings, "");
+                _linker.MiscellaneousSettings = Regex.Replace(_linker.MiscellaneousSettings, @"(?<=^|\s)" + Regex.Escape(miscellaneousSettings) + @"(?=\s|$)", "");
             }
         }
 
