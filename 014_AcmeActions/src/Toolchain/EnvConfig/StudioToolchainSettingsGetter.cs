@@ -60,7 +60,7 @@ namespace Acme.Actions.Toolchain.EnvConfig
                     case "armgcc.compiler.warnings.WarningsAsErrors":
                     case "avr32gcc.compiler.warnings.WarningsAsErrors":
                     case "avrgcc.compiler.warnings.WarningsAsErrors":
-                        dictionary[idKey] = compilerOptions.DebugLevel.ToString();
+                        dictionary[idKey] = compilerOptions.WarningsAsErrors.ToString();
                         break;
 
                     case "armgcc.compiler.miscellaneous.OtherFlags":
