@@ -241,6 +241,19 @@ namespace Teltarex.Tests
         }
 
         [Fact]
+        public void EnvConfLibrariesOfAnAvrGccProjectAreSetInTheirLinkOrder()
+        {
+            WriteEnvConf(_pack, @"<configuration environment=""Teltarex Studio"" name=""Debug"">
+  <linker-config><option id=""avrgcc_linker_libraries_Libraries""><value>libdrv.a libm.a</value></option></linker-config>
+</configuration>");
+
+            foreach (var action in AcmeActionBuilder.CopyEnvConfigFile(new CmsisPackInfo { CmsisPackUnZippedFilePath = _pack }, null, null, false))
+                action.ActionExecutor.Execute(_project);
+
+            Assert.Equal(new[] { "libdrv.a", "libm.a" }, _node.ConfigurationManager.All[0].ToolchainOptions.Linker.Libraries);
+        }
+
+        [Fact]
         public void RemovingSeveralIncludeFoldersTakesEachFromTheCompiler()
         {
             var compiler = _node.ConfigurationManager.All[0].ToolchainOptions.CCompiler;

@@ -34,10 +34,10 @@ namespace Acme.Actions.Toolchain
                 {
                     switch (studioToolchainId)
                     {
-                        // No avrgcc Libraries id is listed, so on such projects that option
-                        // reaches the default branch instead.
+                        // Libraries ids for every toolchain prefix are handled here.
                         case "armgcc.linker.libraries.Libraries":
                         case "avr32gcc.linker.libraries.Libraries":
+                        case "avrgcc.linker.libraries.Libraries":
                         case "xc8.linker.libraries.Libraries":
                             // List-valued linker options are split on single spaces; repeated
                             // spaces give empty entries.
