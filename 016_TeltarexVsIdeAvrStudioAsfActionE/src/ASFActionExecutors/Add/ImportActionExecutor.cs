@@ -74,11 +74,11 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Add
                 CloseImportedDocumentIfOpen(project, destinationPathInProjectFolder);
 
                 AsfDistribution asfDist = AsfDistributionManager.Instance.GetVersion(this._ImportActionInfo.Distribution.ContentId, this._ImportActionInfo.Distribution.Version.VersionText);
-                if (CustomDistributionUtil.CanAddFilesAsLink(asfDist, project))
+                if (CustomDistributionUtil.CanAddFilesAsLink(asfDist, project) && prevProjectFolder != null)
                 {
                     string fullPath = Path.Combine(asfDist.BasePath, sourcePath);
                     // A linked file is added only when the destination has at least one folder
-                    // level; a file going to the project root is not added on this path.
+                    // level; a file going to the project root is copied instead.
                     if (prevProjectFolder != null)
                     {
                         ProjectUtilities.AddFileItemToTheProject(project.Object as ProjectNode, prevProjectFolder.Object as FolderNode, fullPath, true);
