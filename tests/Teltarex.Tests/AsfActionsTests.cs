@@ -163,6 +163,22 @@ namespace Teltarex.Tests
         }
 
         [Fact]
+        public void RemovingAnAssemblerFlagAlsoTakesItFromTheStartOfTheSettings()
+        {
+            AvrProjectNode node = NewProject();
+            foreach (var properties in node.ConfigurationManager.ProjectConfigurations.Select(c => (AvrProjectConfigProperties)c.ConfigurationProperties))
+            {
+                var options = properties.ToolchainOptions;
+                options.Assembler.MiscellaneousSettings = "-DNDEBUG -Wa,-g";
+                properties.ToolchainOptions = options;
+            }
+
+            new RemoveAssemblerFlagActionInfo { SymbolName = "NDEBUG" }.ActionExecutor.Execute(node.GetAutomationObject());
+
+            Assert.All(Options(node), o => Assert.Equal("-Wa,-g", o.Assembler.MiscellaneousSettings));
+        }
+
+        [Fact]
         public void FiltersSkipDuplicateDefineAndRemoveStillNeededByAnotherModule()
         {
             AvrProjectNode node = NewProject();

@@ -51,10 +51,13 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
                 var previousValue = toolchainOptions.PreprocessingAssembler.MiscellaneousSettings;
                 if (previousValue != null && previousValue.Contains(_removeAssemblerFlagActionInfo.SymbolName))
                 {
-                    // Only the text with a leading space is removed: for "-x -DFOO" and symbol FOO
-                    // the result is "-x". A flag at the very start, with no leading space, is left
-                    // in place.
+                    // The flag is removed with its leading space: for "-x -DFOO" and symbol FOO the
+                    // result is "-x". A flag at the very start, with no leading space, is removed
+                    // with the space after it.
                     previousValue = previousValue.Replace(" -D" + _removeAssemblerFlagActionInfo.SymbolName, "");
+                    if (previousValue == "-D" + _removeAssemblerFlagActionInfo.SymbolName
+                        || previousValue.StartsWith("-D" + _removeAssemblerFlagActionInfo.SymbolName + " ", StringComparison.Ordinal))
+                        previousValue = previousValue.Substring(("-D" + _removeAssemblerFlagActionInfo.SymbolName).Length).TrimStart();
                     toolchainOptions.PreprocessingAssembler.MiscellaneousSettings = previousValue;
                 }
             }
@@ -64,6 +67,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors.Remove
                 if (previousValue != null && previousValue.Contains(_removeAssemblerFlagActionInfo.SymbolName))
                 {
                     previousValue = previousValue.Replace(" -D" + _removeAssemblerFlagActionInfo.SymbolName, "");
+                    if (previousValue == "-D" + _removeAssemblerFlagActionInfo.SymbolName
+                        || previousValue.StartsWith("-D" + _removeAssemblerFlagActionInfo.SymbolName + " ", StringComparison.Ordinal))
+                        previousValue = previousValue.Substring(("-D" + _removeAssemblerFlagActionInfo.SymbolName).Length).TrimStart();
                     toolchainOptions.Assembler.MiscellaneousSettings = previousValue;
                 }
             }
