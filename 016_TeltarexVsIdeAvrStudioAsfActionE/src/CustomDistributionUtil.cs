@@ -52,9 +52,10 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor
             // Replace the src/ with tmp/ as that's the the real path (temp distro path)
             string absPath = includeFolderPath;
             string orgSrc = (@"..\" + customDistribution.SrcDir).GetConventionalFilePath();
-            if (absPath.IndexOf(orgSrc, StringComparison.InvariantCultureIgnoreCase) >= 0)
+            int srcIndex = absPath.IndexOf(orgSrc, StringComparison.InvariantCultureIgnoreCase);
+            if (srcIndex >= 0)
             {
-                absPath = absPath.Replace(orgSrc, customDistribution.BasePath);
+                absPath = absPath.Substring(0, srcIndex) + customDistribution.BasePath + absPath.Substring(srcIndex + orgSrc.Length);
             }
             else if (absPath.StartsWith("../") && !absPath.StartsWith("../src"))
             {
