@@ -103,7 +103,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorer.ViewModel
                     return this.SortAsfModuleNodes();
                 }).ContinueWith(retState =>
                     {
-                        LoadModules(retState.Result); 
+                        LoadModules(retState.Exception == null ? retState.Result : Enumerable.Empty<AsfExplorerModuleNode>()); 
                     }, 
                 TaskScheduler.FromCurrentSynchronizationContext());
 
