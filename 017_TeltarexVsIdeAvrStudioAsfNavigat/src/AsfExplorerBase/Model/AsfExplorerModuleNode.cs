@@ -162,6 +162,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Model
             try
             {
                 retVal.BeginInit();
+                retVal.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
                 retVal.StreamSource = themeIconStream;
                 retVal.EndInit();
             }
@@ -233,6 +234,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Model
                     "Teltarex.VsIde.AvrStudio.Asf.Navigator.Resources.Avrgcc.ico"))
             {
             retVal.BeginInit();
+            retVal.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
             retVal.StreamSource = themeIconStream;
             retVal.EndInit();
             }
