@@ -673,11 +673,14 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.Automation
             foreach (string moduleId in hierarchy)
             {
                 var module = GetModule(moduleId, prevParent);
-                // A top-level match recurses with the rest of the list, even when it was the only
-                // entry. That makes a single-element hierarchy recurse with an empty list and
-                // return null.
+                // A top-level match recurses with the rest of the list. When it was the only
+                // entry, the matched module itself is returned.
                 if (module != null && prevParent == null)
                 {
+                    if (hierarchy.Count == 1)
+                    {
+                        return module;
+                    }
                     var nHierarchy = new List<string>(hierarchy);
                     nHierarchy.RemoveAt(0);
                     return this.LocateModule(nHierarchy, module);
