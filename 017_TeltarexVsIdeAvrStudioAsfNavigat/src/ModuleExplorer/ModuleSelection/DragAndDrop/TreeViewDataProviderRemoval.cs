@@ -84,7 +84,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                 return false;
             }
 
-            return (dragSourceObject is TContainer && dragSourceContainer is TObject);
+            return (dragSourceContainer is TContainer && dragSourceObject is TObject);
         }
 
         public override void DragSource_GiveFeedback(object sender, GiveFeedbackEventArgs e)
