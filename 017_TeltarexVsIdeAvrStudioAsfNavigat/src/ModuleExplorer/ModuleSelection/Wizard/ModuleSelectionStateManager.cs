@@ -29,6 +29,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
         /// Maps module identifiers to their action items.
         /// </summary>
         private readonly Dictionary<ModuleIdentifier, ModuleActionItem> _moduleIdToModuleActionItemMap = new Dictionary<ModuleIdentifier, ModuleActionItem>();
+        private readonly HashSet<ModuleIdentifier> _visitedModules = new HashSet<ModuleIdentifier>();
         private readonly List<McuModuleStore> _listMcuModulesStores;
         private IModuleSelectionWizardPresenter _presenter;
         #endregion
@@ -155,6 +156,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                 _moduleIdToModuleActionItemMap[moduleKey].ActionType = actionType;
                 _moduleIdToModuleActionItemMap[moduleKey].ConfigValue = configValue;
                 // look for all the modules it depends on and add them to the selection list
+                _visitedModules.Clear();
+                _visitedModules.Add(moduleKey);
                 foreach (string dependentModuleId in mcuModuleStore.TopLevelModules[topLevelModuleId].TopLevelDependentModuleIDList)
                 {
                     // A dependency may live in another store, so its content id comes from the
@@ -190,10 +193,11 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
             }
 
             var moduleKey = ModuleIdentifier.Get(childLevelModuleId, contentId);
-            // Child modules are looked up in AllModules. There is no record of visited modules, so
-            // a dependency cycle would recurse with no end.
+            // Child modules are looked up in AllModules. Each module is visited once per top-level
+            // selection, so dependency cycles and shared dependencies are walked only once.
             if (mcuModuleStore.AllModules.ContainsKey(childLevelModuleId) &&
-                _moduleIdToModuleActionItemMap.ContainsKey(moduleKey))
+                _moduleIdToModuleActionItemMap.ContainsKey(moduleKey) &&
+                _visitedModules.Add(moduleKey))
             {
                 _moduleIdToModuleActionItemMap[moduleKey].ActionType = actionType;
                 _moduleIdToModuleActionItemMap[moduleKey].ConfigValue = configValue;
