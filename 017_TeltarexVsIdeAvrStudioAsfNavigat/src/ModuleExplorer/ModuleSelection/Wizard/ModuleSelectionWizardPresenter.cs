@@ -847,9 +847,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
             //Save the configuration values
             foreach (var configurationEntry in storeModule.GetConfiguration())
             {
-                // Add throws on a key already collected along the recursion, and this dictionary
+                // A key already collected along the recursion is overwritten, and this dictionary
                 // is shared across every recursive call.
-                configuration.Add(configurationEntry.Key, configurationEntry.Value);
+                configuration[configurationEntry.Key] = configurationEntry.Value;
             }
 
             // If no module / sub-modules are actually selected and module has any children, 
