@@ -91,14 +91,13 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.View
 
         public static bool operator ==(AsfProjectData x, AsfProjectData y)
         {
-            // Calls Equals on the left operand, so a null left operand throws
-            // NullReferenceException rather than returning false.
-            return x.Equals(y);
+            // Uses the static object.Equals, so null operands compare without throwing.
+            return Equals(x, y);
         }
 
         public static bool operator !=(AsfProjectData x, AsfProjectData y)
         {
-            return !x.Equals(y);
+            return !Equals(x, y);
         }
     }
 }
