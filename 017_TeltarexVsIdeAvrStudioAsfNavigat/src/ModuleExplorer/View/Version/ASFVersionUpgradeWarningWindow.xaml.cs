@@ -176,7 +176,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.View.Version
             }
             catch (Exception ex)
             {
-                Logger.LogMessage(MessageCategory.Debug, string.Format(ex.Message), ex.InnerException);
+                Logger.LogMessage(MessageCategory.Debug, ex.Message, ex.InnerException);
             }
         }
 
