@@ -245,7 +245,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.View.Version
 
         /// <summary>
         /// Undoes a user's combo change by putting the model's selection back, so only the model
-        /// decides the shown version. SelectedValue is read without a null check.
+        /// decides the shown version. A null SelectedValue or model selection is compared as null.
         /// </summary>
         public void VersionSelecterComboBoxSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
@@ -256,8 +256,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.View.Version
                 return;
             }
 
-            string presentSelectedValue = comboBox.SelectedValue.ToString();
-            string originalSelectedValue = this.model.SelectedVersion.VersionText.ToString();
+            string presentSelectedValue = comboBox.SelectedValue == null ? null : comboBox.SelectedValue.ToString();
+            string originalSelectedValue = this.model.SelectedVersion == null ? null : this.model.SelectedVersion.VersionText.ToString();
 
             if (presentSelectedValue != originalSelectedValue)
             {
