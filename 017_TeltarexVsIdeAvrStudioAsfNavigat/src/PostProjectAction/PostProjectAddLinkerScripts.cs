@@ -115,9 +115,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.PostProjectAction
         {
             var ToolchainOptions = configProperties.ToolchainOptions;
             string linkerMiscOptions = ToolchainOptions.Linker.MiscellaneousSettings;
-            // If " -T" already appears, the options are left alone, so running this again never
-            // adds a second script.
-            if (linkerMiscOptions.Trim().Contains(" -T"))
+            // If a "-T" option already appears, at the start or after a space, the options are left
+            // alone, so running this again never adds a second script.
+            if ((" " + linkerMiscOptions.Trim()).Contains(" -T"))
             {
                 return;
             }
