@@ -83,6 +83,13 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
 		/// </summary>
 		private void AdjustAsfPropertiesInProject(EnvDTE.Project project)
 		{
+			// Solution folders and other projects that are not AVR projects, whose full name may be
+			// empty, hold no framework settings and are skipped.
+			if (!(project.Object is AvrProjectNode))
+			{
+				return;
+			}
+
 			if (IsOldAsfVersion(project))
 			{
 				Migrate(project);
