@@ -292,7 +292,16 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
 				// Backups always go into a fixed "Backup" subfolder of the chosen path;
 				// CopyDirectory uses this same path to know which folder to skip.
 				this.backupPath = Path.Combine(this._upgradeData.BackupPath, "Backup");
-				this.BackupProject(this.backupPath);
+				try
+				{
+					this.BackupProject(this.backupPath);
+				}
+				catch (Exception exception)
+				{
+					this.LoadProject();
+					this.RaiseFatalErrorOccurred(exception);
+					throw;
+				}
 			}
 
 			this.LoadProject();
@@ -350,8 +359,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
 			catch (Exception exception)
 			{
 				this.upgradeLogger.Log("Backing up of project failed with error: " + exception.ToString());
-				// Rethrows after logging, so a failed backup stops BackupAndLoadProject before the
-				// project is reloaded; BackupCompleted is still raised from the finally block.
+				// Rethrows after logging, so a failed backup stops the upgrade; BackupAndLoadProject
+				// still reloads the project. BackupCompleted is still raised from the finally block.
 				throw;
 			}
 			finally
