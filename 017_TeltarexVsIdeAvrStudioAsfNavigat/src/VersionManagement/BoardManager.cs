@@ -282,6 +282,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
                             try
                             {
                                 executor.Execute(Project);
+                                this.UpdateImportedAndDeletedFilesLog(executor);
                             }
                             catch
                             {
@@ -290,8 +291,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
                     }
                     else
                     {
-                        // Retried actions do not add to the imported and deleted files log.
+                        // Retried actions on this path add to the imported and deleted files log.
                         executor.Execute(Project);
+                        this.UpdateImportedAndDeletedFilesLog(executor);
                     }
                 }
                 catch (Exception ex)
