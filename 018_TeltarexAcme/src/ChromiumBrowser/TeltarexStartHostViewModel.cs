@@ -113,7 +113,10 @@ namespace Teltarex.Acme.ChromiumBrowser
             ErrorText = string.Empty;
             // Only the Config route preloads the selected project's content. The other routes
             // start with an empty string.
-            InitializeBrowser((Route == TeltarexStartRoute.Config) ? GetAtStartContent() : "");
+            bool isConfigRoute = Route == TeltarexStartRoute.Config;
+            string atStartContent = isConfigRoute ? GetAtStartContent() : "";
+            if (isConfigRoute && Route != TeltarexStartRoute.Config) return;
+            InitializeBrowser(atStartContent);
         }
 
         public bool CloseAcmeDashboard()
@@ -219,7 +222,9 @@ namespace Teltarex.Acme.ChromiumBrowser
             string tempAtzipFileName = Path.ChangeExtension(Path.GetTempFileName(), ".atzip");
             // Re-reads the old pack info before downloading, because the selected project may have
             // changed since the window opened.
+            bool hadOldCmsisPackInfo = _oldCmsisPackInfo != null;
             PopulateOldCmsisPackInfoDuringProjectGenerate();
+            if (hadOldCmsisPackInfo && _oldCmsisPackInfo == null) { IsBusy = false; return; }
             if (DownloadAtZip(StartObject.AtStartContent, tempAtzipFileName))
                 LaunchImportWizard(tempAtzipFileName);
 
@@ -397,9 +402,9 @@ namespace Teltarex.Acme.ChromiumBrowser
         public string GetProjectNameFromCmsisPackInfoUnzippedFilePath(String unzippedFilePath)
         {
             // Takes the first .cproj in the folder that holds the unzipped file, and returns its
-            // name up to the first dot. For example, "My.App.cproj" gives "My".
+            // name without the extension. For example, "My.App.cproj" gives "My.App".
             string projectFileName = Path.GetFileName(Directory.GetFiles(Path.GetDirectoryName(unzippedFilePath), "*.cproj").FirstOrDefault());
-            return string.IsNullOrEmpty(projectFileName) ? "" : projectFileName.Substring(0, projectFileName.IndexOf("."));
+            return string.IsNullOrEmpty(projectFileName) ? "" : Path.GetFileNameWithoutExtension(projectFileName);
         }
     }
 }
