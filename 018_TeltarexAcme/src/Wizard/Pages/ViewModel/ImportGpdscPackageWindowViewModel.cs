@@ -285,7 +285,7 @@ namespace Teltarex.Acme.Wizard.Pages.ViewModel
             {
                 ProcessStartInfo start = new ProcessStartInfo(app_path + @"\atpackmanager\PackManager.exe");
                 start.Verb = "runas";
-                start.UseShellExecute = false;
+                start.UseShellExecute = true;
                 Process.Start(start);
             }
             catch (Win32Exception)
