@@ -63,12 +63,9 @@ namespace Teltarex.Acme.Wizard.Pages.ViewModel
             }
 
             var objects = obj as IList<object>;
-            if (objects != null && objects.Any())
+            if (objects == null || !objects.Any() || objects.Count > 1)
             {
-                if (objects.Count > 1)
-                {
-                    return;
-                }
+                return;
             }
             // Closing first runs BeforeClosing, so the compare tool and its temp folders are gone
             // before the import starts.
@@ -97,12 +94,9 @@ namespace Teltarex.Acme.Wizard.Pages.ViewModel
             }
 
             var objects = obj as IList<object>;
-            if (objects != null && objects.Any())
+            if (objects == null || objects.Count != 2)
             {
-                if (objects.Count != 2)
-                {
-                    return;
-                }
+                return;
             }
 
                 var selectedSnapshot1 = objects.First() as Snapshot;
