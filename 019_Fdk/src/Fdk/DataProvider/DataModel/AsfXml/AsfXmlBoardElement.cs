@@ -71,7 +71,7 @@ namespace Fdk.DataProvider.DataModel.AsfXml
 
         #region Constructor
         /// <summary>
-        /// The vendor argument is never applied, so no vendor attribute is written from here.
+        /// The vendor argument is applied only when it is not empty, so no empty vendor attribute is written from here.
         /// </summary>
         public AsfXmlBoardElement(string boardId, string caption, string mcu, string vendor = "")
             : base(_name)
@@ -80,6 +80,8 @@ namespace Fdk.DataProvider.DataModel.AsfXml
             BoardId = boardId;
             Caption = caption;
             Mcu = mcu;
+            if (!string.IsNullOrEmpty(vendor))
+                Vendor = vendor;
             #endregion
 
             AsfXmlDeviceSupportElement supportElement = new AsfXmlDeviceSupportElement(mcu);
