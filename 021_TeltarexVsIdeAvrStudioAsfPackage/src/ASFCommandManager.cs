@@ -1117,7 +1117,16 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage
                 AsfDistributionManager.Instance.ReloadCustomDistribution(customDistributionPath);
             })
             .ContinueWith(
-                (retstate) => { this.ProgressDialog("Reloading Custom ASF Distribution...Please Wait...", false); },
+                (retstate) =>
+                {
+                    this.ProgressDialog("Reloading Custom ASF Distribution...Please Wait...", false);
+                    if (retstate.IsFaulted)
+                    {
+                        Exception exp = retstate.Exception.GetBaseException();
+                        Teltarex.Studio.Services.IStatus errorDetails = new Status(12000, StatusSeverity.Error, exp.Message, exp.InnerException);
+                        StatusReporter.ReportStatus(errorDetails);
+                    }
+                },
                 TaskScheduler.FromCurrentSynchronizationContext());
             this.ProgressDialog("Reloading Custom ASF Distribution...Please Wait...", true);
             // Clears the cached example and board templates for every custom distribution, so the
