@@ -266,12 +266,8 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage.Control
                 }
 
                 i++;
-                // This overwrites the selection with each item, so after the loop _selectedAsfFile
-                // holds the last node until SelectionChanged resets it from the list.
-                this._selectedAsfFile = item;
                 this.listBoxFileNode.Items.Add(listFileNode);
-                // Reselecting index 0 each pass makes SelectionChanged set _selectedAsfFile back
-                // to the first item.
+                // Index 0 stays selected, matching _selectedAsfFile as set for the first item above.
                 this.listBoxFileNode.SelectedIndex = 0;
             }
         }
