@@ -11,10 +11,9 @@ namespace Asf.SourceControlManager.BaseClasses
 
         public int CompareTo(TransferProgress other)
         {
-            // The bitwise OR of two comparison results is zero only when both fields are equal.
-            // When they differ, the sign need not reflect either field's order; for example, 1 |
-            // -1 gives -1.
-            return this.TotalObjects.CompareTo(other.TotalObjects) |
+            // Total objects decide the order; received objects decide it only when totals are equal.
+            int result = this.TotalObjects.CompareTo(other.TotalObjects);
+            return result != 0 ? result :
                 this.RecivedObjects.CompareTo(other.RecivedObjects);
         }
     }
