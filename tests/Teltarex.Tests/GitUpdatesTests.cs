@@ -195,13 +195,15 @@ namespace Teltarex.Tests
             Assert.Null(repo.GetFileStream(tag.Sha, "missing.xml"));
         }
 
-        [Fact]
-        public void ProgressLineEndingInCarriageReturnIsReplacedByTheNextInTheLog()
+        [Theory]
+        [InlineData("\n")]
+        [InlineData("\r\n")]
+        public void ProgressLineEndingInCarriageReturnIsReplacedByTheNextInTheLog(string newLine)
         {
             var log = new OutputLoggerControlViewModel();
             var parser = new GitOutputLogParser();
             parser.OutPutReceived += (sender, e) => log.Log(new OutputLogDataModel(e.Data, e.ShouldBeOverwrittten));
-            var output = "From remote\nReceiving objects:  50% (1/2)\rReceiving objects: 100% (2/2), done.\n";
+            var output = "From remote" + newLine + "Receiving objects:  50% (1/2)\rReceiving objects: 100% (2/2), done." + newLine;
             parser.ParseOutputStream(new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes(output))));
 
             Assert.Equal("From remote" + Environment.NewLine + "Receiving objects: 100% (2/2), done." + Environment.NewLine, log.ConsoleOutput);

@@ -32,14 +32,17 @@ namespace Asf.SourceControlManager.GitOutputLogParser
                 }
 
                 // A carriage return ends a line that should overwrite the previous one. A "\r\n"
-                // pair emits that line and then an empty non-overwriting line.
+                // pair emits that line once as a non-overwriting line.
                 if (buffer.First().Equals('\r'))
                 {
-                    if (this.OutPutReceived != null)
+                    if (streamReader.Peek() != '\n')
                     {
-                        this.OutPutReceived(this, new DataReceivedEventArgs(word, true));
+                        if (this.OutPutReceived != null)
+                        {
+                            this.OutPutReceived(this, new DataReceivedEventArgs(word, true));
+                        }
+                        word = string.Empty;
                     }
-                    word = string.Empty;
                 }
                 else if (buffer.First().Equals('\n'))
                 {
