@@ -77,6 +77,11 @@ namespace Asf.SourceControlManager.ProcessCaller
 
                 // Mark start of thread execution
                 _isRunning = true;
+                _failedFlag = false;
+                lock (this)
+                {
+                    _cancelledFlag = false;
+                }
 
                 // Start worker thread
                 MethodInvoker methodInvoker = new MethodInvoker(DoWork);
