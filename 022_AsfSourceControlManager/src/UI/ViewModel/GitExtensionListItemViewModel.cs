@@ -8,8 +8,8 @@ namespace Asf.SourceControlManager.UI.ViewModel
     using ViewModelUtils;
 
     /// <summary>
-    /// One row of the extension list; the update check runs once at construction and again for
-    /// IsVisible.
+    /// One row of the extension list; the update check runs at construction, after the update
+    /// dialog closes, and again for IsVisible.
     /// </summary>
     public class GitExtensionListItemViewModel : ViewModelBase<GitExtensionListItemViewModel>
     {
@@ -76,8 +76,8 @@ namespace Asf.SourceControlManager.UI.ViewModel
             var selectedExtension = new GitSelectedExtensionWindow(new Model.GitSelectedExtensionModel(_asfGitRepository));
             selectedExtension.SetDteMainWindowAsOwner();
             selectedExtension.ShowModal();
-            // Raises a change for the status, but the cached availability from construction is not
-            // rechecked, so the text stays the same.
+            // Rechecks the availability and raises a change for the status.
+            _isUpdateAvailable = _asfGitRepository.IsRemoteConnectionAndUpdateAvailable();
             OnPropertyChanged("UpdateStatus");
         }
     }
