@@ -57,6 +57,18 @@ namespace Teltarex.Tests
         }
 
         [Fact]
+        public void ManifestWithoutIdentifierOrShellVersionKeepsTheDefaults()
+        {
+            var path = Path.Combine(dir, "extension.xdkmanifest");
+            File.WriteAllText(path, "<XdkManifest><Name>Blink</Name><SupportedProducts><IsolatedShell>TeltarexStudio</IsolatedShell></SupportedProducts></XdkManifest>");
+
+            var read = FdkManifestReader.Read(path);
+            Assert.Equal("Blink", read.Name);
+            Assert.True(Guid.TryParse(read.Id, out _));
+            Assert.Equal("7.0", read.SupportedProducts.Version);
+        }
+
+        [Fact]
         public void AsfManifestXsltTurnsTheManifestIntoAnAsfManifest()
         {
             var info = SampleManifest();

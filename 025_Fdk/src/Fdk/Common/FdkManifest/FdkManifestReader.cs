@@ -19,9 +19,9 @@ namespace Fdk.Common.FdkManifest
             {
                 var supportedProducts = new SupportedProducts();
 
-                // The indexer [0] returns null when the file has no Identifier, so reading
-                // Attributes would throw there. A missing "Id" attribute throws on Value.
-                var identifierXmlAttributeCollection = oRoot.GetElementsByTagName("Identifier")[0].Attributes;
+                // The indexer [0] returns null when the file has no Identifier, and the default
+                // Id is then kept. A missing "Id" attribute throws on Value.
+                var identifierXmlAttributeCollection = oRoot.GetElementsByTagName("Identifier")[0]?.Attributes;
                 if (identifierXmlAttributeCollection != null)
                 {
                     fdkManifestInfo.Id = identifierXmlAttributeCollection["Id"].Value;
@@ -51,10 +51,9 @@ namespace Fdk.Common.FdkManifest
                 {
                     var isolatedShellNode = isolatedShellNodeList[0];
                     supportedProducts.IsolatedShell = isolatedShellNode.InnerText;
-                    if (isolatedShellNode.Attributes != null)
+                    if (isolatedShellNode.Attributes?["Version"] != null)
                     {
-                        // An element always has an Attributes collection, so this check does not
-                        // catch a missing "Version", which throws on Value.
+                        // A missing "Version" attribute keeps the default Version.
                         supportedProducts.Version = isolatedShellNode.Attributes["Version"].Value;
                     }
                 }
