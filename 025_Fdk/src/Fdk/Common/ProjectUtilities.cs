@@ -682,7 +682,7 @@ namespace Fdk.Common
                     foreach (var whichProject in LoadedProjects)
                     {
                         var currentProject = GetDteProjectFromVsProject(whichProject);
-                        if (currentProject.Object != null)
+                        if (currentProject != null && currentProject.Object != null)
                         {
                             var projectNodeReferance = currentProject.Object as AvrProjectNode;
                             if (projectNodeReferance != null)
