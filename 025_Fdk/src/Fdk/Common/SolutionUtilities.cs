@@ -24,10 +24,10 @@ namespace Fdk.Common
             // its Solution are checked before use.
             EnvDTE.DTE dte = Package.GetGlobalService(typeof(EnvDTE.DTE)) as EnvDTE.DTE;
 
-            if (dte != null && dte.Solution != null)
+            if (dte != null && dte.Solution != null && !string.IsNullOrEmpty(dte.Solution.FullName))
             {
                 // A saved solution gives its folder. The result is only as good as
-                // Solution.FullName, which is not checked for being empty.
+                // Solution.FullName, which is checked for being empty.
                 return Path.GetDirectoryName(dte.Solution.FullName);
             }
 
