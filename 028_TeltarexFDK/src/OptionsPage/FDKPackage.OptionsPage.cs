@@ -165,11 +165,11 @@ namespace Teltarex.FDK.OptionsPage
         }
 
         /// <summary>
-        /// A null window means the page shows no custom UI of its own.
+        /// The page uses the default property grid window supplied by DialogPage.
         /// </summary>
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        protected override IWin32Window Window => null;
+        protected override IWin32Window Window => base.Window;
 
     }
 
