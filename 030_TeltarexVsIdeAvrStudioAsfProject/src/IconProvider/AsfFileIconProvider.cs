@@ -255,11 +255,12 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.IconProvider
 
             if (imageStream != null)
             {
-                // The image is decoded before the stream is closed, and GetHicon then returns a
-                // native icon handle.
+                // The image is decoded and GetHicon returns a native icon handle before the
+                // stream is closed.
                 var imageHandle = Image.FromStream(imageStream);
+                var iconHandle = ((Bitmap)imageHandle).GetHicon();
                 imageStream.Close();
-                return ((Bitmap)imageHandle).GetHicon();
+                return iconHandle;
             }
             return null;
         }
