@@ -93,7 +93,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
 
             // A zero hierarchy pointer means nothing project-related is selected, and the method
             // then returns null.
-            var selectedHierarchy = Marshal.GetTypedObjectForIUnknown(hierarchyPointer, typeof(IVsHierarchy)) as IVsHierarchy;
+            var selectedHierarchy = hierarchyPointer == IntPtr.Zero ? null : Marshal.GetTypedObjectForIUnknown(hierarchyPointer, typeof(IVsHierarchy)) as IVsHierarchy;
             if (selectedHierarchy != null)
             {
                 // ExtObject gives the automation object for the item; ThrowOnFailure turns a
@@ -688,8 +688,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
         public static IList<HierarchyNode> GetSelectedNodes()
         {
             var selectedProject = GetFirstSelectedProject();
-            // Throws when no project is selected, since GetFirstSelectedProject can return null.
-            var projectNode = selectedProject.Object as ProjectNode;
+            // GetFirstSelectedProject can return null when no project is selected.
+            var projectNode = selectedProject == null ? null : selectedProject.Object as ProjectNode;
             if (projectNode == null)
             {
                 return null;
@@ -1205,11 +1205,11 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
                 }
                 if (!found)
                 {
-                    break;
+                    return false;
                 }
             }
-            // The result only says whether the last collection reached is non-null, so a walk that
-            // stopped partway can still return true; a file whose own item has no children may
+            // A walk that stopped partway returns false; otherwise the result says whether the last
+            // collection reached is non-null, so a file whose own item has no children may
             // give null here.
             return projItems != null;
         }
