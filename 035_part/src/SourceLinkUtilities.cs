@@ -411,7 +411,7 @@ static class SourceLinkUtilities
                     }
                 }
 
-                return Path.GetFullPath(new Uri(path).LocalPath)
+                return Path.GetFullPath(path.StartsWith("file:", StringComparison.OrdinalIgnoreCase) ? new Uri(path).LocalPath : path)
                        .Replace(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar) // Re-map Alternate
                        .TrimEnd(Path.DirectorySeparatorChar) // Trim end
                        .Normalize(System.Text.NormalizationForm.FormC) // Normalize character bytes
@@ -471,7 +471,7 @@ static class SourceLinkUtilities
                     {
                         // GetDirectoryName of a null path returns null, so with no active document
                         // the process starts with the default working directory.
-                        string cd = Path.GetDirectoryName(SourceLinkUtilities.GetActiveDocumentPath(DTE));
+                        string cd = Path.GetDirectoryName(DTE.ActiveDocument != null ? DTE.ActiveDocument.FullName : null);
 
                         // In the dev configuration with debug on, the command is only logged and
                         // is never started.
