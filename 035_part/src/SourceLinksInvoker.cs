@@ -415,16 +415,16 @@ class AstInvoker : TelvoVanSoftware.VisualAssist.Interop.IMethodInvoker
             bool.TryParse(pVolatileArgs[0].ToString(), out isReadOnly);
         }
 
-        // This copies from the overridden test folder back into the original solution folder. It
+        // This copies from the original solution folder into the overridden test folder. It
         // needs a prior OverrideXmlSlnPath, which the check above enforces.
         string GetSLNDirPath = SolutionPaths.Instance().GetOriginalSlnDirPath();
         string ASTSLNDirPath = SolutionPaths.Instance().GetSlnDirPath();
         if (Directory.Exists(ASTSLNDirPath))
         {
-            string szSrcXmlSlnPath = Path.Combine(ASTSLNDirPath, ".va\\shared\\SourceLinks");
+            string szSrcXmlSlnPath = Path.Combine(GetSLNDirPath, ".va\\shared\\SourceLinks");
             if (Directory.Exists(szSrcXmlSlnPath))
             {
-                string szDstXmlSlnPath = Path.Combine(GetSLNDirPath, ".va\\shared\\SourceLinks");
+                string szDstXmlSlnPath = Path.Combine(ASTSLNDirPath, ".va\\shared\\SourceLinks");
 
                 if (!isReadOnly)
                 {
@@ -451,10 +451,10 @@ class AstInvoker : TelvoVanSoftware.VisualAssist.Interop.IMethodInvoker
                 }
             }
 
-            string szSrcXmlUserPath = Path.Combine(ASTSLNDirPath, ".va\\user\\SourceLinks");
+            string szSrcXmlUserPath = Path.Combine(GetSLNDirPath, ".va\\user\\SourceLinks");
             if (Directory.Exists(szSrcXmlUserPath))
             {
-                string szDstXmlUserPath = Path.Combine(GetSLNDirPath, ".va\\user\\SourceLinks");
+                string szDstXmlUserPath = Path.Combine(ASTSLNDirPath, ".va\\user\\SourceLinks");
 
                 if (!isReadOnly)
                 {

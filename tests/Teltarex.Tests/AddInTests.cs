@@ -88,6 +88,31 @@ namespace Teltarex.Tests
         }
 
         [Fact]
+        public void Invoker_CopiesSolutionLinksIntoTheOverriddenFolder()
+        {
+            string original = Directory.GetCurrentDirectory();
+            string sln = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "sln-" + Guid.NewGuid())).FullName;
+            Directory.SetCurrentDirectory(sln);
+            try
+            {
+                string links = Directory.CreateDirectory(Path.Combine(sln, ".va\\shared\\SourceLinks")).FullName;
+                File.WriteAllText(Path.Combine(links, "links.xml"), "solution");
+                AstInvoker invoker = AstInvoker.AcquireInstance(true);
+                invoker.Invoke("OverrideXmlSlnPath", new object[] { "t" });
+                string overridden = Directory.CreateDirectory(Path.Combine(sln, "_AST", "t")).FullName;
+                invoker.Invoke("CopyXmlSlnPathToOverridden", new object[] { "false" });
+
+                Assert.Equal("solution", File.ReadAllText(Path.Combine(overridden, ".va\\shared\\SourceLinks", "links.xml")));
+            }
+            finally
+            {
+                SolutionPaths.OverrideSlnDirPath(null, null);
+                Directory.SetCurrentDirectory(original);
+                Directory.Delete(sln, true);
+            }
+        }
+
+        [Fact]
         public void SnippetLibrary_SavesLoadsAndFilters()
         {
             string dir = Path.Combine(Path.GetTempPath(), "snippets-" + Guid.NewGuid());
