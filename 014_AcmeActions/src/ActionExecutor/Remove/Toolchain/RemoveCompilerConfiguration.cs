@@ -2,6 +2,7 @@ namespace Acme.Actions.ActionExecutor.Remove.Toolchain
 {
     using System.Collections.Generic;
     using System.Linq;
+    using System.Text.RegularExpressions;
     using Acme.Actions.Toolchain;
     using Acme.Utils;
     using Acme.Utils.StatusLogger;
@@ -102,12 +103,12 @@ namespace Acme.Actions.ActionExecutor.Remove.Toolchain
         /// <param name="miscellaneousOtherFlags">Extra flags of the toolchain</param>
         protected override void UpdateMiscellaneousSettings(string miscellaneousOtherFlags)
         {
-            // Contains and Replace are plain ordinal substring operations: every occurrence is cut
-            // out, including inside longer flags, and surrounding spaces are left behind. For
-            // settings "-Wall -Wextra" and flags "-Wall", the result is " -Wextra".
+            // Only occurrences bounded by whitespace or the ends of the string are cut out, and
+            // surrounding spaces are left behind. For settings "-Wall -Wextra" and flags "-Wall",
+            // the result is " -Wextra".
             if (_compiler.MiscellaneousSettings.Contains(miscellaneousOtherFlags))
             {
-                _compiler.MiscellaneousSettings = _compiler.MiscellaneousSettings.Replace(miscellaneousOtherFlags, string.Empty);
+                _compiler.MiscellaneousSettings = Regex.Replace(_compiler.MiscellaneousSettings, @"(?<=^|\s)" + Regex.Escape(miscellaneousOtherFlags) + @"(?=\s|$)", string.Empty);
             }
         }
 
