@@ -104,6 +104,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Model
                 // BeginInit and EndInit run inside try so the resource stream is closed even if
                 // decoding throws.
                 retVal.BeginInit();
+                retVal.CacheOption = BitmapCacheOption.OnLoad;
                 retVal.StreamSource = themeIconStream;
                 retVal.EndInit();
             }

@@ -57,6 +57,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Model
                 retVal.BeginInit();
                 // The stream is closed in finally once EndInit has run, whether or not decoding
                 // succeeded.
+                retVal.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
                 retVal.StreamSource = themeIconStream;
                 retVal.EndInit();
             }

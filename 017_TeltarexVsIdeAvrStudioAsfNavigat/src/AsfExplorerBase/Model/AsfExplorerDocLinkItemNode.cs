@@ -114,6 +114,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Model
             try
             {
                 retVal.BeginInit();
+                retVal.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
                 retVal.StreamSource = themeIconStream;
                 retVal.EndInit();
             }
@@ -146,6 +147,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.Model
             using (var themeIconStream = typeof(AsfExplorerModuleNode).Assembly.GetManifestResourceStream("Teltarex.VsIde.AvrStudio.Asf.Navigator.Resources.QuickStartGuide.ico"))
             {
                 retVal.BeginInit();
+                retVal.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
                 retVal.StreamSource = themeIconStream;
                 retVal.EndInit();
             }

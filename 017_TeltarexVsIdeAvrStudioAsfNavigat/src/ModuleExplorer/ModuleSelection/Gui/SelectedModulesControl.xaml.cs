@@ -60,12 +60,13 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
         {
             var image = new BitmapImage();
             
-            // The stream is closed right after EndInit; the image is loaded fully at that point,
-            // so this is allowed.
+            // The stream is closed right after EndInit; the image is cached on load, so it is fully
+            // loaded at that point.
             var stream = typeof (SelectedModulesControl).Assembly.GetManifestResourceStream(imagePath);
             try
             {
                 image.BeginInit();
+                image.CacheOption = BitmapCacheOption.OnLoad;
                 image.StreamSource = stream;
                 image.EndInit();
             }
