@@ -89,9 +89,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                 return false;
             }
 
-            // When no container has been stored, the check accepts only a source object of type
-            // TContainer and a source container of type TObject.
-            return (dragSourceObject is TContainer && dragSourceContainer is TObject);
+            // When no container has been stored, the check accepts only a source container of type
+            // TContainer and a source object of type TObject.
+            return (dragSourceContainer is TContainer && dragSourceObject is TObject);
         }
 
         public override void DragSource_GiveFeedback(object sender, GiveFeedbackEventArgs e)
