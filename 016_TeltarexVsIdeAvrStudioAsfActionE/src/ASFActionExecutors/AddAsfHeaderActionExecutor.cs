@@ -64,7 +64,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFActionExecutors
             catch (Exception ex)
             {
                 // Only the inner exception is kept, so the original stack trace of ex is lost.
-                throw new Exception(string.Format("Error occured on adding ASF header" + ex.Message), ex.InnerException);
+                throw new Exception("Error occured on adding ASF header" + ex.Message, ex.InnerException);
             }
         }
     }
