@@ -490,9 +490,14 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
         /// list is to be retrived.</param>
         /// <param name="contentId">Content Id of teh distribution.</param>
         /// <returns>A list of ModuleIdentifier for the entire dependency tree.</returns>
-        private IEnumerable<ModuleIdentifier> GetModuleIdList(string parentModuleId, string contentId)
+        private IEnumerable<ModuleIdentifier> GetModuleIdList(string parentModuleId, string contentId, HashSet<ModuleIdentifier> visited = null)
         {
             var moduleIDentifiers = new List<ModuleIdentifier>();
+            visited = visited ?? new HashSet<ModuleIdentifier>();
+            if (!visited.Add(ModuleIdentifier.Get(parentModuleId, contentId)))
+            {
+                return moduleIDentifiers;
+            }
 
             McuModuleStore mcuModuleStore = GetMcuModuleStore(contentId);
             if (mcuModuleStore == null)
@@ -516,9 +521,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                     {
                         string dependentDistributionId = dependentModule.ModuleProxy.AsfDistribution.ContentId;
 
-                        // The recursion has no visited set: only duplicates in the result are
-                        // filtered, so a dependency cycle would recurse without end.
-                        foreach (ModuleIdentifier moduleIdentifier in GetModuleIdList(moduleId, dependentDistributionId))
+                        // Modules already visited are not walked again, so a dependency cycle
+                        // ends; duplicates in the result are filtered.
+                        foreach (ModuleIdentifier moduleIdentifier in GetModuleIdList(moduleId, dependentDistributionId, visited))
                         {
                             if (!moduleIDentifiers.Contains(moduleIdentifier))
                             {
@@ -812,11 +817,16 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
         /// <param name="moduleId">Module id to which option is to be set.</param>
         /// <param name="contentId">Content id.</param>
         /// <param name="configuration">Module configuration.</param>
-        private void SetCorrectOptionForAddedModule(string moduleId, string contentId, Dictionary<string, string> configuration)
+        private void SetCorrectOptionForAddedModule(string moduleId, string contentId, Dictionary<string, string> configuration, HashSet<ModuleIdentifier> visited = null)
         {
             McuModuleStore moduleStore = GetMcuModuleStore(contentId);
 
             if (moduleStore == null)
+            {
+                return;
+            }
+            visited = visited ?? new HashSet<ModuleIdentifier>();
+            if (!visited.Add(ModuleIdentifier.Get(moduleId, contentId)))
             {
                 return;
             }
@@ -873,7 +883,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                 {
                     var dependentDistributionId = dependentModule.ModuleProxy.AsfDistribution.ContentId;
 
-                    SetCorrectOptionForAddedModule(dependentModuleId, dependentDistributionId, configuration);
+                    SetCorrectOptionForAddedModule(dependentModuleId, dependentDistributionId, configuration, visited);
                 }
             }
         }
@@ -1510,12 +1520,17 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
         /// <param name="topLevelModules">The top level modules.</param>
         private void UpdateConfigurationInfoForChildModules(string moduleId, string contentId,
             IDictionary<string, ConfigurationOption> configurationInfo,
-                            ICollection<ModuleIdentifier> topLevelModules)
+                            ICollection<ModuleIdentifier> topLevelModules, HashSet<ModuleIdentifier> visited = null)
         {
 
             McuModuleStore mcuModuleStore = GetMcuModuleStore(contentId);
             if (mcuModuleStore == null)
                 return;
+            visited = visited ?? new HashSet<ModuleIdentifier>();
+            if (!visited.Add(ModuleIdentifier.Get(moduleId, contentId)))
+            {
+                return;
+            }
 
             var module = mcuModuleStore.GetModule(moduleId);
             if (module == null)
@@ -1555,7 +1570,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                     string dependentDistributionId = dependentModuleInfo.ModuleProxy.AsfDistribution.ContentId;
 
                     UpdateConfigurationInfoForChildModules(topLevelDependentModule,
-                            dependentDistributionId, configurationInfo, topLevelModules);
+                            dependentDistributionId, configurationInfo, topLevelModules, visited);
                 }
             }
         }
@@ -1619,10 +1634,15 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
         /// <param name="contentId">Content id of the module.</param>
         /// <param name="toplevelModules">Top level modules that already has current configuration set.</param>
         private void SetOptionToAllChildModules(string moduleId, string contentId,
-                                                            Dictionary<string, Module> toplevelModules)
+                                                            Dictionary<string, Module> toplevelModules, HashSet<ModuleIdentifier> visited = null)
         {
             McuModuleStore mcuModuleStore = GetMcuModuleStore(contentId);
             if (mcuModuleStore == null)
+            {
+                return;
+            }
+            visited = visited ?? new HashSet<ModuleIdentifier>();
+            if (!visited.Add(ModuleIdentifier.Get(moduleId, contentId)))
             {
                 return;
             }
@@ -1656,7 +1676,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                 {
                     var dependentContentId = dependentModule.ModuleProxy.AsfDistribution.ContentId;
 
-                    SetOptionToAllChildModules(dependentModuleId, dependentContentId, toplevelModules);
+                    SetOptionToAllChildModules(dependentModuleId, dependentContentId, toplevelModules, visited);
                 }
             }
         }
