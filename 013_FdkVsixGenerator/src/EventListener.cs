@@ -136,7 +136,7 @@ namespace Fdk.VsixGenerator
                     {
                         // For an unsaved solution FullName is empty and the directory is empty or
                         // null, so the solution-level cleanup is skipped.
-                        var solutionPath = Path.GetDirectoryName(dte.Solution.FullName);
+                        var solutionPath = string.IsNullOrEmpty(dte.Solution.FullName) ? string.Empty : Path.GetDirectoryName(dte.Solution.FullName);
                         if (!string.IsNullOrEmpty(solutionPath))
                         {
                             FileSystemHelper.DirectoryDelete(Path.Combine(solutionPath, ".vsixContents"));
