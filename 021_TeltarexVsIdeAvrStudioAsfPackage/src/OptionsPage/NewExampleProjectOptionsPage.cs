@@ -38,12 +38,11 @@ namespace Teltarex.VsIde.AvrStudio.AsfPackage.OptionsPage
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         protected override System.Windows.Forms.IWin32Window Window
         {
-            // Returning null leaves the page with no custom UI; the location is read and written
-            // only through ExampleProjectSettingsSaver.
+            // The default property grid window supplied by DialogPage shows the location.
             get
             {
                 // The property is still persisted by DialogPage because it is public.
-                return null;
+                return base.Window;
             }
         }        
     }
