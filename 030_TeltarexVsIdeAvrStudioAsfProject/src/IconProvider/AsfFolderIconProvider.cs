@@ -193,12 +193,13 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.IconProvider
             // A null stream means the resource was not found, so the tree keeps its default icon.
             if (imageStream != null)
             {
-                // The image is decoded fully before the stream is closed, since GetHicon is called
-                // afterwards on the decoded bitmap.
+                // The image needs its stream until GetHicon has made the icon, so the stream is
+                // closed only after that.
                 Image imageHandle = Image.FromStream(imageStream);
-                imageStream.Close();
                 // GetHicon creates a native icon handle that the caller receives as an object.
-                return ((Bitmap)imageHandle).GetHicon();
+                var iconHandle = ((Bitmap)imageHandle).GetHicon();
+                imageStream.Close();
+                return iconHandle;
             }
             return null;
         }
