@@ -404,9 +404,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Service
             foreach (var asfProjectDistribution in distributions)
             {
                 // Get McuModuleStore
-                McuModuleStore moduleStroe = asfProjectDistribution.GetMcuModuleStore(asfProject.Device, asfProject.ToolChain, project);
+                McuModuleStore moduleStore = asfProjectDistribution.GetMcuModuleStore(asfProject.Device, asfProject.ToolChain, project);
 
-                foreach (var module in moduleStroe.BuildSpecificModules)
+                foreach (var module in moduleStore.BuildSpecificModules)
                 {
                     foreach (string linkerFile in module.Value.BuildLinkerScript)
                     {
@@ -626,8 +626,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Service
             IDictionary<ModuleIdentifier, ModuleInfo> dicAvailableModuleInfo = presenter.GetAvailableModules(contentId);
             IDictionary<ModuleIdentifier, ModuleInfo> dicSelectedModuleInfo = presenter.GetSelectedModules(contentId);
             var moduleIdentifier = new ModuleIdentifier(moduleid, contentId);
-            bool isModurePresent = dicAvailableModuleInfo.ContainsKey(moduleIdentifier) || dicSelectedModuleInfo.ContainsKey(moduleIdentifier);
-            if (!isModurePresent)
+            bool isModulePresent = dicAvailableModuleInfo.ContainsKey(moduleIdentifier) || dicSelectedModuleInfo.ContainsKey(moduleIdentifier);
+            if (!isModulePresent)
             {
                 IStatusReportService statusSvc = ATServiceProvider.StatusService;
 
@@ -639,7 +639,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Service
                     statusSvc.ReportStatus(new Status(14000, StatusSeverity.Error, strStatusMessage));
                 }
             }
-            return isModurePresent;
+            return isModulePresent;
         }
 
         /// <summary>

@@ -116,7 +116,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Service
         /// <summary>
         /// Starts the discovery of the installed content in the background.
         /// </summary>
-        private void DoitWhenGUIloaded()
+        private void StartContentDiscovery()
         {
             AsfContentDiscoverer asfSync = new AsfContentDiscoverer((IVsExtensionManager)GetService(typeof (SVsExtensionManager)));
             Task.Factory.StartNew(asfSync.Discover);

@@ -113,8 +113,8 @@ namespace Acme.Actions
 
                     case AcmeFileCategoryEnum.Include:
                         string fileName = file.Name;
-                        string resolvedIncludePath1 = fileName.ResolveIncludePath();
-                        _actions.Add(new IncludeActionInfo() { IncludeFolderPath = resolvedIncludePath1 });
+                        string resolvedFileIncludePath = fileName.ResolveIncludePath();
+                        _actions.Add(new IncludeActionInfo() { IncludeFolderPath = resolvedFileIncludePath });
                         break;
 
                     case AcmeFileCategoryEnum.Library:
@@ -177,8 +177,8 @@ namespace Acme.Actions
 
                     case AcmeFileCategoryEnum.Include:
                         string fileName = file.Name;
-                        string resolvedIncludePath1 = fileName.ResolveIncludePath();
-                        _removeActions.Add(new RemoveIncludeActionInfo() { IncludeFolderPath = resolvedIncludePath1 });
+                        string resolvedFileIncludePath = fileName.ResolveIncludePath();
+                        _removeActions.Add(new RemoveIncludeActionInfo() { IncludeFolderPath = resolvedFileIncludePath });
                         break;
 
                     case AcmeFileCategoryEnum.Library:

@@ -72,7 +72,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
 			_moduleEventListener = new ModuleEventListener.ModuleEventListener();
 
 			// Add our command handlers for menu (commands must exist in the .vsct file)
-			AsfExplorerCommandManager brm =
+			AsfExplorerCommandManager commandManager =
 				new AsfExplorerCommandManager();
 			OleMenuCommandService mcs = GetService(typeof(IMenuCommandService)) as OleMenuCommandService;
 			if (null != mcs)
@@ -87,7 +87,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
 					(int)AsfExplorerCommandId.OpenAsfModuleExplorerToolWindow);
 				OleMenuCommand menuItemToolWin =
 					new OleMenuCommand(ShowToolWindow, toolwndCommandIDAsfData);
-				menuItemToolWin.BeforeQueryStatus += brm.OnMenuItemBeforeQueryStatus;
+				menuItemToolWin.BeforeQueryStatus += commandManager.OnMenuItemBeforeQueryStatus;
 				mcs.AddCommand(menuItemToolWin);
 
 				CommandID toolwndCommandIDMzApp = new CommandID(GuidList.guidAsfExplorerCmdSet,
@@ -101,7 +101,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
 				OleMenuCommand menuItemToolWinOpenAsfModuleExplorerToolWindowQbClick =
 					new OleMenuCommand(ShowToolWindow, toolwndCommandIDOpenAsfModuleExplorerToolWindowQbClick);
 				menuItemToolWinOpenAsfModuleExplorerToolWindowQbClick.BeforeQueryStatus +=
-					brm.OnMenuItemBeforeQueryStatus;
+					commandManager.OnMenuItemBeforeQueryStatus;
 				mcs.AddCommand(menuItemToolWinOpenAsfModuleExplorerToolWindowQbClick);
 
                 CommandID generateAsfDataTableCommandID = new CommandID(GuidList.guidAsfExplorerCmdSet,
@@ -143,32 +143,32 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
                     (int)AsfExplorerCommandId.OpenAsfModuleExplorerToolWindowFromInitiateAsfWizard);
                 OleMenuCommand InitiateAsfWizardCommand =
                     new OleMenuCommand(ShowToolWindow, InitiateAsfWizardCommandID);
-                InitiateAsfWizardCommand.BeforeQueryStatus += brm.OnMenuItemBeforeQueryStatus;
+                InitiateAsfWizardCommand.BeforeQueryStatus += commandManager.OnMenuItemBeforeQueryStatus;
                 mcs.AddCommand(InitiateAsfWizardCommand);
 
 				CommandID asfExplorerCommandID = new CommandID(GuidList.guidAsfExplorerCmdSet,
 					(int)AsfExplorerCommandId.OpenAsfModuleExplorerToolWindowfromMainMenuAsfWizard);
 				OleMenuCommand asfExplorerOleCommand = new OleMenuCommand(ShowToolWindow, asfExplorerCommandID);
-				asfExplorerOleCommand.BeforeQueryStatus += brm.OnMenuItemBeforeQueryStatus;
+				asfExplorerOleCommand.BeforeQueryStatus += commandManager.OnMenuItemBeforeQueryStatus;
 				mcs.AddCommand(asfExplorerOleCommand);
 
 				CommandID asfModuleExplorerAppCommandID = new CommandID(GuidList.guidAsfExplorerCmdSet,
 					(int)AsfExplorerCommandId.OpenAsfModuleExplorerToolWindowfromMainMenuAsfWizardApp);
 				OleMenuCommand asfExplorerAppOleCommand = new OleMenuCommand(ShowToolWindow, asfModuleExplorerAppCommandID);
-				asfExplorerAppOleCommand.BeforeQueryStatus += brm.OnMenuItemBeforeQueryStatus;
+				asfExplorerAppOleCommand.BeforeQueryStatus += commandManager.OnMenuItemBeforeQueryStatus;
 				mcs.AddCommand(asfExplorerAppOleCommand);
 
 				CommandID addBoardMenuCommand = new CommandID(GuidList.guidAsfExplorerCmdSet,
 					(int)AsfExplorerCommandId.OpenAddBoardWindowfromMainMenuAsfWizard);
 				OleMenuCommand addBoardMenu = new OleMenuCommand(ShowToolWindow, addBoardMenuCommand);
-				addBoardMenu.BeforeQueryStatus += brm.OnMenuItemBeforeQueryStatus;
+				addBoardMenu.BeforeQueryStatus += commandManager.OnMenuItemBeforeQueryStatus;
 				mcs.AddCommand(addBoardMenu);
 
                 CommandID ChangeMinVersionForAsfCommandID = new CommandID(GuidList.guidAsfExplorerCmdSet,
                     (int)AsfExplorerCommandId.ChangeMinVersionForAsf);
                 OleMenuCommand ChangeMinVersionForAsfCommand =
                     new OleMenuCommand(ShowToolWindow, ChangeMinVersionForAsfCommandID);
-                ChangeMinVersionForAsfCommand.BeforeQueryStatus += brm.OnMenuItemBeforeQueryStatus;
+                ChangeMinVersionForAsfCommand.BeforeQueryStatus += commandManager.OnMenuItemBeforeQueryStatus;
                 mcs.AddCommand(ChangeMinVersionForAsfCommand);
 			}
 		}
@@ -267,20 +267,20 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
 
 		private static void AddBoard()
 		{
-            IAsfServiceEx sas = (IAsfServiceEx)GetGlobalService(typeof(SAsfService));
-			if (sas != null)
+            IAsfServiceEx asfService = (IAsfServiceEx)GetGlobalService(typeof(SAsfService));
+			if (asfService != null)
 			{
 				Project dteProject = ProjectUtilities.GetFirstSelectedProject();
 				if (dteProject != null)
 				{
-					if (!sas.ProjectDeviceHasBoards(dteProject))
+					if (!asfService.ProjectDeviceHasBoards(dteProject))
 					{
 						MessageBox.Show( string.Format("The installed ASF version does not contain any boards supporting for the device {0} used in the project {1}.", EnvDTEProjectExtensions.GetDeviceName(dteProject).ToUpper(), dteProject.Name), "Board Info", MessageBoxButton.OK, MessageBoxImage.Information);
 						return;
 					}
 				}
 #pragma warning disable 0618
-				sas.ShowBoardWizard();   
+				asfService.ShowBoardWizard();   
 #pragma warning restore
 			}
 		}

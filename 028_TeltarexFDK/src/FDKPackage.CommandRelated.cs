@@ -230,11 +230,11 @@ namespace Teltarex.FDK
             {
                 // A direct cast throws InvalidCastException if the service is not IAsfServiceEx;
                 // the catch below reports that as status 12000.
-                var rdts = (IAsfServiceEx)Package.GetGlobalService(typeof(SAsfService));
+                var asfService = (IAsfServiceEx)Package.GetGlobalService(typeof(SAsfService));
                 var project = ProjectUtilities.GetFirstSelectedProject();
                 if (project != null)
                 {
-                    if (rdts.IsFdkProject(project))
+                    if (asfService.IsFdkProject(project))
                     {
                         result = (FDKQueryStatusResult.SUPPORTED | FDKQueryStatusResult.ENABLED);
                     }

@@ -425,9 +425,9 @@ namespace Fdk.MetaGenerator
 
 			
 
-			foreach (string item2 in compilerLibs)
+			foreach (string compilerLib in compilerLibs)
 			{
-				AddLibraryBuildElement(item2, AsfXmlBuildSubType.Compiler);
+				AddLibraryBuildElement(compilerLib, AsfXmlBuildSubType.Compiler);
 			}
 		}
 
@@ -462,12 +462,12 @@ namespace Fdk.MetaGenerator
 					XElement xElement = item.Element(xmlns + "ListValues");
 					if (xElement != null)
 					{
-						IEnumerable<XElement> enumerable2 = xElement.Elements(xmlns + "Value");
-						if (enumerable2.Any())
+						IEnumerable<XElement> listValues = xElement.Elements(xmlns + "Value");
+						if (listValues.Any())
 						{
-							foreach (XElement item2 in enumerable2)
+							foreach (XElement value in listValues)
 							{
-								AddAsfBuildElement(CreateAsfXmlToolchainConfigListElement(item.Name.ToString(), item2.Value, ToolchainName));
+								AddAsfBuildElement(CreateAsfXmlToolchainConfigListElement(item.Name.ToString(), value.Value, ToolchainName));
 							}
 						}
 					}

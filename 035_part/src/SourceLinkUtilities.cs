@@ -804,7 +804,7 @@ static class SourceLinkUtilities
     /// <summary>
     /// Deletes the specified subkey and any child subkeys recursively under the base registry key.
     /// </summary>
-    public static void DeleteSubKeyTree2(string keyPath, bool throwOnMissingSubKey = false)
+    public static void DeleteRegistrySubKeyTree(string keyPath, bool throwOnMissingSubKey = false)
     {
         if (Logger.IsDevStudio() && SolutionPaths.IsInDesignMode())
         {

@@ -84,7 +84,7 @@ class AstInvoker : TelvoVanSoftware.VisualAssist.Interop.IMethodInvoker
             {
                 // Reapplies the current options inside a factory scope so that listeners rebuild
                 // from them.
-                using (IDisposable iNoNelly = PluginFactory.CreateScope(false, true))
+                using (IDisposable scope = PluginFactory.CreateScope(false, true))
                 {
                     Logger.SetOptions(this, Logger.Options);
                 }
@@ -93,7 +93,7 @@ class AstInvoker : TelvoVanSoftware.VisualAssist.Interop.IMethodInvoker
 
             case "LoadEnabledDefault":
             {
-                using (IDisposable iNoNelly = PluginFactory.CreateScope(false, true))
+                using (IDisposable scope = PluginFactory.CreateScope(false, true))
                 {
                     HwOptions enabledAST = HwOptions.ASTEnabledDefaultOptions;
                     // Resets every valid link to its default values before the AST-enabled
@@ -231,9 +231,9 @@ class AstInvoker : TelvoVanSoftware.VisualAssist.Interop.IMethodInvoker
     /// </summary>
     private static HwOptionsCtrl FindOptionsControl()
     {
-        foreach (VaOpsPageBase base2 in VaOpsPageBase.Pages)
+        foreach (VaOpsPageBase pageBase in VaOpsPageBase.Pages)
         {
-            HwOptionsPage page = base2 as HwOptionsPage;
+            HwOptionsPage page = pageBase as HwOptionsPage;
             if (null != page)
             {
                 HwOptionsCtrl c = page.Content as HwOptionsCtrl;

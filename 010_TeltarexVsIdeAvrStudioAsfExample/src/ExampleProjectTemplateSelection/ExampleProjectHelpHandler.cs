@@ -100,9 +100,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
         /// </summary>
         public static string ExtractHelpFile(string distributionArchivePath, string entryPath)
         {
-            using (ZipFile zip1 = ZipFile.Read(distributionArchivePath))
+            using (ZipFile zip = ZipFile.Read(distributionArchivePath))
             {
-                ZipEntry entryToExtract = zip1[entryPath];
+                ZipEntry entryToExtract = zip[entryPath];
                 string directoryPathInArchive = Path.GetTempPath();
                 string helpFilePath = Path.GetFullPath(Path.Combine(directoryPathInArchive, entryPath));
                 // Both the requested path and the entry's own file name must resolve under the

@@ -84,8 +84,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ExampleProject.ExampleProjectTemplateSele
 		/// </summary>
 		public virtual IEnumerable<string> GetSubGroups(string deviceFamilyName)
 		{
-			var dgs = AsfExtensionManager.Instance.DeviceGroups;
-			var deviceGroups = (deviceFamilyName == "All") ? dgs.GetAllSubgroups() : dgs.GetSubgroupsInGroup(GetDeviceGroupForFamily(deviceFamilyName));
+			var allDeviceGroups = AsfExtensionManager.Instance.DeviceGroups;
+			var deviceGroups = (deviceFamilyName == "All") ? allDeviceGroups.GetAllSubgroups() : allDeviceGroups.GetSubgroupsInGroup(GetDeviceGroupForFamily(deviceFamilyName));
 
 			// For XMEGAA the "xmegaau" subgroup is appended as well, so its templates are listed
 			// with this family.

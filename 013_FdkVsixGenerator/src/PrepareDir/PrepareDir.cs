@@ -174,10 +174,10 @@ namespace Fdk.VsixGenerator.PrepareDir
         {
             foreach (var item in Common.ProjectUtilities.PopulateSourceFilesInProject(project).ProjectItems.Keys)
             {
-                var item2 = Path.GetFileName(item);
+                var itemFileName = Path.GetFileName(item);
                 // Compares file names only, case-sensitively, and returns the first match; items
                 // in other folders with the same name are not told apart.
-                if (item2 != null && item2.Equals(fileName))
+                if (itemFileName != null && itemFileName.Equals(fileName))
                     return item;
             }
 

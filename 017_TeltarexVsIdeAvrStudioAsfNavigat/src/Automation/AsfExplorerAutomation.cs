@@ -116,9 +116,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.Automation
                 WaitForLoad(project);
                 foreach (var item in project.Children)
                 {
-                    var asfMmodule = item as AsfModuleTreeViewModel;
-                    if (asfMmodule != null && asfMmodule.Name == moduleinfo)
-                        return asfMmodule;
+                    var asfModule = item as AsfModuleTreeViewModel;
+                    if (asfModule != null && asfModule.Name == moduleinfo)
+                        return asfModule;
                 }
             }
             return null;

@@ -70,7 +70,7 @@ namespace Teltarex.Acme.Configure
         private string GetEncodedConfigurationFileContent()
         {
             // The content is Base64-encoded first and the result is then escaped.
-            return EncodeUtils.GetEsacpedEndoded64(EncodeUtils.Base64Endode(this.GetConfigurationFileContent()));
+            return EncodeUtils.GetEscapedEncoded64(EncodeUtils.Base64Encode(this.GetConfigurationFileContent()));
         }
 
         private string GetConfigurationFileContent()

@@ -111,8 +111,7 @@ namespace Teltarex.Acme.Server
         {
             var url = string.Format(AcmeServerEndPoints.ProjectContent, TeltarexStartBackendURL, group, project);
             var response = _httpRequestHandler.GetResponse(url);
-            dynamic project2 = JsonConvert.DeserializeObject(response);
-            return project2;
+            return JsonConvert.DeserializeObject(response);
         }
 
         private Devices GetDevices()

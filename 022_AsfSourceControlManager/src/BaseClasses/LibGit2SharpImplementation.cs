@@ -375,12 +375,12 @@ namespace Asf.SourceControlManager.BaseClasses
         {
             if (EventTransferProgressHandler != null)
             {
-                TransferProgress progress1 = new TransferProgress()
+                TransferProgress transferProgress = new TransferProgress()
                 {
                     RecivedObjects = progress.ReceivedObjects,
                     TotalObjects = progress.TotalObjects
                 };
-                EventTransferProgressHandler(progress1); 
+                EventTransferProgressHandler(transferProgress); 
             }
             // Returning true lets the transfer continue.
             return true;

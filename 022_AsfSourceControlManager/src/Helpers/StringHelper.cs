@@ -11,8 +11,8 @@ namespace Asf.SourceControlManager.Helpers
         /// </summary>
         public static string GetNameFromCanonicalName(this string input)
         {
-            int lashIndex = input.LastIndexOf("/");
-            return input.Substring(lashIndex + 1);
+            int slashIndex = input.LastIndexOf("/");
+            return input.Substring(slashIndex + 1);
         }
     }
 }

@@ -221,11 +221,11 @@ namespace Asf.SourceControlManager.ProcessCaller
 
             // Reading starts only after Start, because StandardOutput and StandardError are
             // unavailable before the process has launched.
-            MethodInvoker methodInvoker1 = new MethodInvoker(ReadStandarddOutput);
-            methodInvoker1.BeginInvoke(null, null);
+            MethodInvoker outputReader = new MethodInvoker(ReadStandarddOutput);
+            outputReader.BeginInvoke(null, null);
 
-            MethodInvoker methodInvoker2 = new MethodInvoker(ReadStandardError);
-            methodInvoker2.BeginInvoke(null, null);
+            MethodInvoker errorReader = new MethodInvoker(ReadStandardError);
+            errorReader.BeginInvoke(null, null);
         }
 
         private void ReadStandarddOutput()

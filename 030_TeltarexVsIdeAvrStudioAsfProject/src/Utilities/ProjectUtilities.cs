@@ -1186,12 +1186,12 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ProjectManagement.Utilities
             // Strips the project directory plus a forward slash, so "c:/proj/src/a.c" under
             // "c:/proj" becomes "src/a.c" and is split into "src" and "a.c".
             includePath = includePath.Replace(projPath + "/", "");
-            var folderCrowns = includePath.Split('/');
+            var folderNames = includePath.Split('/');
 
             var projItems = project.ProjectItems;
             // Walks the project tree one name at a time, matching names case-insensitively; on the
             // first name that is not found the walk stops early.
-            foreach (var folder in folderCrowns)
+            foreach (var folder in folderNames)
             {
                 var found = false;
                 for (int index = 1; index <= projItems.Count; index++)

@@ -105,9 +105,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.AsfModule
                     var message = string.Format("Exception occured while trying to set option - {0} for module -{1}", value, Id) +
                                   Environment.NewLine;
                     message += e.Message + Environment.NewLine;
-                    var ISRSE = Package.GetGlobalService(typeof(SStatusReportService)) as IStatusReportService;
-                    if(ISRSE != null)
-                        ISRSE.ReportStatus(new Status(14000, StatusSeverity.Warning, message));
+                    var statusReportService = Package.GetGlobalService(typeof(SStatusReportService)) as IStatusReportService;
+                    if(statusReportService != null)
+                        statusReportService.ReportStatus(new Status(14000, StatusSeverity.Warning, message));
                 }
             }
         }

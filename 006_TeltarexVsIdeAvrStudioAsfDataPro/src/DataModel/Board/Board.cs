@@ -69,9 +69,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Board
 			{
 				// Copies the script's sequence into a new list on each call, and every item must
 				// convert to string.
-				dynamic vr = ((dynamic)BoardObject).get_device_support();
+				dynamic deviceSupport = ((dynamic)BoardObject).get_device_support();
 				List<string> support = new List<string>();
-				foreach (var item in vr)
+				foreach (var item in deviceSupport)
 					support.Add(item);
 
 				return support;

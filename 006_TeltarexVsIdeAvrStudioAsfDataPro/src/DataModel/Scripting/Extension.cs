@@ -207,8 +207,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.DataProvider.DataModel.Scripting
 				{
 					// Passed as the second argument for non-FDK projects; FDK projects and the
 					// fallback call pass only the MCU name.
-					var asfFour = new[] { "application" };
-					return _extensionObject.get_all_modules_and_selectors(mcuName, asfFour);
+					var excludedModuleTypes = new[] { "application" };
+					return _extensionObject.get_all_modules_and_selectors(mcuName, excludedModuleTypes);
 				}
 			}
 			catch

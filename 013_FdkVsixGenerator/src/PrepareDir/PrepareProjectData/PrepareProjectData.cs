@@ -31,8 +31,8 @@ namespace Fdk.VsixGenerator.PrepareDir.PrepareProjectData
         {
             foreach (var item in Project.ProjectItemsInfo.ProjectItems.Keys)
             {
-                var item2 = Path.GetFileName(item);
-                if (item2 != null && item2.Equals(fileName))
+                var itemFileName = Path.GetFileName(item);
+                if (itemFileName != null && itemFileName.Equals(fileName))
                     return item;
             }
 

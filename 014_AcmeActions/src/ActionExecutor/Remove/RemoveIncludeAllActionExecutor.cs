@@ -27,10 +27,10 @@ namespace Acme.Actions.ActionExecutor.Remove
             try
             {
                 _project = (Project)projectObject;
-                dynamic projectObject1 = _project.Object;
+                dynamic projectNode = _project.Object;
                 // The callback runs once per build configuration, so every removal and
                 // missing-folder note is repeated for each configuration.
-                projectObject1.ConfigurationManager.ModifyAllConfigurations(new Action<object>(Modifications));
+                projectNode.ConfigurationManager.ModifyAllConfigurations(new Action<object>(Modifications));
             }
             catch (Exception ex)
             {

@@ -24,8 +24,8 @@ namespace Acme.Actions.ActionExecutor.Remove
         {
             try
             {
-                dynamic projectObject1 = ((Project)projectObject).Object;
-                projectObject1.ConfigurationManager.ModifyAllConfigurations(new Action<object>(Modifications));
+                dynamic projectNode = ((Project)projectObject).Object;
+                projectNode.ConfigurationManager.ModifyAllConfigurations(new Action<object>(Modifications));
             }
             catch (Exception ex)
             {

@@ -21,12 +21,12 @@ namespace Acme.Actions.Toolchain.EnvConfig
             var document = ToolchainUtilities.LoadDocument(_envConfPath);
             var configurations = document.SelectSingleNode("/environment/configurations");
             var node = CreateNode(document, "configuration");
-            var attribute1 = CreateAttribute(document, "environment", Utils.Global.IdeName);
+            var environmentAttribute = CreateAttribute(document, "environment", Utils.Global.IdeName);
             // The name is read from a dynamic object, so a configuration without a Name property
             // fails only at run time.
-            XmlAttribute attribute2 = CreateAttribute(document, "name", configuration.Name);
-            node.Attributes.Append(attribute1);
-            node.Attributes.Append(attribute2);
+            XmlAttribute nameAttribute = CreateAttribute(document, "name", configuration.Name);
+            node.Attributes.Append(environmentAttribute);
+            node.Attributes.Append(nameAttribute);
             configurations.AppendChild(node);
 
             // Linker and compiler elements start empty and are added after the configuration node

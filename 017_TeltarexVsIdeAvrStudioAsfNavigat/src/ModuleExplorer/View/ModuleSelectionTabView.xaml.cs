@@ -77,10 +77,10 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.View
             var selectedProject = HostTabViewModel.HostModuleExplorerViewModel.SelectedProject;
             // Snapshot compared by name, device and framework version through the overloaded ==,
             // not by reference.
-            var currriProjectData = new AsfProjectData(selectedProject);
+            var currentProjectData = new AsfProjectData(selectedProject);
             // An unchanged project keeps the existing presenter. IsLoading stays true on this path
             // until Refresh clears it.
-            if (! forceLoad && currriProjectData == _lastLoadedProjectData)
+            if (! forceLoad && currentProjectData == _lastLoadedProjectData)
             {
                 return;
             }

@@ -386,8 +386,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ViewModel
                 if (ext != null && ext.ProjectDeviceHasBoards(project))
                 {
                     // Get the board symbol in the project
-                    var project1 = project.GetProject();
-                    var boardId = project1.GetBoardId();
+                    var asfProject = project.GetProject();
+                    var boardId = asfProject.GetBoardId();
 
                     // Check if we got a board include file
                     var boardIncludeFile = project.ContainsBoardIncludeFile();

@@ -1338,7 +1338,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                 McuModuleStore moduleStore = GetMcuModuleStore(id);
                 if (moduleStore == null)
                     continue;
-                var censusInfo = new ProjectFrameworkConfigExtensionInfo()
+                var extensionInfo = new ProjectFrameworkConfigExtensionInfo()
                 {
                     Version = moduleStore.McuStore.AsfDistribution.Version.VersionText,
                     Eid = moduleStore.McuStore.AsfDistribution.ContentId.ToLower(),
@@ -1347,8 +1347,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
                 };
 
                 // Entries are keyed by the distribution's extension Uuid.
-                if (!frameworkConfig.ExtensionsUsed.ContainsKey(censusInfo.Uuidref))
-                    frameworkConfig.ExtensionsUsed.Add(censusInfo.Uuidref, censusInfo);
+                if (!frameworkConfig.ExtensionsUsed.ContainsKey(extensionInfo.Uuidref))
+                    frameworkConfig.ExtensionsUsed.Add(extensionInfo.Uuidref, extensionInfo);
             }
 
             // Re-add the GUIDS
