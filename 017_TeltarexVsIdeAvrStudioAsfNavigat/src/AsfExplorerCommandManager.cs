@@ -27,21 +27,21 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator
                 {
                     // Here the result depends only on debugging state, not on device support or
                     // build state.
-                    case 257:
+                    case (int)PkgCmdIDList.cmdIdAsfModuleExplorerToolWindow:
                         this.HandleASFMenuDebugMode(ref result);
                         SetAccessSpecificsToMenuItem(menuCommand, result);
                         break;
-                    case 4162:
-                    case 4163:
+                    case (int)PkgCmdIDList.cmdAddBoard:
+                    case (int)PkgCmdIDList.cmdAddBoardFromProject:
                         this.HandleAddBoardProjectNodeMenu(menuCommand, result);
                         break;
-                    case 4149:
-                    case 4153:
+                    case (int)PkgCmdIDList.cmdidEditWithAppBuilder:
+                    case (int)PkgCmdIDList.cmdInvokeAppBuilderFromToolBar:
                         this.GetQueryStatusResultForInvokeAppBuilder(ref result);
                         SetAccessSpecificsToMenuItem(menuCommand, result);
                         break;
-                    case 4150:
-                    case 4151:
+                    case (int)PkgCmdIDList.cmdInvokeAppBuilderFromItemNode:
+                    case (int)PkgCmdIDList.cmdInvokeAppBuilderFromProjectNode:
                         this.HandleAppBuilderProjectNodeMenu(menuCommand, result);
                         break;
                 }

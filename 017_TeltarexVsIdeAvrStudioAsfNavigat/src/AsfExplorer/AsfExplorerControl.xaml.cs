@@ -104,21 +104,21 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorer
 
             switch (command.CommandID.ID)
             {
-                case 0x1020:
+                case (int)PkgCmdIDList.cmdidRefreshCommand:
                     // A blank ModuleEventArgs means no project is filtered out of the refreshed
                     // list.
                     this.Refresh(sender, new ModuleEventArgs());
                     break;
-                case 0x1030:
+                case (int)PkgCmdIDList.cmdidSortCommand:
                     this.SortHandler(sender, new EventArgs());
                     break;
-                case 0x1040:
+                case (int)PkgCmdIDList.cmdidASFWizardCommand:
                     AsfExplorerTreeViewModel.OnInvokeAppBuilder();
                     break;
-                case 0x1060:
+                case (int)PkgCmdIDList.cmdidGettingStartedCommand:
                     AsfWizardControl.OpenUrl("http://www.vendor.example/Images/asf-user-guide.pdf");
                     break;
-                case 0x1070:
+                case (int)PkgCmdIDList.cmdidReferenceManualCommand:
                     AsfWizardControl.OpenUrl("http://www.vendor.example/Images/asf-api-reference.pdf");
                     break;
             }
@@ -139,7 +139,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorer
             command.Enabled = false;
             switch (command.CommandID.ID)
             {
-                case 0x1020:
+                case (int)PkgCmdIDList.cmdidRefreshCommand:
                     // Refresh depends on loaded projects rather than on the current tree, so it
                     // can fill an empty tree.
                     if (!ProjectUtilities.IsDebuggingMode() && !ProjectUtilities.IsBuildInProgress()
@@ -149,22 +149,22 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorer
                     }
 
                     break;
-                case 0x1030:
+                case (int)PkgCmdIDList.cmdidSortCommand:
                     if (ContainsProjectNode())
                     {
                         command.Enabled = true;
                     }
 
                     break;
-                case 0x1040:
+                case (int)PkgCmdIDList.cmdidASFWizardCommand:
                     if (!ProjectUtilities.IsDebuggingMode() && !ProjectUtilities.IsBuildInProgress() && ContainsProjectNode())
                     {
                         command.Enabled = true;
                     }
 
                     break;
-                case 0x1060:
-                case 0x1070:
+                case (int)PkgCmdIDList.cmdidGettingStartedCommand:
+                case (int)PkgCmdIDList.cmdidReferenceManualCommand:
                     if (!ProjectUtilities.IsDebuggingMode() && !ProjectUtilities.IsBuildInProgress() && ContainsProjectNode())
                     {
                         command.Enabled = true;

@@ -32,7 +32,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
 		public override int OnAfterLoadProject(IVsHierarchy stubHierarchy, IVsHierarchy realHierarchy)
 		{
 			object obj;
-			ErrorHandler.ThrowOnFailure(realHierarchy.GetProperty(VSConstants.VSITEMID_ROOT, -2027, out obj));
+			ErrorHandler.ThrowOnFailure(realHierarchy.GetProperty(VSConstants.VSITEMID_ROOT, (int)__VSHPROPID.VSHPROPID_ExtObject, out obj));
 			EnvDTE.Project project = obj as EnvDTE.Project;
 			if (project != null) {
 				AdjustAsfPropertiesInProject(project);
@@ -44,7 +44,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.VersionManagement
 		public override int OnAfterOpenProject(IVsHierarchy hierarchy, int added)
 		{
 			object obj;
-			ErrorHandler.ThrowOnFailure(hierarchy.GetProperty(VSConstants.VSITEMID_ROOT, -2027, out obj));
+			ErrorHandler.ThrowOnFailure(hierarchy.GetProperty(VSConstants.VSITEMID_ROOT, (int)__VSHPROPID.VSHPROPID_ExtObject, out obj));
 			// Unlike OnAfterLoadProject this is a hard cast, so a hierarchy whose root object is
 			// not an EnvDTE.Project throws here.
 			EnvDTE.Project project = (EnvDTE.Project)obj;

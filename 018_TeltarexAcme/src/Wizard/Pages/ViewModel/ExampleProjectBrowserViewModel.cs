@@ -45,7 +45,7 @@ namespace Teltarex.Acme.Wizard.Pages.ViewModel
             }
             catch (Exception e)
             {
-                ATServiceProvider.StatusService?.ReportStatus(new Status(1000, StatusSeverity.Error, "Could not list the examples: " + e.Message, e));
+                ATServiceProvider.StatusService?.ReportStatus(new Status((long)StatusID.Utilities, StatusSeverity.Error, "Could not list the examples: " + e.Message, e));
             }
         }
 
