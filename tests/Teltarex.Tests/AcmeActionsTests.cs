@@ -1,4 +1,4 @@
-// Job S2, the parts below the import wizard: the pack model and its conditions (009 Acme.DataModel), the
+// The parts below the import wizard: the pack model and its conditions (009 Acme.DataModel), the
 // component actions computed and executed on a project over real temp files (014 Acme.Actions), and the
 // TeltarexStart.env_conf toolchain settings merged into the build configurations.
 using System;

@@ -6,7 +6,7 @@ using Xunit;
 namespace Teltarex.Tests
 {
     /// <summary>
-    /// 024's device-support check (A13) over the stand-in ASF content. The licence window and the
+    /// 024's device-support check over the stand-in ASF content. The licence window and the
     /// wizard host (008) are WPF windows and do not run under Mono.
     /// </summary>
     public class AsfCommonTests

@@ -11,7 +11,7 @@ using Xunit;
 namespace Teltarex.Tests
 {
     /// <summary>
-    /// The board wizard (003, job A9) below its WPF pages: the board queries of its model over the
+    /// The board wizard (003) below its WPF pages: the board queries of its model over the
     /// stand-in ASF content. The project-side queries (ProjectDeviceHasBoards) read the project
     /// through 030's WPF dispatcher and do not run under Mono.
     /// </summary>

@@ -21,10 +21,10 @@ using Xunit;
 
 namespace Teltarex.Tests
 {
-    /// <summary>X2 installer custom actions (004, 015) and X3 IDE fragments (002, 020, 032, 033).</summary>
+    /// <summary>The installer custom actions (004, 015) and the IDE fragments (002, 020, 032, 033).</summary>
     public class InstallerAndIdeFragmentsTests
     {
-        // X2: the archive beside the MSI is unpacked with the calls of 004/015's UnzipArchive (their Session
+        // The archive beside the MSI is unpacked with the calls of 004/015's UnzipArchive (their Session
         // comes from the installer engine, which cannot run here). No managed 7z writer exists, so the archive
         // is a zip under the .7z name: the extractor finds the format from the content.
         [Fact]

@@ -110,7 +110,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.ViewModel
 
         #region properties
 
-        #region moredetailslater
+        #region Configurations
         public IEnumerable<string> Configs
         {
             get
@@ -278,7 +278,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.AsfExplorerBase.ViewModel
 
         #region Properties
 
-        #region MoreRefactoringForProgressRing
+        #region Project node and progress
         public override string Name
         {
             get { return _projectNode.Name; }
