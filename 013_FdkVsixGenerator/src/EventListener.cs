@@ -134,9 +134,9 @@ namespace Fdk.VsixGenerator
                 {
                     try
                     {
-                        // For an unsaved solution FullName is empty and the directory is empty or
-                        // null, so the solution-level cleanup is skipped.
-                        var solutionPath = string.IsNullOrEmpty(dte.Solution.FullName) ? string.Empty : Path.GetDirectoryName(dte.Solution.FullName);
+                        // For an unsaved solution the directory is empty, so the solution-level
+                        // cleanup is skipped.
+                        var solutionPath = SolutionUtilities.GetSolutionDirectory();
                         if (!string.IsNullOrEmpty(solutionPath))
                         {
                             FileSystemHelper.DirectoryDelete(Path.Combine(solutionPath, ".vsixContents"));
