@@ -181,6 +181,12 @@ namespace Teltarex.Tests
         }
 
         [Fact]
+        public void FetchWithoutARepositoryAtItsPathReportsFailed()
+        {
+            Assert.Equal(EFetchState.Failed, FetchAndWait(new WithoutGitExecutable(Path.Combine(_root, "missing"))));
+        }
+
+        [Fact]
         public void BareRepositoryReadsAnnotatedTagAndFilesByCommitSha()
         {
             string bare = Repository.Clone(_remote, Path.Combine(_root, "bare.git"), new CloneOptions { IsBare = true });

@@ -177,9 +177,10 @@ namespace Asf.SourceControlManager.BaseClasses
         [HandleProcessCorruptedStateExceptions]
         private void StartFetch()
         {
-            Repository repo = new Repository(RepositoryPath);
+            Repository repo = null;
             try
             {
+                repo = new Repository(RepositoryPath);
                 // Tags are fetched with TagFetchMode.All so that Tags reflects the server after a
                 // successful fetch.
                 var refSpecs = repo.Network.Remotes["origin"].FetchRefSpecs.Select(x => x.Specification);
