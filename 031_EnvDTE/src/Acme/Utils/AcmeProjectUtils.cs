@@ -96,12 +96,13 @@ namespace Acme.Utils
                     // the item's first file lies under the project's directory.
                     foreach (EnvDTE.Project proj in dte2.Solution.Projects)
                     {
-                        string projDir = Path.GetDirectoryName(proj.FullName);
                         try
                         {
+                            string projDir = Path.GetDirectoryName(proj.FullName);
                             // The trailing separator keeps a directory such as "Proj" from
-                            // matching "Proj2". An item without a ProjectItem or file names
-                            // throws, and that project is skipped.
+                            // matching "Proj2". An entry without a full name, such as a solution
+                            // folder, or an item without a ProjectItem or file names throws, and
+                            // that entry is skipped.
                             if (selItem.ProjectItem.FileNames[1].Contains(projDir + "\\"))
                             {
                                 selectedProj = proj;
