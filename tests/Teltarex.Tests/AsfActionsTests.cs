@@ -5,6 +5,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Microsoft.VisualStudio.Project;
 using Teltarex.Studio.Extensibility.Toolchain;
+using Teltarex.Studio.Library.Toolchain;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionExecutors;
 using Teltarex.VsIde.AvrStudio.Asf.ActionBase.ActionGroup;
@@ -160,6 +161,39 @@ namespace Teltarex.Tests
             var options = Options(node).ToList();
             Assert.Equal(string.Empty, options[0].CCompiler.OptimizationLevel);
             Assert.Equal("Optimize for size (-Os)", options[1].CCompiler.OptimizationLevel);
+        }
+
+        /// <summary>A C toolchain with an options template; it keeps each settings text that options are made from.</summary>
+        private class TemplateToolchain : ICCompilerToolchain, IToolchainOptionsXmlTemplateProvider
+        {
+            public readonly List<string> Settings = new List<string>();
+
+            public ToolchainInfo Info => null;
+
+            public object GetToolchainOptionsControlProvider() => new ToolchainOptionsControlProvider { TemplateProvider = this };
+
+            public INavigationViewInformation GetNavigationViewInformationProvider(string outputDirectory, string outputType, string outputFile) => null;
+
+            public ProjectToolchainOptions CreateProjectToolchainOptions(string options, string device)
+            {
+                Settings.Add(options);
+                return new ProjectToolchainOptions();
+            }
+        }
+
+        [Fact]
+        public void PropertySetterWithOnlyListPropertiesUpdatesATemplateToolchain()
+        {
+            AvrProjectNode node = NewProject();
+            node.SetProjectProperty("Language", "C");
+            var toolchain = new TemplateToolchain();
+            node.Toolchain = toolchain;
+            var action = new PropertySetterActionInfo();
+            action.SetProperty("avrgcc.compiler.directories.IncludePaths", new List<string> { "../src" });
+
+            action.ActionExecutor.Execute(node.GetAutomationObject());
+
+            Assert.Equal(2, toolchain.Settings.Count(s => s.Contains("<avrgcc.compiler.directories.IncludePaths>../src</")));
         }
 
         [Fact]

@@ -19,14 +19,14 @@ namespace Teltarex.VsIde.AvrStudio.Asf.ActionExecutor.ASFToolchainSettings
         }
         public override void Update(ref ProjectToolchainOptions toolchainOptions, Dictionary<string, string> properties, Dictionary<string, IList<string>> listProperties)
         {
-            // Leaves toolchainOptions unchanged when there is no toolchain. An empty or null
-            // scalar dictionary also skips the update, even if list properties were passed.
+            // Leaves toolchainOptions unchanged when there is no toolchain, or when neither
+            // dictionary holds a property.
             if (this._toolchain == null)
             {
                 return;
             }
 
-            if (properties == null || properties.Count == 0)
+            if ((properties == null || properties.Count == 0) && (listProperties == null || listProperties.Count == 0))
             {
                 return;
             }
