@@ -108,8 +108,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.Automation
         /// <returns>module</returns>
         private static AsfModuleTreeViewModel GetModule(AsfExplorerProjectTreeViewModel project, string moduleinfo)
         {
-            // Expansion is requested on the UI dispatcher; this thread then sleeps and polls, so
-            // it must not be the UI thread or the expansion could never run.
+            // Expansion runs on the UI dispatcher; this thread then sleeps and polls until the
+            // project is enabled, so it must not be the UI thread.
             if (project.Children != null)
             {
                 LoadChildrenThruUI(project);
@@ -198,8 +198,7 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.Automation
                 return "";
             }
             LoadChildrenThruUI(module);
-            // The files are read after one fixed second, not after polling, so a slow load can
-            // return a partial or empty list.
+            // The children are loaded by the time LoadChildrenThruUI returns.
             System.Threading.Thread.Sleep(1000);
             var sb = new StringBuilder();
             foreach (var item in module.Children)
@@ -246,9 +245,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.Automation
         /// <param name="model">model</param>
         private static void LoadChildrenThruUI(AsfExplorerTreeViewItemViewModel model)
         {
-            // BeginInvoke is async, so this returns before IsExpanded is set; callers wait
-            // afterwards.
-            Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
+            // Invoke waits until the UI thread has set IsExpanded, which loads the children.
+            Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
                                                  new Action<AsfExplorerTreeViewItemViewModel>((mod) => { mod.IsExpanded = true; }), model);
         }
 
