@@ -484,9 +484,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
             }
             catch (Exception ex)
             {
-                // A non-matching search term may throw; it is logged as a warning and the tree
-                // keeps its last state.
-                Logger.LogMessage(MessageCategory.Warning /*If user enters some thing that doesn't match, exception will be thrown*/, ex.Message, ex.InnerException);
+                // A failed load is logged as a warning and the tree keeps its last state.
+                Logger.LogMessage(MessageCategory.Warning, ex.Message, ex.InnerException);
             }
         }
 

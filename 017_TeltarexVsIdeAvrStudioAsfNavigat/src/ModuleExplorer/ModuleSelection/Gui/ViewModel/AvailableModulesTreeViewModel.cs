@@ -321,10 +321,9 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
             }
             else
             {
-                // The search term is used as a regular expression, not as literal text. For
-                // example, "usart|spi" matches either name, and an invalid pattern throws
-                // ArgumentException.
-                if (Regex.IsMatch(moduleName, Filter.SearchTerm, RegexOptions.IgnoreCase))
+                // The search term is matched as literal text anywhere in the name, ignoring case,
+                // so a term such as "(" filters instead of failing as a pattern.
+                if (Regex.IsMatch(moduleName, Regex.Escape(Filter.SearchTerm), RegexOptions.IgnoreCase))
                 {
                     return true;
                 }
@@ -437,8 +436,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.ModuleExplorer.ModuleSelection.
     public struct Filter
     {
         /// <summary>
-        /// SearchTerm and ModuleType are treated as regex patterns, and both must be non-null when
-        /// the filter is applied.
+        /// SearchTerm is matched as literal text and ModuleType as a regex pattern, and both must
+        /// be non-null when the filter is applied.
         /// </summary>
         public string SearchTerm;
 
