@@ -54,17 +54,20 @@ namespace Teltarex.VsIde.AvrStudio.Debugging.Programming
 				return string.Empty;
 
 			var rows = table.RowGroups[0].Rows;
-			var numColumns = table.Columns.Count;
+			// Cells past the declared columns get columns of their own.
+			var numColumns = Math.Max(table.Columns.Count, rows.Select(row => row.Cells.Sum(cell => cell.ColumnSpan)).DefaultIfEmpty(0).Max());
 			int[] columnWidths = new int[numColumns];
 			foreach(var row in rows)
 			{
 				var colIndex = 0;
-				foreach(string s in row.Cells.Select(cell => cell.Blocks.FirstBlock as Paragraph).Select(p => new TextRange(p.ContentStart, p.ContentEnd).Text))
+				foreach(var cell in row.Cells)
 				{
-					// Each column is as wide as its longest text plus two spaces of padding. For
-					// example, "Name" needs a width of 6.
-					columnWidths[colIndex] = Math.Max(columnWidths[colIndex], s.Length + 2);
-					++colIndex;
+					// Each column is as wide as its longest unspanned text plus two spaces of
+					// padding. For example, "Name" needs a width of 6.
+					var p = cell.Blocks.FirstBlock as Paragraph;
+					if(cell.ColumnSpan == 1)
+						columnWidths[colIndex] = Math.Max(columnWidths[colIndex], new TextRange(p.ContentStart, p.ContentEnd).Text.Length + 2);
+					colIndex += cell.ColumnSpan;
 				}
 			}
 			var formattedString = rows.Aggregate(string.Empty, (current, row) => current + TableRowToText(row, columnWidths));
@@ -100,7 +103,11 @@ namespace Teltarex.VsIde.AvrStudio.Debugging.Programming
 			switch(cell.TextAlignment)
 			{
 				case TextAlignment.Left:
+				case TextAlignment.Justify:
 					text = t.PadRight(width);
+					break;
+				case TextAlignment.Right:
+					text = t.PadLeft(width);
 					break;
 				case TextAlignment.Center:
 					// Centres the text. With width 6 and "Hi", PadLeft(4) gives "  Hi" and
