@@ -7,9 +7,10 @@ namespace EnvDTE
     using System.Runtime.InteropServices;
 
     /// <summary>
-    /// Count, Close and Projects are bound by DispId only, so member order here does not matter,
-    /// but each DispId must match the Visual Studio definition. Close defaults to not saving, so
-    /// unsaved changes are lost unless true is passed.
+    /// The interface is dual, so members are called through their vtable slots: each _VtblGap
+    /// member holds the slots of the Visual Studio members left out here, keeping Count, Close and
+    /// Projects at their slots. Close defaults to not saving, so unsaved changes are lost unless
+    /// true is passed.
     /// </summary>
     [
         ComImport(),
@@ -32,6 +33,8 @@ namespace EnvDTE
         [MethodImpl(MethodImplOptions.InternalCall), DispId(0)][return: MarshalAs(UnmanagedType.Interface)]
         Project Item([In, MarshalAs(UnmanagedType.Struct)] object index);
 
+        void _VtblGap1_3();
+
         //
         // Summary:
         //     Gets the number of projects in the solution. Read-only.
@@ -40,6 +43,8 @@ namespace EnvDTE
         //     The number of projects in the solution.
         [DispId(12)]
         int Count { [MethodImpl(MethodImplOptions.InternalCall), DispId(12)] get; }
+
+        void _VtblGap2_5();
 
         //
         // Summary:
@@ -50,6 +55,8 @@ namespace EnvDTE
         //     true to save the solution before closing.
         [MethodImpl(MethodImplOptions.InternalCall), DispId(18)]
         void Close([In] bool SaveFirst = false);
+
+        void _VtblGap3_16();
 
         //
         // Summary:
