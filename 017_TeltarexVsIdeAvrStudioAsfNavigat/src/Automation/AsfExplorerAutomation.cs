@@ -198,7 +198,8 @@ namespace Teltarex.VsIde.AvrStudio.Asf.Navigator.Automation
                 return "";
             }
             LoadChildrenThruUI(module);
-            // The children are loaded by the time LoadChildrenThruUI returns.
+            // LoadChildrenThruUI returns once the children are loaded; the pause after it only
+            // delays the read.
             System.Threading.Thread.Sleep(1000);
             var sb = new StringBuilder();
             foreach (var item in module.Children)
